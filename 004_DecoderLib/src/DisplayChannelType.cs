@@ -1,0 +1,7 @@
+namespace DecoderLib
+{
+    public enum DisplayChannelType
+    {
+        BNC = 0, VGA, HDMI, DVI
+    };
+}

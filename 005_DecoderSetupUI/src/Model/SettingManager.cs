@@ -1,0 +1,226 @@
+using System.Collections.Generic;
+using DecoderLib;
+
+namespace DecoderSetup.UI.Model
+{
+    /// <summary>
+    /// Single shared holder for the layout page and camera page selections; CopySettings writes
+    /// them into the decoder profile, and SaveSettings then persists that profile.
+    /// </summary>
+    public class SettingManager
+    {
+        #region Public Properties
+
+        public LayoutSettingsValue SecondPageSettings { get; private set; }
+        public CameraSettingsValue ThirdPageSettings { get; private set; }
+
+        #endregion Public Properties
+
+        #region Constructors
+
+        /// <summary>
+        /// The static constructor runs once before first use, so GetInstance always returns the
+        /// same object.
+        /// </summary>
+        static SettingManager()
+        {
+            GlobalSingleton = new SettingManager();
+        }
+
+        public static SettingManager GetInstance()
+        {
+            return GlobalSingleton;
+        }
+
+        #endregion Constructors
+
+        #region Singleton
+
+        private static readonly SettingManager GlobalSingleton;
+
+        #endregion Singleton
+
+        #region Private Constructors
+
+        /// <summary>
+        /// Layout and SelectedCameras are created here so CopySettings can walk the selected
+        /// cameras without null checks.
+        /// </summary>
+        private SettingManager()
+        {
+            SecondPageSettings = new LayoutSettingsValue();
+            ThirdPageSettings = new CameraSettingsValue();
+            ThirdPageSettings.Layout = new LayoutValue();
+            ThirdPageSettings.Layout.SelectedCameras = new List<SuperBorderValue>();
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Copying must come first so the saved profile holds the current page values; the result
+        /// is whatever SaveDecoderProfile returns.
+        /// </summary>
+        public bool SaveSettings()
+        {
+            CopySettings();
+            return DecoderSetupContext.Decoder.SaveDecoderProfile();
+        }
+
+
+        /// <summary>
+        /// Camera channels are matched to selected cameras by Id, and the display channel is
+        /// matched by name to the selected output type; channels with no match are left as they
+        /// are.
+        /// </summary>
+        public void CopySettings()
+        {
+            var _globalRef = DecoderSetupContext.Decoder.DecoderProfile;
+
+            var isDorlezo = _globalRef.IsDorlezo;
+
+            //copy profile.CameraChannelConfigs
+            var _copyCamerChannelList =new List<uint>(_globalRef.CameraChannelConfigs.Keys);
+            // The key snapshot lets the loop address channels by position while their values are
+            // replaced with converted instances.
+            for (int i = 0; i < _globalRef.CameraChannelConfigs.Count; i++)
+            {
+                // Only the first selected camera whose Id equals the channel key is applied; the
+                // break at the end of the match stops the search.
+                foreach (var superBorderValue in ThirdPageSettings.Layout.SelectedCameras)
+                {
+                    if (_copyCamerChannelList[i] == superBorderValue.Id)
+                    {
+                        //Find the Camera Channel setting pair in the profile;
+                        //if superBorderValue shows no camera, we need to reset the camera manually to Url mode with empty Url.
+                        if (!superBorderValue.ShowText)
+                        {
+                            // Modes other than IP and Url are left unchanged for a hidden cell.
+                            switch (_globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].StreamMode())
+                            {
+                                case StreamModeType.IP:
+                                {
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] =
+                                        CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(
+                                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]], StreamModeType.Url);
+                                    // The entry was replaced just above, so this reads the
+                                    // converted instance rather than the old IP config.
+                                    var second = _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as CameraChannelConfigUrlMode;
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
+                                    second.Url = "";
+                                }
+                                    break;
+                                case StreamModeType.Url:
+                                {
+                                    var second = _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as CameraChannelConfigUrlMode;
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
+                                    second.Url = "";
+                                }
+                                    break;
+                            }
+                            continue;
+                        }
+
+                        //check whether select a different mode;
+                        if (superBorderValue.StreamMode !=
+                         _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].StreamMode())
+                        {
+                            // Converting replaces the dictionary entry with a new object, so the
+                            // typed casts below operate on the new config.
+                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] =
+                                CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]],superBorderValue.StreamMode);
+                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
+                        }
+
+                        switch (_globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].StreamMode())
+                        {
+                            case StreamModeType.IP:
+                                {
+                                    var second =
+                                        _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as
+                                            CameraChannelConfigIpMode;
+                                    // Dirtiness here comes only from the address comparison; port,
+                                    // credentials, channel and name are copied whether or not they
+                                    // changed.
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = second.IpAddress != superBorderValue.IpOrUrl;
+                                    second.IpAddress = superBorderValue.IpOrUrl;
+                                    second.Port = superBorderValue.Port;
+                                    second.Username = superBorderValue.Username;
+                                    second.Password = superBorderValue.Password;
+                                    second.ChannelNumberInCamera = superBorderValue.ChannelNumberInCamera.ToString();
+                                    // The bound CameraName getter prepends a label, which is
+                                    // removed here so the profile keeps the name only.
+                                    second.Cam = superBorderValue.CameraName.Replace("Camera Name:", "");
+
+                                    break;
+                                }
+                            case StreamModeType.Url:
+                                {
+                                    //Url Mode has no cam and channel;  different Url may have same ip;
+                                    var second =
+                                        _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as
+                                            CameraChannelConfigUrlMode;
+                                    // IpOrUrl yields the sub-stream URL when the cell is not on
+                                    // the main stream, so that value may be what is stored as Url.
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = second.Url != superBorderValue.IpOrUrl;
+                                    second.Url = superBorderValue.IpOrUrl;
+                                    second.SubUrl = superBorderValue.SubStreamUrl;
+                                    second.Cam = superBorderValue.CameraName.Replace("Camera Name:","");
+                                    break;
+                                }
+                        }
+                        break;
+                    }
+                }
+            }
+
+            //copy profile.DisplayChannelConfigs
+            _copyCamerChannelList = new List<uint>(_globalRef.DisplayChannelConfigs.Keys);
+            for (int i = 0; i < _globalRef.DisplayChannelConfigs.Count; i++)
+            {
+                // Only the first display channel whose ChannelName equals the selected output type
+                // is updated; both paths below break.
+                if (_globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].ChannelName == SecondPageSettings.SelectedOuputType)
+                {
+                    if (!isDorlezo)
+                    {
+                        // The page holds a zero-based index and the profile stores it plus one,
+                        // e.g. index 2 is stored as 3. The video format is never written for
+                        // Dorlezo.
+                        if (_globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].VideoFormat !=
+                            (byte)(SecondPageSettings.SelectedVideoFormat + 1))
+                        {
+                            _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].IsDirty=true;
+                            _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].VideoFormat =
+                                (byte)(SecondPageSettings.SelectedVideoFormat + 1);
+                        }
+                    }
+
+                    // When resolution and layout already match, the loop stops without touching
+                    // them; any dirty flag set by the video format step is kept.
+                    if ((_globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].Resolution ==
+                         SecondPageSettings.SelectedResolution) && _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].LayoutMode==(uint)SecondPageSettings.SelectedLayoutMode)
+                    {
+                        break;
+                    }
+                    _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
+                    _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].Resolution = SecondPageSettings.SelectedResolution;
+                    // The layout enum value is its cell count, e.g. Layout9WithPrimary is stored
+                    // as 9.
+                    _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].LayoutMode = (uint) SecondPageSettings.SelectedLayoutMode;
+                    break;
+                }
+            }
+            // The active display channel is chosen only for non-Dorlezo profiles and is derived
+            // from the output type name.
+            if (!isDorlezo)
+            {
+                _globalRef.ActiveDisplayChannel = DisplayChannelConvert.FindType(SecondPageSettings.SelectedOuputType);
+            }
+        }
+
+        #endregion
+    }
+}

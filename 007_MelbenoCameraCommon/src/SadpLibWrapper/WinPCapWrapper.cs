@@ -1,0 +1,178 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using Melbeno.CameraCommon.SadpLibWrapper.Properties;
+using Melbeno.Log;
+
+namespace Melbeno.CameraCommon.SadpLibWrapper;
+
+/// <summary>
+/// Copies the capture driver and its libraries into system folders and registers the driver. Files
+/// are removed on uninstall only if this instance copied them.
+/// </summary>
+public class WinPCapWrapper
+{
+    private static readonly ILogger Logger = LogService.GetLogger();
+
+    [DllImport("kernel32.dll", SetLastError = true)]
+    public static extern bool Wow64DisableWow64FsRedirection(ref IntPtr ptr);
+
+    [DllImport("kernel32.dll", SetLastError = true)]
+    public static extern bool Wow64RevertWow64FsRedirection(IntPtr ptr);
+    private bool NeedRemoveWinPCap { get; set; }
+
+    #region 公开属性及方法
+
+    /// <summary>
+    /// Presence is judged solely by rpcapd.exe. If that file is missing, files are copied even
+    /// where an existing capture install exists, but ReleaseDll still skips any file already
+    /// present. The driver service is registered and started in both cases.
+    /// </summary>
+    public void InstallWinPCap()
+    {
+        try
+        {
+            NeedRemoveWinPCap = false;
+            if (!IsWinPCapInstalled())
+            {
+                CopyFiles();
+                NeedRemoveWinPCap = true;
+            }
+
+            StartNpfService();
+        }
+        catch (Exception e)
+        {
+            Logger.Error(e.Message);
+        }
+    }
+
+    private void CopyFiles()
+    {
+        try
+        {
+            // In a 32-bit process on a 64-bit OS, System32 is redirected to SysWOW64. Redirection
+            // is switched off so the 64-bit driver and libraries land in the real System32, then
+            // switched back. If disabling fails, the 64-bit files are silently skipped.
+            if (Environment.Is64BitOperatingSystem)
+            {
+                var ptr = (IntPtr)0;
+                if (Wow64DisableWow64FsRedirection(ref ptr))
+                {
+                    var destPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
+                    DependenceInstaller.ReleaseDll(Resources.npf64, destPath + @"\drivers\npf.sys");
+                    DependenceInstaller.ReleaseDll(Resources.wpcap64, destPath + @"\wpcap.dll");
+                    DependenceInstaller.ReleaseDll(Resources.Packet64, destPath + @"\Packet.dll");
+                    Wow64RevertWow64FsRedirection(ptr);
+                }
+
+                // 32-bit copies go to SysWOW64 for 32-bit callers such as this process.
+                DependenceInstaller.ReleaseDll(Resources.wpcap, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wpcap.dll");
+                DependenceInstaller.ReleaseDll(Resources.Packet, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\Packet.dll");
+
+            }
+            else
+            {
+                DependenceInstaller.ReleaseDll(Resources.npf, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys");
+                DependenceInstaller.ReleaseDll(Resources.wpcap, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wpcap.dll");
+                DependenceInstaller.ReleaseDll(Resources.Packet, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\Packet.dll");
+            }
+
+            // On a 32-bit OS, SystemX86 resolves to the same folder as System.
+            DependenceInstaller.ReleaseDll(Resources.pthreadVC, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\pthreadVC.dll");
+            DependenceInstaller.ReleaseDll(Resources.WanPacket, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wanpacket.dll");
+
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap");
+            DependenceInstaller.ReleaseDll(Resources.rpcapd, Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap\rpcapd.exe");
+        }
+        catch (Exception e)
+        {
+            Logger.Error(e.Message);
+        }
+    }
+
+    /// <summary>
+    /// Mirrors CopyFiles, but the 32-bit wpcap and Packet in SysWOW64 are not deleted. The first
+    /// failing delete aborts the rest. The driver file may still be in use by the running service.
+    /// </summary>
+    private void DeleteFiles()
+    {
+        try
+        {
+            if (Environment.Is64BitOperatingSystem)
+            {
+                var ptr = (IntPtr)0;
+                if (Wow64DisableWow64FsRedirection(ref ptr))
+                {
+                    var destPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
+                    File.Delete(destPath + @"\drivers\npf.sys");
+                    File.Delete(destPath + @"\wpcap.dll");
+                    File.Delete(destPath + @"\Packet.dll");
+                    Wow64RevertWow64FsRedirection(ptr);
+                }
+            }
+            else
+            {
+                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys");
+                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wpcap.dll");
+                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\Packet.dll");
+            }
+
+            File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\pthreadVC.dll");
+            File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wanpacket.dll");
+
+            File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap\rpcapd.exe");
+            Directory.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap");
+        }
+        catch (Exception e)
+        {
+            Logger.Error(e.Message);
+        }
+    }
+
+
+    /// <summary>
+    /// Any failure to open the file, including a permission error, counts as not installed and is
+    /// logged as an error.
+    /// </summary>
+    private bool IsWinPCapInstalled()
+    {
+        var fileName = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap\rpcapd.exe";
+        try
+        {
+            using (File.OpenRead(fileName))
+            {
+            }
+            return true;
+        }
+        catch (Exception e)
+        {
+            Logger.Error(e.Message);
+            return false;
+        }
+    }
+
+    public bool StartNpfService()
+    {
+        var sNpfInstallerModel = new ServiceHelper();
+        // Under redirection this path refers to SysWOW64, but the service control manager resolves
+        // it for the 64-bit system.
+        var directory = Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys";
+        Logger.Info(directory);
+        // The install result is ignored. The driver is started whether or not registration
+        // succeeded, and a service that already exists is reused.
+        sNpfInstallerModel.InstallService(directory, @"NPF", "Netgroup Packet Filter");
+        return ServiceControl.StartService(@"npf");
+    }
+
+
+    /// <summary>
+    /// Removes files only; the NPF service registration is left in place.
+    /// </summary>
+    public void UninstallWinPCap()
+    {
+        if (NeedRemoveWinPCap)
+            DeleteFiles();
+    }
+    #endregion
+}
