@@ -134,7 +134,7 @@ public class ServiceManagerLinux
         string answer = ExecuteServiceAction("list-units","--type=service");
         // Each entry is a whole table row from systemctl output, including header and footer
         // lines, not just a unit name.
-        _services = answer.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+        _services = answer.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
     }
 
     private static string ExecuteServiceAction(string action, string service_name)
@@ -156,9 +156,7 @@ public class ServiceManagerLinux
             startInfo.FileName = "sudo";
             startInfo.UseShellExecute = false;
             startInfo.RedirectStandardOutput = true;
-            startInfo.ArgumentList.Add("/usr/bin/systemctl");
-            startInfo.ArgumentList.Add(action ?? "");
-            startInfo.ArgumentList.Add(service_name ?? "");
+            startInfo.Arguments = $"/usr/bin/systemctl \"{action}\" \"{service_name}\"";
             var process = Process.Start(startInfo);
             // Waits for exit before reading stdout; output large enough to fill the pipe buffer
             // could block the child.

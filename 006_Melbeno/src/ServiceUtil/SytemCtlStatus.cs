@@ -61,7 +61,7 @@ namespace ServiceUtil
                     // The split is on every colon, so only the text before the second colon is
                     // kept, e.g. a CPU value of "1min 2s" survives but "12:30" would be cut to
                     // "12".
-                    var arrayParams = line.Split(":");
+                    var arrayParams = line.Split(':');
                     if (arrayParams.Count() > 1)
                     {
                         parameter = arrayParams[0].Trim();

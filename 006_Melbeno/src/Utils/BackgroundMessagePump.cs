@@ -74,7 +74,7 @@ internal class MessageReciverWnd : Form
         {
             if (InvokeRequired)
             {
-                return Invoke(() => base.Handle);
+                return (IntPtr)Invoke(new Func<IntPtr>(() => base.Handle));
             }
             else
             {

@@ -63,7 +63,7 @@ namespace Melbeno.Common.Utils
         {
             // Either separator is accepted as a trailing separator, e.g. "a/" is returned
             // unchanged on Windows.
-            if (!Path.EndsInDirectorySeparator( s ) )
+            if (!(s.EndsWith(Path.DirectorySeparatorChar.ToString()) || s.EndsWith(Path.AltDirectorySeparatorChar.ToString())))
             {
                 return s + Path.DirectorySeparatorChar;
             }
