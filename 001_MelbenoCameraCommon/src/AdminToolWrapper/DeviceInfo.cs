@@ -41,7 +41,7 @@ namespace Melbeno.CameraCommon.AdminToolWrapper
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = AdminToolHeader.MAX_NETWORK, ArraySubType = UnmanagedType.I1)]
         public NetworkInfo[] networks;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
         public StringBuilder sys_serialno;
 
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 1024)]

@@ -39,6 +39,9 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
 
         public void StopDetect()
         {
+            // Closing the listener ends the receive loop and frees port 10000 for a later start.
+            udpListener?.Close();
+            udpListener = null;
         }
 
         UdpClient udpListener;
@@ -116,7 +119,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                         string subNet = Encoding.ASCII.GetString(bytes, 130, 20).Trim('\0'); // string subNet;
                         string gate = Encoding.ASCII.GetString(bytes, 150, 20).Trim('\0'); // string gate;
                         string dns = Encoding.ASCII.GetString(bytes, 170, 20).Trim('\0'); // string dns;
-                        Encoding.ASCII.GetString(bytes, 190, 20).Trim('\0'); // string mac
+                        string mac = Encoding.ASCII.GetString(bytes, 190, 20).Trim('\0'); // string mac
                         string time_port = Encoding.ASCII.GetString(bytes, 210, 10).Trim('\0'); // string time_port;
                         string http_port = Encoding.ASCII.GetString(bytes, 220, 10).Trim('\0'); // string http_port;
                         string model = Encoding.ASCII.GetString(bytes, 230, 20).Trim('\0'); // string model;
@@ -146,6 +149,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                             cam.NetworkConfig.DhcpEnabled = true;
                             cam.NetworkConfig.GatewayV4 = gate;
                             cam.NetworkConfig.MainDns = dns;
+                            cam.MacAddress = mac;
                             cam.DeviceTypeDescription = "VH-DECODER-4K";
                             cam.SerialNo = "";
                             cam.Activated = true;

@@ -25,7 +25,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
 
         private DetectionFilterHandler _filterHandler = new DetectionFilterHandler();
         private Thread _ipCameraSettingsCoreThread;
-        private nint _windowHandle = nint.Zero;
+        private nint _windowHandle = IntPtr.Zero;
 
         public const int WmNotifyNewDevice = 1357;
         const  int AdminMdnsPort = 5353;
@@ -171,8 +171,8 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
             deviceInfo.networks[0].eth_gateway = new StringBuilder(64);
             _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_gateway", deviceInfo.networks[0].eth_gateway, 64);
 
-            deviceInfo.sys_serialno = new StringBuilder(20);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "sys_serialno", deviceInfo.sys_serialno, 20);
+            deviceInfo.sys_serialno = new StringBuilder(64);
+            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "sys_serialno", deviceInfo.sys_serialno, 64);
 
             _adminDllWrapper.Get_info_int(deviceInfo.info_str.ToString(), "web_port", ref deviceInfo.web_port);
 
@@ -181,9 +181,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
             if (deviceInfo.boot_mode.ToString() == "safe")
             {
                 deviceInfo.firmware_version = new StringBuilder(64);
-                // The buffer starts at a capacity of 64 but 100 is passed as the maximum, so a
-                // longer safe version string grows past the initial capacity.
-                _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "safe_ver", deviceInfo.firmware_version, 100);
+                _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "safe_ver", deviceInfo.firmware_version, 64);
 
                 // In safe boot mode the version comes from safe_ver and is marked "(safe)", for
                 // example "1.2.3(safe)".

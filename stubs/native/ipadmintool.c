@@ -1,0 +1,136 @@
+/*
+ * Stand-in for the vendor's IPAdminTool.dll, which finds cameras and decoders on the network.
+ * The devices it reports come from a plain text file named by the environment variable
+ * IPADMINTOOL_DEVICES: one device a line, "key=value" pairs separated by ';', with the keys the
+ * wrapper reads (prod_sname, eth_ip, eth_mac, eth_subnet, eth_gateway, sys_serialno, web_port,
+ * bootmode, firmware, safe_ver, ...). A device's information string is its line.
+ * GetChangedDevice hands out each device not yet handed out since the last
+ * ResetRefreshRemainCount, which reads the file again. No window message can be posted here.
+ */
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+
+#define MAX_DEVICES 64
+#define MAX_LINE 2048
+
+static char devices[MAX_DEVICES][MAX_LINE];
+static int handed_out[MAX_DEVICES];
+static int device_count;
+
+static void load_devices(void)
+{
+    const char *path = getenv("IPADMINTOOL_DEVICES");
+    FILE *file;
+    char line[MAX_LINE];
+
+    device_count = 0;
+    if (!path || !(file = fopen(path, "r")))
+        return;
+    while (device_count < MAX_DEVICES && fgets(line, sizeof line, file)) {
+        line[strcspn(line, "\r\n")] = '\0';
+        if (line[0] == '\0')
+            continue;
+        strcpy(devices[device_count], line);
+        handed_out[device_count] = 0;
+        device_count++;
+    }
+    fclose(file);
+}
+
+static void copy_out(char *dest, const char *src, size_t len, int max)
+{
+    if (max <= 0)
+        return;
+    if (len > (size_t)(max - 1))
+        len = (size_t)(max - 1);
+    memcpy(dest, src, len);
+    dest[len] = '\0';
+}
+
+/* Finds "name=" at the start of a ';'-separated field; returns the value's length or -1. */
+static int find_value(const char *info, const char *name, const char **value)
+{
+    size_t name_len = strlen(name);
+    const char *field = info;
+
+    while (field && *field) {
+        if (strncmp(field, name, name_len) == 0 && field[name_len] == '=') {
+            *value = field + name_len + 1;
+            return (int)strcspn(*value, ";");
+        }
+        field = strchr(field, ';');
+        if (field)
+            field++;
+    }
+    return -1;
+}
+
+int IPC2_SetApiMode(int api_mode) { (void)api_mode; return 1; }
+
+int IPC2_InitAdminTool(int mdns_port) { (void)mdns_port; load_devices(); return 1; }
+
+int IPC2_SetMessage(void *hwnd, int msg) { (void)hwnd; (void)msg; return 1; }
+
+int IPC2_SetRefreshLoopCount(int count) { (void)count; return 1; }
+
+int IPC2_SetRefreshInterval(int interval_sec) { (void)interval_sec; return 1; }
+
+int IPC2_ResetRefreshRemainCount(void)
+{
+    load_devices();
+    return 1;
+}
+
+int IPC2_GetChangedDevice(char *device_id)
+{
+    for (int i = 0; i < device_count; i++) {
+        if (!handed_out[i]) {
+            handed_out[i] = 1;
+            sprintf(device_id, "%d", i);
+            return 1;
+        }
+    }
+    device_id[0] = '\0';
+    return 0;
+}
+
+int IPC2_GetInformation(const char *device_id, char *info, int info_max)
+{
+    int index = atoi(device_id);
+
+    if (index < 0 || index >= device_count) {
+        copy_out(info, "", 0, info_max);
+        return 0;
+    }
+    copy_out(info, devices[index], strlen(devices[index]), info_max);
+    return 1;
+}
+
+int IPC2_get_info_str(const char *info, const char *name, char *val, int val_max)
+{
+    const char *value;
+    int len = find_value(info, name, &value);
+
+    if (len < 0) {
+        copy_out(val, "", 0, val_max);
+        return 0;
+    }
+    copy_out(val, value, (size_t)len, val_max);
+    return len > 0 ? len : 0;
+}
+
+int IPC2_get_info_str_enc(const char *info, const char *name, char *val, int val_max)
+{
+    return IPC2_get_info_str(info, name, val, val_max);
+}
+
+int IPC2_get_info_int(const char *info, const char *name, int *val)
+{
+    const char *value;
+
+    if (find_value(info, name, &value) <= 0)
+        return 0;
+    *val = atoi(value);
+    return 1;
+}
