@@ -39,7 +39,7 @@ namespace DecoderLib
             if (ChannelNumber != other.ChannelNumber ||
                   !StreamMode().Equals(other.StreamMode()) ||
                   StreamModeString() != other.StreamModeString() ||
-                  !Cam.Equals(other.Cam))
+                  Cam != other.Cam)
             {
                 return false;
             }

@@ -41,11 +41,11 @@ namespace DecoderLib
         private readonly string APICONSTANTCHARS = "/cgi-bin/api/";
         public readonly Dictionary<int, string> Dorlezo_Resolution = new()
         {
-            {0, "1280x70"}, {1, "1280x1024"}, {2, "1920x1080"}, {3, "3840x2160"}
+            {0, "1280x720"}, {1, "1280x1024"}, {2, "1920x1080"}, {3, "3840x2160"}
         };
         public readonly List<string> Dorlezo_SupportedResolutions = new()
         {
-            "1280x70", "1280x1024", "1920x1080", "3840x2160"
+            "1280x720", "1280x1024", "1920x1080", "3840x2160"
         };
         public readonly List<uint> Dorlezo_SupportedSplits = new()
         {
@@ -70,7 +70,7 @@ namespace DecoderLib
             DisplayChannelConfig displayConfig = new DisplayChannelConfig { 
                 SupportedResolutions = new()
                 {
-                    "1280x70", "1280x1024", "1920x1080", "3840x2160"
+                    "1280x720", "1280x1024", "1920x1080", "3840x2160"
                 },
                 Resolution = GetOutresolution(), 
                 LayoutMode = GetChannelLayout(),
@@ -132,8 +132,8 @@ namespace DecoderLib
                 if (AllCameraInfo.ContainsKey(channelNumber))
                 {
                     CamerInfo thisChannel = AllCameraInfo[channelNumber];
-                    urlConfig.Url = IsDefaultIP(thisChannel.ch_ip_addr, channelNumber) ? "" : IsAnalogCamera(thisChannel, channelNumber) ? $"rtsp://{thisChannel.ch_ip_addr}:{thisChannel.ch_rtsp_port}{thisChannel.ch_url_main.Replace("%26", "&")}" : $"rtsp://{thisChannel.ch_ip_addr}{thisChannel.ch_url_main.Replace("%26", "&")}?username={thisChannel.ch_user}?password={thisChannel.ch_password}";
-                    urlConfig.SubUrl = IsDefaultIP(thisChannel.ch_ip_addr, channelNumber) ? "" : IsAnalogCamera(thisChannel, channelNumber) ? $"rtsp://{thisChannel.ch_ip_addr}:{thisChannel.ch_rtsp_port}{thisChannel.ch_url_sub.Replace("%26", "&")}" : $"rtsp://{thisChannel.ch_ip_addr}{thisChannel.ch_url_sub.Replace("%26", "&")}?username={thisChannel.ch_user}?password={thisChannel.ch_password}";
+                    urlConfig.Url = IsDefaultIP(thisChannel.ch_ip_addr, channelNumber) ? "" : IsAnalogCamera(thisChannel, channelNumber) ? $"rtsp://{thisChannel.ch_ip_addr}:{thisChannel.ch_rtsp_port}{thisChannel.ch_url_main.Replace("%26", "&")}" : $"rtsp://{thisChannel.ch_ip_addr}:{thisChannel.ch_rtsp_port}{thisChannel.ch_url_main.Replace("%26", "&")}?username={thisChannel.ch_user}?password={thisChannel.ch_password}";
+                    urlConfig.SubUrl = IsDefaultIP(thisChannel.ch_ip_addr, channelNumber) ? "" : IsAnalogCamera(thisChannel, channelNumber) ? $"rtsp://{thisChannel.ch_ip_addr}:{thisChannel.ch_rtsp_port}{thisChannel.ch_url_sub.Replace("%26", "&")}" : $"rtsp://{thisChannel.ch_ip_addr}:{thisChannel.ch_rtsp_port}{thisChannel.ch_url_sub.Replace("%26", "&")}?username={thisChannel.ch_user}?password={thisChannel.ch_password}";
 
                 }
 
@@ -174,7 +174,7 @@ namespace DecoderLib
                     if (!string.IsNullOrEmpty(content))
                     {
                         short resolution;
-                        if(short.TryParse(content.Split('=', StringSplitOptions.None).ToList().Last(), out resolution) && resolution >= 0 && resolution <= 3)
+                        if(short.TryParse(content.Split('=').ToList().Last(), out resolution) && resolution >= 0 && resolution <= 3)
                         {
                             sRes = Dorlezo_Resolution[resolution];
                         }
@@ -186,7 +186,7 @@ namespace DecoderLib
                     Console.WriteLine($"Request failed with status code: {response.StatusCode}");
                 }
             }
-            catch (HttpRequestException ex)
+            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }
@@ -221,7 +221,7 @@ namespace DecoderLib
                     string content = response.Content.ReadAsStringAsync().Result;
                     if (!string.IsNullOrEmpty(content))
                     {
-                        foreach(var valueTxt in content.Split('\n', StringSplitOptions.None).ToList().Where(r => r.Length > 0).ToList())
+                        foreach(var valueTxt in content.Split('\n').ToList().Where(r => r.Length > 0).ToList())
                         {
                             int index = valueTxt.IndexOf('=');
                             if(index >=0)
@@ -239,7 +239,7 @@ namespace DecoderLib
                     Console.WriteLine($"Request failed with status code: {response.StatusCode}");
                 }
             }
-            catch (HttpRequestException ex)
+            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }
@@ -262,7 +262,7 @@ namespace DecoderLib
                 string content = response.Content.ReadAsStringAsync().Result;
                 if (!string.IsNullOrEmpty(content))
                 {
-                    layout = uint.Parse(content.Split('\n', StringSplitOptions.None).ToList().Where(l => l.ToLower().Contains("split=")).ToList().FirstOrDefault().Split('=', StringSplitOptions.None)[1]);
+                    layout = uint.Parse(content.Split('\n').ToList().Where(l => l.ToLower().Contains("split=")).ToList().FirstOrDefault().Split('=')[1]);
                 }
             }
 
@@ -293,13 +293,13 @@ namespace DecoderLib
                     Console.WriteLine(content); 
                     if (!string.IsNullOrEmpty(content))
                     {
-                        List<string> lines = content.Split('\n', StringSplitOptions.None).ToList().Where(r => r.Length > 0).ToList();
+                        List<string> lines = content.Split('\n').ToList().Where(r => r.Length > 0).ToList();
                         if(lines.Count > 0 && lines.Count % 10 == 0)
                         {
                             for (var i = 0; i < lines.Count; i += 10)
                             {
                                 List<string> camGroup =  lines.GetRange(i, 10);
-                                uint ch_number = uint.Parse(camGroup[0].Split('_', StringSplitOptions.None)[0].Substring(2));
+                                uint ch_number = uint.Parse(camGroup[0].Split('_')[0].Substring(2));
                                 string ch_cam_type = camGroup[0].Substring(camGroup[0].IndexOf('=')+1);
                                 string ch_rtsp_port = camGroup[1].Substring(camGroup[1].IndexOf('=') + 1);
                                 string ch_http_port = camGroup[2].Substring(camGroup[2].IndexOf('=') + 1);
@@ -353,7 +353,7 @@ namespace DecoderLib
                     Console.WriteLine($"Request failed with status code: {response.StatusCode}");
                 }
             }
-            catch (HttpRequestException ex)
+            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }
@@ -502,10 +502,10 @@ namespace DecoderLib
             string res = "";
             if (!string.IsNullOrEmpty(url) && url.Contains("rtsp://"))
             {
-                res = url.Substring(7).Split('/', StringSplitOptions.None)[0]; 
+                res = url.Substring(7).Split('/')[0]; 
                 if (!string.IsNullOrEmpty(res) && res.Contains(":"))
                 {
-                    res = res.Split(':', StringSplitOptions.None)[0];
+                    res = res.Split(':')[0];
                 }
             }
             return res;
@@ -516,10 +516,10 @@ namespace DecoderLib
             string res = "554";
             if (!string.IsNullOrEmpty(url) && url.Contains("rtsp://"))
             {
-                var temp = url.Substring(7).Split('/', StringSplitOptions.None)[0];
+                var temp = url.Substring(7).Split('/')[0];
                 if (!string.IsNullOrEmpty(temp) && temp.Contains(":"))
                 {
-                    res = temp.Split(':', StringSplitOptions.None)[1];
+                    res = temp.Split(':')[1];
                 }
             }
             return res;
@@ -532,16 +532,16 @@ namespace DecoderLib
         private string GetCamUser(string url)
         {
             string usr = "";
-            usr = url.Split('?', StringSplitOptions.None).ToList().FirstOrDefault(s => s.Contains("username="));
-            usr = (!string.IsNullOrEmpty(usr) && usr.Contains("=")) ? usr.Split('=', StringSplitOptions.None)[1]:"";
+            usr = url.Split('?').ToList().FirstOrDefault(s => s.Contains("username="));
+            usr = (!string.IsNullOrEmpty(usr) && usr.Contains("=")) ? usr.Split('=')[1]:"";
 
             return usr;
         }
 
         private string GetCamPassword(string url)
         {
-            string pwd = url.Split('?', StringSplitOptions.None).ToList().FirstOrDefault(s => s.Contains("password="));
-            pwd = (!string.IsNullOrEmpty(pwd) && pwd.Contains("=")) ? pwd.Split('=', StringSplitOptions.None)[1] : "";
+            string pwd = url.Split('?').ToList().FirstOrDefault(s => s.Contains("password="));
+            pwd = (!string.IsNullOrEmpty(pwd) && pwd.Contains("=")) ? pwd.Split('=')[1] : "";
 
             return pwd;
         }
@@ -669,7 +669,7 @@ namespace DecoderLib
                 string apiUrl = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}set_osd.cgi?toolbar_timeout=1&livetime_disp=0&title_disp=1&border_disp=1&border_color=0&caminfo_disp=0&language=0";
                 res = client.GetAsync(apiUrl).Result.IsSuccessStatusCode;
             }
-            catch (HttpRequestException ex)
+            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }

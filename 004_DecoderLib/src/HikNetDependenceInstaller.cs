@@ -1,3 +1,4 @@
+using System;
 using DecoderLib.Properties;
 
 namespace DecoderLib;

@@ -1,4 +1,5 @@
 using System;
+using CHCNetSDKNS;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;

@@ -1,5 +1,5 @@
 // Stand-in for devices on the network, for runs and tests on this machine only: a VH-DECODER-4K
-// (its UDP search reply, and later its HTTP interface) and a recorder server. Every address it
+// (its UDP search reply and its HTTP interface) and a recorder server. Every address it
 // uses is on this machine.
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,9 @@ namespace DeviceSimulator
 
             var settings = DecoderSettings.FromValues(values);
             using (var announcer = new DecoderAnnouncer(settings))
+            using (var decoder = new DorlezoHttpDecoder(settings))
             {
+                decoder.Start();
                 announcer.Start();
                 Console.WriteLine("Device simulator running; press Enter to stop.");
                 Console.ReadLine();
