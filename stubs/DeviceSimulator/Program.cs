@@ -10,7 +10,7 @@ namespace DeviceSimulator
     {
         /// <summary>
         /// Arguments are key=value pairs, e.g. "ip=127.0.0.1 model=VH-DECODER-4K http_port=80";
-        /// see DecoderSettings for the keys.
+        /// see DecoderSettings for the keys, and recorder_port (4200) for the recorder server.
         /// </summary>
         public static int Main(string[] args)
         {
@@ -27,8 +27,10 @@ namespace DeviceSimulator
             var settings = DecoderSettings.FromValues(values);
             using (var announcer = new DecoderAnnouncer(settings))
             using (var decoder = new DorlezoHttpDecoder(settings))
+            using (var recorder = new RecorderServer(values.ContainsKey("recorder_port") ? int.Parse(values["recorder_port"]) : 4200))
             {
                 decoder.Start();
+                recorder.Start();
                 announcer.Start();
                 Console.WriteLine("Device simulator running; press Enter to stop.");
                 Console.ReadLine();

@@ -38,7 +38,7 @@ namespace Melbeno.DecoderSetup.Core
                 {
                     // Releases the COM reference at once rather than waiting for the runtime
                     // wrapper to be collected; the request must not be used afterwards.
-                    Marshal.ReleaseComObject(m_oRequest);
+                    if (Marshal.IsComObject(m_oRequest)) Marshal.ReleaseComObject(m_oRequest);
                     m_oRequest = null;
                 }                
                 IsDisposed = true;

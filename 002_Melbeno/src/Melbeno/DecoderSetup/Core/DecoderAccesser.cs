@@ -332,9 +332,16 @@ namespace Melbeno.DecoderSetup.Core
                 .FirstOrDefault();
         }
 
+        /// <summary>
+        /// Drops the decoder session (the SDK login) and the loaded profiles, so the next decoder
+        /// is logged in to and loaded afresh.
+        /// </summary>
         public void ReleaseResource()
         {
-            
+            SdkHelper.Instance.SdkRelease();
+            DecoderProfile = null;
+            BackupProfile = null;
+            IsDorlezo = false;
         }
         
         public bool IsLogged()

@@ -2,6 +2,16 @@ using System;
 
 namespace Melbeno.DecoderSetup.Core
 {
+    public enum NodeType
+    {
+        Unknow = 0,
+        HikCamera,
+        UdpCamera,
+        Onvif,
+        Server,
+        CproCamera
+    }
+
     public static class NodeTypeExtensions
     {
         /// <summary>

@@ -220,7 +220,7 @@ namespace Melbeno.DecoderSetup.Core
             else
             {
                 //We can't know the sub stream key of unknow url. Just add sub stream key on it.
-                return url + ServerSubStreamKey;
+                return url + "?" + ServerSubStreamKey;
             }
         }
 

@@ -433,8 +433,8 @@ namespace Melbeno.DecoderSetup.Core.Imported
 
             }
 
-            // With no name match, the only adapter is flagged, or else the one at index 1. The
-            // Count check keeps that indexing in range.
+            // With no name match, the first adapter is flagged: callers take index 0 as the
+            // camera network.
             if (networkPropertyList.Count > 0)
             {
                 if (!networkPropertyList.Any(networkPropertyItem => networkPropertyItem.IsInternalNetwork))
@@ -446,8 +446,8 @@ namespace Melbeno.DecoderSetup.Core.Imported
                     }
                     else
                     {
-                        networkPropertyList[1].IsInternalNetwork = true;
-                        networkPropertyList[1].NeedDetect = true;
+                        networkPropertyList[0].IsInternalNetwork = true;
+                        networkPropertyList[0].NeedDetect = true;
                     }
                 }
             }

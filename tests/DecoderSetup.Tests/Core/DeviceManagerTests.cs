@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DecoderLib;
+using DeviceSimulator;
+using Melbeno.DecoderSetup.Core;
+using Xunit;
+
+namespace DecoderSetup.Tests.Core
+{
+    /// <summary>
+    /// Finding decoders, cameras and recorder servers as the program joins it: the one
+    /// DeviceManager starts the finders, and the window message that reports an IPAdminTool device
+    /// is stood in for by a call of DevDetector.OnFoundUdpCamera().
+    /// </summary>
+    [Collection("Simulated devices")]
+    public class DeviceManagerTests
+    {
+        private readonly SimulatedDevicesFixture _devices;
+        private static readonly DeviceManager Manager = DeviceManager.GetInstance();
+        private static readonly UiThreadContext UiThread = new UiThreadContext();
+
+        public DeviceManagerTests(SimulatedDevicesFixture devices)
+        {
+            _devices = devices;
+            SynchronizationContext.SetSynchronizationContext(UiThread);
+        }
+
+        private static bool WaitUntil(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (true)
+            {
+                UiThread.Pump();
+                if (condition())
+                {
+                    return true;
+                }
+                if (DateTime.UtcNow > deadline)
+                {
+                    return false;
+                }
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void RestartCameraDetection_ListsDecodersAndFilteredCameras()
+        {
+            string deviceFile = Path.GetTempFileName();
+            File.WriteAllLines(deviceFile, new[]
+            {
+                "prod_sname=DS-6401HDI-T;eth_ip=127.0.0.71;eth_mac=00:11:22:33:44:71;eth_subnet=255.0.0.0;sys_serialno=DS-6401HDI-T0120200101CCRRD12345678WCVU;web_port=8000;firmware=V4",
+                "prod_sname=VX-2A-B-IWD;eth_ip=127.0.0.72;eth_mac=00:11:22:33:44:72;sys_serialno=VX2ABIWD0120200101AAAA123456789;web_port=80;firmware=V1",
+                "prod_sname=DS-2CD2042;eth_ip=127.0.0.73;eth_mac=00:11:22:33:44:73;sys_serialno=DS2CD0120200101AAAA123456789;web_port=80;firmware=V1",
+            });
+            Environment.SetEnvironmentVariable("IPADMINTOOL_DEVICES", deviceFile);
+            int decodersAdded = 0;
+            EventHandler<DeviceProfileEventArgs> onDecoder = (s, e) => Interlocked.Increment(ref decodersAdded);
+            Manager.AddDecoder += onDecoder;
+            var announcer = new DecoderAnnouncer(new DecoderSettings { Mac = "00:1A:2B:3C:4D:80" });
+            try
+            {
+                Manager.RestartCameraDetection(IntPtr.Zero, false);
+                var udpDetector = Manager.DevDetector.GetUdpCamDetector();
+                CameraCommon.DetectorTests.WaitUntilWorkerReady(udpDetector);
+                for (int i = 0; i < 4; i++)
+                {
+                    Manager.DevDetector.OnFoundUdpCamera();
+                    Thread.Sleep(100);
+                }
+                announcer.Announce();
+                announcer.Announce();
+
+                Assert.True(WaitUntil(() => Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.71") != null));
+                Assert.True(WaitUntil(() => Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.1") != null));
+                Assert.True(WaitUntil(() => Manager.CameraList.GetCount() > 0));
+                Thread.Sleep(300);
+                UiThread.Pump();
+
+                var sdkDecoder = Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.71");
+                Assert.Equal("DS-6401HDI-T", sdkDecoder.DeviceModel);
+                Assert.Equal("D12345678", sdkDecoder.DeviceId);
+                Assert.Equal("DS-6401HDI-T0120200101CCRRD12345678WCVU", sdkDecoder.OldDeviceId);
+                Assert.Equal("001122334471", sdkDecoder.MacAddress);
+                var decoder4K = Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.1");
+                Assert.Equal("VH-DECODER-4K", decoder4K.DeviceModel);
+                Assert.Equal(2, Manager.DecoderList.GetCount());
+                Assert.True(decodersAdded >= 2);
+
+                Assert.Equal(1, Manager.CameraList.GetCount());
+                Assert.NotNull(Manager.CameraList.GetDeviceProfileExByIP("127.0.0.72"));
+                Assert.Equal("VX-2A-B-IWD", Manager.GetCameraType(StreamModeType.Ip, "127.0.0.72"));
+            }
+            finally
+            {
+                Manager.AddDecoder -= onDecoder;
+                announcer.Dispose();
+                File.Delete(deviceFile);
+            }
+        }
+
+        [Fact]
+        public void RecorderServer_IsListedAndItsCamerasRead()
+        {
+            Manager.RestartCameraDetection(IntPtr.Zero, false);
+            _devices.Recorder.Announce();
+
+            Assert.True(WaitUntil(() => Manager.HasDvrInList()));
+            var recorder = Manager.DvrList.GetDeviceProfileExByIP("127.0.0.1");
+            Assert.Equal(_devices.Recorder.Name, recorder.DeviceId);
+            Assert.Equal(_devices.Recorder.Port, recorder.Port);
+            Assert.Equal("Recorder(127.0.0.1)", Manager.GetServerName(StreamModeType.Dvr, "rtsp://127.0.0.1:554/ch1?stream=1"));
+
+            var cameras = DvrHelper.GetCamerasInfoFromDvr("127.0.0.1", recorder.Port);
+            Assert.Equal(new[] { "Entrance", "Parking" }, cameras.Select(c => c.CameraName));
+            Assert.Equal(new[] { 1, 2 }, cameras.Select(c => c.Channel));
+
+            Assert.Empty(DvrHelper.GetCamerasInfoFromDvr("127.0.0.1", 1));
+        }
+    }
+}
