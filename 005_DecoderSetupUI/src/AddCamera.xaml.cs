@@ -78,7 +78,7 @@ namespace DecoderSetup.UI
                 return false;
             }
             // The substream URL is optional, but when one is given it must start with "/".
-            if (Value.SubUrl.Length > 0 && !Value.SubUrl.StartsWith("/"))
+            if (!string.IsNullOrEmpty(Value.SubUrl) && !Value.SubUrl.StartsWith("/"))
             {
                 CustomMessageBox.Show("Substream url must start with /.", "Invalid SubStream URL", MessageBoxButton.OK, MessageBoxImage.Warning);
                 txtSubURL.Focus();
@@ -111,6 +111,8 @@ namespace DecoderSetup.UI
 
         private void FormatCamData()
         {
+            // An untouched port box means the default RTSP port.
+            Value.RTSPPort = string.IsNullOrEmpty(Value.RTSPPort) ? "554" : Value.RTSPPort.Trim();
             CamValue.CameraName = Value.CameraName;
             CamValue.Ipv4 = Value.Ipv4;
             CamValue.RTSPPort = Value.RTSPPort.Trim();

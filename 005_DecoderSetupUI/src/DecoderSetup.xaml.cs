@@ -462,10 +462,11 @@ namespace DecoderSetup.UI
 
         public void UpdateDecoderList()
         {
+            int selectedIndex = DecodersGrid.SelectedIndex;
             DecodersGrid.ItemsSource = null;
             DecodersGrid.ItemsSource = Decoders;
-            DecodersGrid.SelectedIndex = (DecodersGrid.SelectedIndex > -1 && DecodersGrid.SelectedIndex < (Decoders.Count - 1))
-                ? DecodersGrid.SelectedIndex : Decoders.Count - 1;
+            DecodersGrid.SelectedIndex = (selectedIndex > -1 && selectedIndex < (Decoders.Count - 1))
+                ? selectedIndex : Decoders.Count - 1;
             WpfApplication.DoEvents();
         }
 

@@ -315,9 +315,17 @@ namespace DecoderSetup.UI
                                       StreamMode = streamMode,
                                       CameraTypeFriendlyText = DecoderSetupContext.DevManager.GetCameraType(streamMode, ipAddress),
                                       ServerName = DecoderSetupContext.DevManager.GetServerName(streamMode, ipAddress),
-                                      CameraName = SettingManager.GetInstance().ThirdPageSettings.GetCameraName(streamMode, ipAddress)
-
+                                      CameraName = SettingManager.GetInstance().ThirdPageSettings.GetCameraName(streamMode, ipAddress) is string dvrCameraName && dvrCameraName.Length > 0
+                                          ? dvrCameraName : channelConfig?.Cam
                                   };
+                // The rest of an IP channel's camera, so CopySettings writes it back unchanged.
+                if (channelConfig is CameraChannelConfigIpMode ipChannel)
+                {
+                    superBorder.Port = ipChannel.Port;
+                    superBorder.Username = ipChannel.Username;
+                    superBorder.Password = ipChannel.Password;
+                    superBorder.ChannelNumberInCamera = int.TryParse(ipChannel.ChannelNumberInCamera, out int channelInCamera) ? channelInCamera : 0;
+                }
                 // Path of the preview file for this cell, built from the current directory at
                 // creation time; for id 3 that is "<cwd>\3.jpg". Whether the file exists is not
                 // checked here.
@@ -479,7 +487,7 @@ namespace DecoderSetup.UI
             {
                 // Assigns the node to the first SuperBorder with empty camera text, and to no
                 // other. If none is empty, the node is not placed.
-                if (container is SuperBorder && string.IsNullOrEmpty((((SuperBorder)container).TextCamera.ToString())))
+                if (container is SuperBorder && !((SuperBorderValue)((SuperBorder)container).DataContext).ShowText)
                 {
                     ((SuperBorder)container).SetCameraNode(cameraNode);
                     return;

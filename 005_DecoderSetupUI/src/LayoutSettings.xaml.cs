@@ -230,9 +230,11 @@ namespace DecoderSetup.UI
             if (e.AddedItems.Count > 0)
             {
                 _values.SelectedResolution = e.AddedItems[0].ToString();
-                // This stores the 0-based box position. For BNC it is 0 for NTSC and 1 for PAL;
-                // otherwise it is the position in the filtered resolution list.
-                _values.SelectedVideoFormat = (byte)ResolutionsBox.SelectedIndex;
+                // For BNC the 0-based box position: 0 for NTSC and 1 for PAL. Other outputs keep
+                // their video format (CopySettings stores this value plus one).
+                _values.SelectedVideoFormat = OutputTypesBox.SelectedValue?.ToString().ToUpper().Contains("BNC") == true
+                    ? (byte)ResolutionsBox.SelectedIndex
+                    : (byte)(DecoderSetupContext.Decoder.GetVideoFormatByDisplayChanel(OutputTypesBox.SelectedValue?.ToString()) - 1);
             }
         }
 

@@ -16,13 +16,13 @@ namespace DecoderSetup.UI
         {
             switch ((NodeType)value)
             {
-                case NodeType.HIK:
+                case NodeType.HikCamera:
                     // Pack-style relative URIs resolve against the named assembly, so renaming
                     // that assembly breaks every icon.
                     return new BitmapImage(new Uri("/MELBENO Decoder Setup Utility;component/Images/hikcamera.png", UriKind.Relative));
                 case NodeType.Server:
                     return new BitmapImage(new Uri("/MELBENO Decoder Setup Utility;component/Images/server.png", UriKind.Relative));
-                case NodeType.UDP:
+                case NodeType.UdpCamera:
                     return new BitmapImage(new Uri("/MELBENO Decoder Setup Utility;component/Images/udpcamera.png", UriKind.Relative));
                 default:
                     return null;

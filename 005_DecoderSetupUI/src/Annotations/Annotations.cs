@@ -67,4 +67,22 @@ namespace DecoderSetup.UI.Annotations
         /// </summary>
         IS_NOT_NULL = 3,
     }
+
+    /// <summary>
+    /// Marks a method that raises PropertyChanged for the property named by ParameterName.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+        public NotifyPropertyChangedInvocatorAttribute()
+        {
+        }
+
+        public NotifyPropertyChangedInvocatorAttribute(string parameterName)
+        {
+            ParameterName = parameterName;
+        }
+
+        public string ParameterName { get; private set; }
+    }
 }

@@ -210,7 +210,8 @@ namespace MELBENODecoderSetupUtility
                 // 0.
                 if (_pages[_pageIndex] is ActivateDecoder)
                 {
-                    // skip the decoder activation page when going back.
+                    // skip the decoder activation page when going back, where Next is usable again.
+                    RightButton.IsEnabled = true;
                     PrePage();
                     return;
                 }

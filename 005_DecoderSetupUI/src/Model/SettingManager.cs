@@ -152,7 +152,7 @@ namespace DecoderSetup.UI.Model
                                     second.ChannelNumberInCamera = superBorderValue.ChannelNumberInCamera.ToString();
                                     // The bound CameraName getter prepends a label, which is
                                     // removed here so the profile keeps the name only.
-                                    second.Cam = superBorderValue.CameraName.Replace("Camera Name:", "");
+                                    second.Cam = superBorderValue.CameraName.Replace("Camera Name: ", "");
 
                                     break;
                                 }
@@ -167,7 +167,7 @@ namespace DecoderSetup.UI.Model
                                     _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = second.Url != superBorderValue.IpOrUrl;
                                     second.Url = superBorderValue.IpOrUrl;
                                     second.SubUrl = superBorderValue.SubStreamUrl;
-                                    second.Cam = superBorderValue.CameraName.Replace("Camera Name:","");
+                                    second.Cam = superBorderValue.CameraName.Replace("Camera Name: ","");
                                     break;
                                 }
                         }
