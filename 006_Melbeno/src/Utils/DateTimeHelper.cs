@@ -132,11 +132,11 @@ public static class DateTimeHelper
         long fileTime = 0;
         if (bUTC)
         {
-            fileTime = vDate.ToFileTime();//Local FileTime
+            fileTime = vDate.ToFileTimeUtc(); //UTC FileTime
         }
         else
         {
-            fileTime = vDate.ToFileTimeUtc(); //UTC FileTime
+            fileTime = vDate.ToFileTime();//Local FileTime
         }
         return fileTime;
     }

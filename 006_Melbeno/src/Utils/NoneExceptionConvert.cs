@@ -53,7 +53,8 @@ public static class NoneExceptionConvert
         {
             // NumberStyles.Any accepts currency symbols, thousands separators, exponents and
             // negatives in parentheses.
-            double.TryParse(value, System.Globalization.NumberStyles.Any, format, out returnValue);
+            if (!double.TryParse(value, System.Globalization.NumberStyles.Any, format, out returnValue))
+                returnValue = failDefault;
         }
         catch (Exception e)
         {
@@ -150,7 +151,8 @@ public static class NoneExceptionConvert
     {
         decimal returnValue = failDefault;
         // NumberStyles.Any, the same as in the double overload.
-        decimal.TryParse(value, System.Globalization.NumberStyles.Any, format, out returnValue);
+        if (!decimal.TryParse(value, System.Globalization.NumberStyles.Any, format, out returnValue))
+            returnValue = failDefault;
         return returnValue;
     }
 

@@ -10,17 +10,13 @@ namespace Melbeno.Utils;
 /// </summary>
 public class PropertyComparer<T> : IComparer<T>
 {
-    private readonly IComparer comparer;
+    private IComparer comparer;
     private PropertyDescriptor propertyDescriptor;
     private int reverse;
 
     public PropertyComparer(PropertyDescriptor property, ListSortDirection direction)
     {
-        propertyDescriptor = property;
-        // Comparer<T>.Default for the property's type, obtained by reflection because that type is
-        // known only at run time. It is used through the non-generic IComparer.
-        Type comparerForPropertyType = typeof(Comparer<>).MakeGenericType(property.PropertyType);
-        comparer = (IComparer)comparerForPropertyType.InvokeMember("Default", BindingFlags.Static | BindingFlags.GetProperty | BindingFlags.Public, null, null, null);
+        SetPropertyDescriptor(property);
         SetListSortDirection(direction);
     }
 
@@ -37,6 +33,10 @@ public class PropertyComparer<T> : IComparer<T>
     private void SetPropertyDescriptor(PropertyDescriptor descriptor)
     {
         propertyDescriptor = descriptor;
+        // Comparer<T>.Default for the property's type, obtained by reflection because that type is
+        // known only at run time. It is used through the non-generic IComparer.
+        Type comparerForPropertyType = typeof(Comparer<>).MakeGenericType(descriptor.PropertyType);
+        comparer = (IComparer)comparerForPropertyType.InvokeMember("Default", BindingFlags.Static | BindingFlags.GetProperty | BindingFlags.Public, null, null, null);
     }
 
     private void SetListSortDirection(ListSortDirection direction)
