@@ -439,16 +439,8 @@ namespace Melbeno.DecoderSetup.Core.Imported
             {
                 if (!networkPropertyList.Any(networkPropertyItem => networkPropertyItem.IsInternalNetwork))
                 {
-                    if (networkPropertyList.Count == 1)
-                    {
-                        networkPropertyList[0].IsInternalNetwork = true;
-                        networkPropertyList[0].NeedDetect = true;
-                    }
-                    else
-                    {
-                        networkPropertyList[0].IsInternalNetwork = true;
-                        networkPropertyList[0].NeedDetect = true;
-                    }
+                    networkPropertyList[0].IsInternalNetwork = true;
+                    networkPropertyList[0].NeedDetect = true;
                 }
             }
 
