@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DecoderLib;
+using Melbeno.CameraCommon.SadpLibWrapper;
 using Melbeno.DecoderSetup.Core;
 using Melbeno.DecoderSetup.Core.CustomMessageBox;
 using Melbeno.Log;
@@ -9,14 +10,11 @@ using Melbeno.Log;
 namespace DecoderSetup.UI
 {
     /// <summary>
-    /// Page 1: activates the decoder chosen on page 0 with a new password, through SADP. A
-    /// VH-DECODER-4K has no activation call, so the page only says so for one.
+    /// Page 1: activates the decoder chosen on page 0 with a new password, through SADP.
     /// </summary>
     public partial class ActivateDecoder : Page, IPageFunction
     {
         private static readonly ILogger Logger = LogService.GetLogger();
-
-        private const string Decoder4K = "VH-DECODER-4K";
 
         public ActivateDecoder()
         {
@@ -25,19 +23,10 @@ namespace DecoderSetup.UI
 
         private static DecoderProperty SelectedDecoder => DecoderSetupContext.MainWin.GetDecoderSettingsPage().GetSelectedDecoder();
 
-        private void Page_Loaded(object sender, RoutedEventArgs e)
-        {
-            bool is4K = SelectedDecoder?.DeviceType == Decoder4K;
-            InfoText.Text = is4K
-                ? "A VH-DECODER-4K can't be activated from this utility."
-                : "The decoder is not activated. Enter a new password for its admin user to activate it.";
-            PasswordBox.IsEnabled = ConfirmPasswordBox.IsEnabled = ActivateButton.IsEnabled = !is4K;
-        }
-
         private void ActivateButton_Click(object sender, RoutedEventArgs e)
         {
             DecoderProperty decoder = SelectedDecoder;
-            if (decoder == null || decoder.DeviceType == Decoder4K)
+            if (decoder == null)
             {
                 return;
             }
@@ -58,6 +47,8 @@ namespace DecoderSetup.UI
             try
             {
                 AutoWaitCursor.Show();
+                // Unpacks Sadp.dll beside the program; an existing file is kept.
+                new SadpDependenceInstaller().Install();
                 SadpDllHelper.StartSadp();
                 result = SadpDllHelper.ActivateDecoder(decoder.OldId, PasswordBox.Password);
             }

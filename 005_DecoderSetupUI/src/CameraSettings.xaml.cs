@@ -40,6 +40,8 @@ namespace DecoderSetup.UI
 
             _layoutSettingsPage = new LayoutSettings(layoutSettings);
             _layoutSettingsPage.LayoutUpdated += LayoutSettingsPage_LayoutUpdated;
+            // A tile click changes only brushes, which may raise no LayoutUpdated.
+            _layoutSettingsPage.MouseLeftButtonUp += LayoutSettingsPage_LayoutUpdated;
             LayoutSettingsFrame.Navigate(_layoutSettingsPage);
 
             DecoderSetupContext.DevManager.AddCamera += DevManager_AddCamera;
@@ -163,7 +165,9 @@ namespace DecoderSetup.UI
             }
 
             var decoder = DecoderSetupContext.MainWin.GetDecoderSettingsPage().GetSelectedDecoder();
-            foreach (var camera in DvrHelper.GetCamerasFromDVR(decoder, loginWindow.LoginName, node.UrlOrIp, node.Port))
+            // A camera the server reports as Disable (NodeType.Unknow) gets no connection and no URL.
+            foreach (var camera in DvrHelper.GetCamerasFromDVR(decoder, loginWindow.LoginName, node.UrlOrIp, node.Port)
+                         .Where(camera => camera.Type != NodeType.Unknow))
             {
                 node.Children.Add(new CameraNode
                 {

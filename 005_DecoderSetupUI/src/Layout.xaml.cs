@@ -316,7 +316,7 @@ namespace DecoderSetup.UI
                                       CameraTypeFriendlyText = DecoderSetupContext.DevManager.GetCameraType(streamMode, ipAddress),
                                       ServerName = DecoderSetupContext.DevManager.GetServerName(streamMode, ipAddress),
                                       CameraName = SettingManager.GetInstance().ThirdPageSettings.GetCameraName(streamMode, ipAddress) is string dvrCameraName && dvrCameraName.Length > 0
-                                          ? dvrCameraName : channelConfig?.Cam
+                                          ? dvrCameraName : channelConfig?.Cam ?? string.Empty
                                   };
                 // The rest of an IP channel's camera, so CopySettings writes it back unchanged.
                 if (channelConfig is CameraChannelConfigIpMode ipChannel)

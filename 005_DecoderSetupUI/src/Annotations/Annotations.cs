@@ -69,20 +69,10 @@ namespace DecoderSetup.UI.Annotations
     }
 
     /// <summary>
-    /// Marks a method that raises PropertyChanged for the property named by ParameterName.
+    /// Marks a method that raises PropertyChanged.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
     {
-        public NotifyPropertyChangedInvocatorAttribute()
-        {
-        }
-
-        public NotifyPropertyChangedInvocatorAttribute(string parameterName)
-        {
-            ParameterName = parameterName;
-        }
-
-        public string ParameterName { get; private set; }
     }
 }

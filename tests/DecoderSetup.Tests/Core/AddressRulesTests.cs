@@ -30,6 +30,19 @@ namespace DecoderSetup.Tests.Core
         }
 
         [Fact]
+        public void CameraNodeClone_KeepsTheSubStreamUrlThatAPlacedCellUses()
+        {
+            var node = new CameraNode
+            {
+                UrlOrIp = "rtsp://127.0.0.1/stream/main?username=u?password=p",
+                SubStreamUrl = "rtsp://127.0.0.1/stream/sub?username=u?password=p",
+                Children = new System.Collections.ObjectModel.ObservableCollection<CameraNode>()
+            };
+
+            Assert.Equal(node.SubStreamUrl, ((CameraNode)node.Clone()).SubStreamUrl);
+        }
+
+        [Fact]
         public void IpHelpers_ComputeNetworkBroadcastAndClassMask()
         {
             Assert.Equal(0x7F000001u, "127.0.0.1".ParseIp());

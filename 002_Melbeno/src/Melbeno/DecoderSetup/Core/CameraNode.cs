@@ -37,7 +37,7 @@ namespace Melbeno.DecoderSetup.Core
         
         /// <summary>
         /// Copies the node's fields into a new node, but the children themselves are shared, not
-        /// cloned, and SubStreamUrl and ManuallyAdded are not copied.
+        /// cloned, and ManuallyAdded is not copied.
         /// </summary>
         public object Clone()
         {
@@ -49,6 +49,7 @@ namespace Melbeno.DecoderSetup.Core
                 Type = this.Type,
                 IsIp = this.IsIp,
                 UrlOrIp = this.UrlOrIp,
+                SubStreamUrl = this.SubStreamUrl,
                 Port = this.Port,
                 Username = this.Username,
                 Password = this.Password,
