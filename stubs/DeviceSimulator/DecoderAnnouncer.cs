@@ -1,3 +1,4 @@
+// Stand-in for a VH-DECODER-4K's answer to the finder's search on the network, on this machine only.
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -7,15 +8,18 @@ using System.Threading;
 namespace DeviceSimulator
 {
     /// <summary>
-    /// Sends the decoder's 300-byte search reply to 127.0.0.1 on the detector's port, on start and
-    /// then every few seconds while it runs.
+    /// Listens on the search port (UDP 10000) and answers each search message with the decoder's
+    /// 300-byte reply, built from its settings at that moment. The reply is a broadcast from the
+    /// decoder's address: the finder's own listener shares port 10000 with this one, and a unicast
+    /// datagram would reach only one of them.
     /// </summary>
     public class DecoderAnnouncer : IDisposable
     {
         public const int ReplyLength = 300;
+        public const string SearchMessage = "DVR search message from CMS     ";
 
         private readonly DecoderSettings _settings;
-        private Timer _timer;
+        private UdpClient _listener;
 
         public DecoderAnnouncer(DecoderSettings settings)
         {
@@ -24,12 +28,36 @@ namespace DeviceSimulator
 
         public void Start()
         {
-            _timer = new Timer(_ => Announce(), null, 0, 3000);
+            _listener = new UdpClient();
+            _listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            _listener.Client.Bind(new IPEndPoint(IPAddress.Any, _settings.AnnouncePort));
+            new Thread(Answer) { IsBackground = true, Name = "DecoderAnnouncer" }.Start();
         }
 
-        public void Announce()
+        private void Answer()
         {
-            Send(BuildReply(_settings), _settings.AnnouncePort);
+            var requester = new IPEndPoint(IPAddress.Any, 0);
+            while (true)
+            {
+                byte[] request;
+                try
+                {
+                    request = _listener.Receive(ref requester);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                if (Encoding.ASCII.GetString(request) != SearchMessage)
+                {
+                    continue;
+                }
+                byte[] reply = BuildReply(_settings);
+                using (var client = new UdpClient(new IPEndPoint(IPAddress.Parse(_settings.Ip), 0)) { EnableBroadcast = true })
+                {
+                    client.Send(reply, reply.Length, new IPEndPoint(IPAddress.Broadcast, _settings.AnnouncePort));
+                }
+            }
         }
 
         public static void Send(byte[] reply, int port)
@@ -67,8 +95,8 @@ namespace DeviceSimulator
 
         public void Dispose()
         {
-            _timer?.Dispose();
-            _timer = null;
+            _listener?.Close();
+            _listener = null;
         }
     }
 }

@@ -1,3 +1,4 @@
+// Stand-in for a VH-DECODER-4K's own settings, shared by its search answer and its HTTP interface.
 using System.Collections.Generic;
 
 namespace DeviceSimulator
@@ -17,7 +18,8 @@ namespace DeviceSimulator
         public string Model { get; set; } = "VH-DECODER-4K";
 
         /// <summary>
-        /// Where the search replies go: the detector listens on UDP 10000.
+        /// The search port: the finder broadcasts its search to UDP 10000 and listens there for
+        /// the replies.
         /// </summary>
         public int AnnouncePort { get; set; } = 10000;
 

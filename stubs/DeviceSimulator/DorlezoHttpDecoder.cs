@@ -1,3 +1,4 @@
+// Stand-in for a VH-DECODER-4K's HTTP interface on the network, on this machine only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -11,8 +12,9 @@ namespace DeviceSimulator
 {
     /// <summary>
     /// The VH-DECODER-4K's HTTP interface (/cgi-bin/api/*.cgi) with Basic authentication, keeping
-    /// its output resolution, split, 16 camera channels with their titles, user and network
-    /// settings as state. Replies are "key=value" lines.
+    /// its output resolution, split, 16 camera channels with their titles and user as state, and
+    /// its network settings in the DecoderSettings that its search answer reads. It serves on the
+    /// settings' address; set_network moves it to the new one. Replies are "key=value" lines.
     /// </summary>
     public class DorlezoHttpDecoder : IDisposable
     {
@@ -23,7 +25,8 @@ namespace DeviceSimulator
         };
 
         private readonly object _lock = new object();
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly DecoderSettings _settings;
+        private HttpListener _listener;
         private readonly Dictionary<int, Dictionary<string, string>> _channels = new Dictionary<int, Dictionary<string, string>>();
         private readonly Dictionary<int, string> _titles = new Dictionary<int, string>();
 
@@ -32,16 +35,10 @@ namespace DeviceSimulator
         public int Resolution { get; private set; } = 2;
         public int Split { get; private set; } = 4;
         public string SplitChannels { get; private set; } = "1,2,3,4";
-        public string Ip { get; private set; }
-        public string Netmask { get; private set; }
-        public string Gateway { get; private set; }
-        public string Dhcp { get; private set; } = "False";
 
         public DorlezoHttpDecoder(DecoderSettings settings)
         {
-            Ip = settings.Ip;
-            Netmask = settings.SubnetMask;
-            Gateway = settings.Gateway;
+            _settings = settings;
             for (int ch = 1; ch <= ChannelCount; ch++)
             {
                 // An unused channel points at the decoder's own placeholder address for it.
@@ -51,7 +48,6 @@ namespace DeviceSimulator
             SetChannel(1, "2", "8554", "127.0.0.51", "admin", "pass1234", "/stream1", "/stream2");
             _titles[1] = "Front door";
             SetChannel(2, "2", "554", "127.0.0.52", "", "", "/live", "/live2");
-            _listener.Prefixes.Add($"http://127.0.0.1:{settings.HttpPort}/");
         }
 
         private void SetChannel(int ch, string camType, string rtspPort, string ip, string user, string password, string urlMain, string urlSub)
@@ -65,18 +61,21 @@ namespace DeviceSimulator
 
         public void Start()
         {
-            _listener.Start();
-            new Thread(Serve) { IsBackground = true, Name = "DorlezoHttpDecoder" }.Start();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://{_settings.Ip}:{_settings.HttpPort}/");
+            listener.Start();
+            _listener = listener;
+            new Thread(() => Serve(listener)) { IsBackground = true, Name = "DorlezoHttpDecoder" }.Start();
         }
 
-        private void Serve()
+        private void Serve(HttpListener listener)
         {
-            while (_listener.IsListening)
+            while (listener.IsListening)
             {
                 HttpListenerContext context;
                 try
                 {
-                    context = _listener.GetContext();
+                    context = listener.GetContext();
                 }
                 catch (Exception)
                 {
@@ -97,6 +96,7 @@ namespace DeviceSimulator
         {
             var response = context.Response;
             string body;
+            HttpListener moved = null;
             lock (_lock)
             {
                 if (!Authorized(context.Request.Headers["Authorization"]))
@@ -107,7 +107,14 @@ namespace DeviceSimulator
                     return;
                 }
                 string command = context.Request.Url.AbsolutePath.Split('/').Last();
+                string ip = _settings.Ip;
                 body = Handle(command, HttpUtility.ParseQueryString(context.Request.Url.Query));
+                if (_settings.Ip != ip)
+                {
+                    // The new address serves before this answer goes out; the old one stops after.
+                    moved = _listener;
+                    Start();
+                }
             }
             if (body == null)
             {
@@ -119,6 +126,7 @@ namespace DeviceSimulator
             response.ContentType = "text/plain";
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.Close();
+            moved?.Close();
         }
 
         private bool Authorized(string header)
@@ -184,10 +192,9 @@ namespace DeviceSimulator
                     Password = query["password"];
                     return "result=ok\n";
                 case "set_network.cgi":
-                    Dhcp = query["dhcp"];
-                    Ip = query["ip"];
-                    Netmask = query["netmask"];
-                    Gateway = query["gateway"];
+                    _settings.Ip = query["ip"];
+                    _settings.SubnetMask = query["netmask"];
+                    _settings.Gateway = query["gateway"];
                     return "result=ok\n";
                 default:
                     return null;
@@ -196,7 +203,7 @@ namespace DeviceSimulator
 
         public void Dispose()
         {
-            _listener.Close();
+            _listener?.Close();
         }
     }
 }

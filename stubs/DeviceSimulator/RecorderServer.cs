@@ -1,3 +1,4 @@
+// Stand-in for a recorder server on the network, on this machine only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,8 +12,8 @@ using ATLREQUESTLib;
 namespace DeviceSimulator
 {
     /// <summary>
-    /// A recorder server: announces "VGLAD_S|name|port" to 127.0.0.1:4112 on start and every few
-    /// seconds, and answers the TCP requests of the recorder client library ("[[length]]" and the
+    /// A recorder server: answers the finder's "VGLAD_C|IP_Request" on UDP 4111 with
+    /// "VGLAD_S|name|port" to port 4112, and answers the TCP requests of the recorder client library ("[[length]]" and the
     /// request's "key=value" lines; the reply is "key=value" lines, then the server closes) from
     /// its own camera list and user.
     /// </summary>
@@ -32,15 +33,15 @@ namespace DeviceSimulator
             public string SubStreamUrl;
         }
 
+        public const int RequestPort = 4111;
         public const int AnnouncePort = 4112;
 
         private readonly TcpListener _listener;
-        private Timer _timer;
+        private UdpClient _requests;
 
         public string Name { get; set; } = "Recorder";
         public string User { get; set; } = "admin";
         public string Password { get; set; } = "admin123";
-        public string ServerVersion { get; set; } = "10.2";
         public List<RecorderCamera> Cameras { get; } = new List<RecorderCamera>
         {
             new RecorderCamera { Name = "Entrance", Active = true, Capturing = true, CameraType = 5, Enabled = true, IpAddress = "127.0.0.61", Username = "admin", Password = "cam61", Url = "rtsp://127.0.0.61:554/main", SubStreamUrl = "rtsp://127.0.0.61:554/sub" },
@@ -59,15 +60,41 @@ namespace DeviceSimulator
         {
             _listener.Start();
             new Thread(Serve) { IsBackground = true, Name = "RecorderServer" }.Start();
-            _timer = new Timer(_ => Announce(), null, 0, 3000);
+            _requests = new UdpClient();
+            _requests.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            _requests.Client.Bind(new IPEndPoint(IPAddress.Any, RequestPort));
+            new Thread(AnswerRequests) { IsBackground = true, Name = "RecorderServer requests" }.Start();
         }
 
-        public void Announce()
+        /// <summary>
+        /// The answer goes out from the server's own address, which the finder takes as the
+        /// recorder's address. It is a broadcast: the finder sends its request from a socket bound
+        /// to port 4112 beside its listener there, and a unicast answer that comes back before
+        /// that socket is closed reaches it instead of the listener.
+        /// </summary>
+        private void AnswerRequests()
         {
-            byte[] message = Encoding.ASCII.GetBytes($"VGLAD_S|{Name}|{Port}");
-            using (var client = new UdpClient())
+            var requester = new IPEndPoint(IPAddress.Any, 0);
+            while (true)
             {
-                client.Send(message, message.Length, new IPEndPoint(IPAddress.Loopback, AnnouncePort));
+                byte[] request;
+                try
+                {
+                    request = _requests.Receive(ref requester);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                if (Encoding.ASCII.GetString(request) != "VGLAD_C|IP_Request")
+                {
+                    continue;
+                }
+                byte[] message = Encoding.ASCII.GetBytes($"VGLAD_S|{Name}|{Port}");
+                using (var client = new UdpClient(new IPEndPoint(((IPEndPoint)_listener.LocalEndpoint).Address, 0)) { EnableBroadcast = true })
+                {
+                    client.Send(message, message.Length, new IPEndPoint(IPAddress.Broadcast, AnnouncePort));
+                }
             }
         }
 
@@ -143,10 +170,6 @@ namespace DeviceSimulator
                     add("URL", camera.Url);
                     add("SubStreamURL", camera.SubStreamUrl);
                     break;
-                case "GetServerSettings":
-                    add("Result", "OK");
-                    add("ServerVersion", ServerVersion);
-                    break;
                 default:
                     add("Result", "Fail");
                     break;
@@ -156,7 +179,7 @@ namespace DeviceSimulator
 
         public void Dispose()
         {
-            _timer?.Dispose();
+            _requests?.Close();
             _listener.Stop();
         }
     }

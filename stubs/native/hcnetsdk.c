@@ -1,15 +1,16 @@
 /*
- * Stand-in for the vendor's HCNetSDK.dll with one simulated SDK decoder (DS-6401HDI-T) behind
- * it, keeping its state for the process: what a Set stores is what a later Get returns.
- * Settings from the environment: HCNETSDK_ADDRESS (default 127.0.0.1), HCNETSDK_USER (ADMIN),
- * HCNETSDK_PASSWORD (1234). The structs match stubs/HCNetSDK/CHCNetSDK.cs field for field.
- * Error codes: 1 wrong user or password, 7 no device at that address, 17 bad parameter,
- * 47 not logged in, 3 not initialised.
+ * Stand-in for the vendor's HCNetSDK.dll and the SDK devices behind it. A login goes to the line
+ * of the device file (device_file.h) whose eth_ip and web_port are asked, with that line's user
+ * and password; the network settings read and written are that line's (eth_ip, eth_subnet,
+ * eth_gateway, eth_dns), so the next search reports what was set. The decoder's outputs, channels
+ * and name (a DS-6401HDI-T) are kept for the process: what a Set stores is what a later Get
+ * returns. Init and Cleanup are counted: logins end when the count is back at zero. The structs
+ * match stubs/HCNetSDK/CHCNetSDK.cs field for field. Error codes: 1 wrong user or password,
+ * 3 not initialised, 7 no device at that address, 17 bad parameter, 47 not logged in,
+ * 250 device not activated.
  */
 #include <stdint.h>
-#include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
+#include "device_file.h"
 
 #define MAX_DISP_CHAN 8
 #define MAX_DISP_MODE 32
@@ -24,6 +25,7 @@
 #define ERR_CONNECT 7
 #define ERR_PARAMETER 17
 #define ERR_NOT_LOGGED_IN 47
+#define ERR_NOT_ACTIVATED 250
 
 #define ABILITY_MATRIX_DECODER_V41 608
 #define GET_NET_CFG 1000
@@ -141,20 +143,15 @@ typedef struct {
     NET_DVR_MATRIX_VOUTCFG cfg;
 } output_t;
 
-static int initialised;
+static int init_count;
 static int state_ready;
 static uint32_t last_error;
 static int logins[MAX_LOGINS];
+/* the eth_ip of each login's device line */
+static char login_address[MAX_LOGINS][16];
 static output_t outputs[OUTPUTS];
 static NET_DVR_DEC_CHAN_CFG channels[DEC_CHANNELS];
-static NET_DVR_NETCFG_V30 net_cfg;
 static NET_DVR_DEVICECFG_V40 device_cfg;
-
-static const char *setting(const char *name, const char *fallback)
-{
-    const char *value = getenv(name);
-    return value && *value ? value : fallback;
-}
 
 static void set_ip_channel(int index, const char *address, uint16_t port, uint32_t camera_channel,
                            const char *user, const char *password)
@@ -202,13 +199,6 @@ static void init_state(void)
     memset(channels[1].uDecStreamMode, 0, STREAM_MODE_UNION_SIZE);
     memcpy(channels[1].uDecStreamMode, &url, sizeof url);
 
-    net_cfg.dwSize = sizeof net_cfg;
-    snprintf(net_cfg.struEtherNet[0].struDVRIP.sIpV4, 16, "%s", setting("HCNETSDK_ADDRESS", "127.0.0.1"));
-    snprintf(net_cfg.struEtherNet[0].struDVRIPMask.sIpV4, 16, "%s", "255.255.255.0");
-    snprintf(net_cfg.struGatewayIpAddr.sIpV4, 16, "%s", "127.0.0.254");
-    snprintf(net_cfg.struDnsServer1IpAddr.sIpV4, 16, "%s", "127.0.0.53");
-    net_cfg.struEtherNet[0].wDVRPort = 8000;
-
     device_cfg.dwSize = sizeof device_cfg;
     memcpy(device_cfg.sDVRName, "DS-6401HDI-T", strlen("DS-6401HDI-T"));
 }
@@ -221,7 +211,7 @@ static int fail(uint32_t code)
 
 static int logged_in(int user_id)
 {
-    return initialised && user_id >= 0 && user_id < MAX_LOGINS && logins[user_id];
+    return init_count > 0 && user_id >= 0 && user_id < MAX_LOGINS && logins[user_id];
 }
 
 static output_t *find_output(uint32_t display_channel)
@@ -235,15 +225,17 @@ static output_t *find_output(uint32_t display_channel)
 int NET_DVR_Init(void)
 {
     init_state();
-    initialised = 1;
+    init_count++;
     last_error = 0;
     return 1;
 }
 
 int NET_DVR_Cleanup(void)
 {
-    initialised = 0;
-    memset(logins, 0, sizeof logins);
+    if (init_count == 0)
+        return fail(ERR_NOT_INIT);
+    if (--init_count == 0)
+        memset(logins, 0, sizeof logins);
     return 1;
 }
 
@@ -255,26 +247,45 @@ uint32_t NET_DVR_GetLastError(void)
 int NET_DVR_Login_V30(const char *ip, int port, const char *user, const char *password,
                       NET_DVR_DEVICEINFO_V30 *info)
 {
-    (void)port;
-    if (!initialised) {
+    char value[MAX_LINE];
+    int device;
+
+    if (init_count == 0) {
         last_error = ERR_NOT_INIT;
         return -1;
     }
-    if (!ip || strcmp(ip, net_cfg.struEtherNet[0].struDVRIP.sIpV4) != 0) {
+    load_devices();
+    device = ip && strlen(ip) < sizeof login_address[0] ? find_device("eth_ip", ip) : -1;
+    if (device >= 0) {
+        get_value(device, "web_port", value, sizeof value);
+        if (value[0] && atoi(value) != port)
+            device = -1;
+    }
+    if (device < 0) {
         last_error = ERR_CONNECT;
         return -1;
     }
-    if (!user || !password || strcmp(user, setting("HCNETSDK_USER", "ADMIN")) != 0
-        || strcmp(password, setting("HCNETSDK_PASSWORD", "1234")) != 0) {
+    get_value(device, "password", value, sizeof value);
+    if (!value[0]) {
+        last_error = ERR_NOT_ACTIVATED;
+        return -1;
+    }
+    if (!password || strcmp(password, value) != 0) {
+        last_error = ERR_PASSWORD;
+        return -1;
+    }
+    get_value(device, "user", value, sizeof value);
+    if (!user || strcmp(user, value) != 0) {
         last_error = ERR_PASSWORD;
         return -1;
     }
     for (int i = 0; i < MAX_LOGINS; i++) {
         if (!logins[i]) {
             logins[i] = 1;
+            strcpy(login_address[i], ip);
             if (info) {
                 memset(info, 0, sizeof *info);
-                memcpy(info->sSerialNumber, device_cfg.sDVRName, 12);
+                get_value(device, "sys_serialno", (char *)info->sSerialNumber, sizeof info->sSerialNumber);
                 info->byDecChanNum = DEC_CHANNELS;
             }
             last_error = 0;
@@ -406,13 +417,34 @@ int NET_DVR_MatrixStopDynamic(int user_id, uint32_t channel)
     return 1;
 }
 
+/* The line of a login's device, or -1 when it is no longer in the device file. */
+static int login_device(int user_id)
+{
+    load_devices();
+    return find_device("eth_ip", login_address[user_id]);
+}
+
 int NET_DVR_GetDVRConfig(int user_id, uint32_t command, int channel, void *out_buf,
                          uint32_t out_size, uint32_t *returned)
 {
+    NET_DVR_NETCFG_V30 net_cfg;
+    char port[16];
+    int device;
+
     (void)channel;
     if (!logged_in(user_id))
         return fail(ERR_NOT_LOGGED_IN);
     if (command == GET_NET_CFG && out_buf && out_size >= sizeof net_cfg) {
+        if ((device = login_device(user_id)) < 0)
+            return fail(ERR_CONNECT);
+        memset(&net_cfg, 0, sizeof net_cfg);
+        net_cfg.dwSize = sizeof net_cfg;
+        get_value(device, "eth_ip", net_cfg.struEtherNet[0].struDVRIP.sIpV4, 16);
+        get_value(device, "eth_subnet", net_cfg.struEtherNet[0].struDVRIPMask.sIpV4, 16);
+        get_value(device, "eth_gateway", net_cfg.struGatewayIpAddr.sIpV4, 16);
+        get_value(device, "eth_dns", net_cfg.struDnsServer1IpAddr.sIpV4, 16);
+        get_value(device, "web_port", port, sizeof port);
+        net_cfg.struEtherNet[0].wDVRPort = (uint16_t)atoi(port);
         memcpy(out_buf, &net_cfg, sizeof net_cfg);
         if (returned)
             *returned = sizeof net_cfg;
@@ -427,13 +459,33 @@ int NET_DVR_GetDVRConfig(int user_id, uint32_t command, int channel, void *out_b
     return fail(ERR_PARAMETER);
 }
 
+/* An address field is NUL-padded to 16 bytes; "%.16s" keeps an unterminated one in bounds. */
+static void set_address(int device, const char *name, const char *field)
+{
+    char address[17];
+
+    snprintf(address, sizeof address, "%.16s", field);
+    set_value(device, name, address);
+}
+
 int NET_DVR_SetDVRConfig(int user_id, uint32_t command, int channel, const void *in_buf, uint32_t in_size)
 {
+    const NET_DVR_NETCFG_V30 *net_cfg = in_buf;
+    int device;
+
     (void)channel;
     if (!logged_in(user_id))
         return fail(ERR_NOT_LOGGED_IN);
-    if (command == SET_NET_CFG && in_buf && in_size >= sizeof net_cfg) {
-        memcpy(&net_cfg, in_buf, sizeof net_cfg);
+    if (command == SET_NET_CFG && in_buf && in_size >= sizeof *net_cfg) {
+        if ((device = login_device(user_id)) < 0)
+            return fail(ERR_CONNECT);
+        set_address(device, "eth_ip", net_cfg->struEtherNet[0].struDVRIP.sIpV4);
+        set_address(device, "eth_subnet", net_cfg->struEtherNet[0].struDVRIPMask.sIpV4);
+        set_address(device, "eth_gateway", net_cfg->struGatewayIpAddr.sIpV4);
+        set_address(device, "eth_dns", net_cfg->struDnsServer1IpAddr.sIpV4);
+        if (!save_devices())
+            return fail(ERR_PARAMETER);
+        snprintf(login_address[user_id], sizeof login_address[0], "%.15s", net_cfg->struEtherNet[0].struDVRIP.sIpV4);
         return 1;
     }
     if (command == SET_DEVICE_CFG && in_buf && in_size >= sizeof device_cfg) {

@@ -1,41 +1,18 @@
 /*
  * Stand-in for the vendor's IPAdminTool.dll, which finds cameras and decoders on the network.
- * The devices it reports come from a plain text file named by the environment variable
- * IPADMINTOOL_DEVICES: one device a line, "key=value" pairs separated by ';', with the keys the
- * wrapper reads (prod_sname, eth_ip, eth_mac, eth_subnet, eth_gateway, sys_serialno, web_port,
- * bootmode, firmware, safe_ver, ...). A device's information string is its line.
- * GetChangedDevice hands out each device not yet handed out since the last
- * ResetRefreshRemainCount, which reads the file again. No window message can be posted here.
+ * The devices it reports are the lines of the device file (device_file.h); a device's
+ * information string is its line. GetChangedDevice hands out each device not yet handed out
+ * since the last ResetRefreshRemainCount, which reads the file again. No window message can be
+ * posted here.
  */
-#include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
+#include "device_file.h"
 
-#define MAX_DEVICES 64
-#define MAX_LINE 2048
-
-static char devices[MAX_DEVICES][MAX_LINE];
 static int handed_out[MAX_DEVICES];
-static int device_count;
 
-static void load_devices(void)
+static void load_search(void)
 {
-    const char *path = getenv("IPADMINTOOL_DEVICES");
-    FILE *file;
-    char line[MAX_LINE];
-
-    device_count = 0;
-    if (!path || !(file = fopen(path, "r")))
-        return;
-    while (device_count < MAX_DEVICES && fgets(line, sizeof line, file)) {
-        line[strcspn(line, "\r\n")] = '\0';
-        if (line[0] == '\0')
-            continue;
-        strcpy(devices[device_count], line);
-        handed_out[device_count] = 0;
-        device_count++;
-    }
-    fclose(file);
+    load_devices();
+    memset(handed_out, 0, sizeof handed_out);
 }
 
 static void copy_out(char *dest, const char *src, size_t len, int max)
@@ -48,27 +25,9 @@ static void copy_out(char *dest, const char *src, size_t len, int max)
     dest[len] = '\0';
 }
 
-/* Finds "name=" at the start of a ';'-separated field; returns the value's length or -1. */
-static int find_value(const char *info, const char *name, const char **value)
-{
-    size_t name_len = strlen(name);
-    const char *field = info;
-
-    while (field && *field) {
-        if (strncmp(field, name, name_len) == 0 && field[name_len] == '=') {
-            *value = field + name_len + 1;
-            return (int)strcspn(*value, ";");
-        }
-        field = strchr(field, ';');
-        if (field)
-            field++;
-    }
-    return -1;
-}
-
 int IPC2_SetApiMode(int api_mode) { (void)api_mode; return 1; }
 
-int IPC2_InitAdminTool(int mdns_port) { (void)mdns_port; load_devices(); return 1; }
+int IPC2_InitAdminTool(int mdns_port) { (void)mdns_port; load_search(); return 1; }
 
 int IPC2_SetMessage(void *hwnd, int msg) { (void)hwnd; (void)msg; return 1; }
 
@@ -78,7 +37,7 @@ int IPC2_SetRefreshInterval(int interval_sec) { (void)interval_sec; return 1; }
 
 int IPC2_ResetRefreshRemainCount(void)
 {
-    load_devices();
+    load_search();
     return 1;
 }
 

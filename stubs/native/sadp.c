@@ -1,22 +1,18 @@
 /*
  * Stand-in for the vendor's Sadp.dll, which activates devices: a device is activated by its full
- * serial number and a new password. Activation succeeds for a non-empty serial and a password of
- * at least 8 characters holding both a letter and a digit; an activated serial stays activated
- * for the process. Error codes: 1 not started, 2 empty serial, 3 weak password, 4 already
- * activated.
+ * serial number and a new password. The devices are the lines of the device file (device_file.h):
+ * activation succeeds for a serial that a line holds (sys_serialno) and that is not activated yet
+ * (the line has no password), and records the password there. Error codes: 1 not started,
+ * 2 empty serial or password, 3 no device has that serial, 4 already activated, 5 the device file
+ * can't be written.
  */
-#include <ctype.h>
 #include <stdint.h>
-#include <string.h>
-
-#define MAX_ACTIVATED 64
+#include "device_file.h"
 
 typedef int (*device_found_callback)(void *device_info, void *user_data);
 
 static int started;
 static uint32_t last_error;
-static char activated[MAX_ACTIVATED][64];
-static int activated_count;
 
 int SADP_Start_V30(device_found_callback callback, int install_npf, void *user_data)
 {
@@ -32,41 +28,31 @@ uint32_t SADP_GetLastError(void)
     return last_error;
 }
 
-static int strong_enough(const char *password)
+static int fail(uint32_t code)
 {
-    int letters = 0, digits = 0;
-
-    for (const char *c = password; *c; c++) {
-        letters |= isalpha((unsigned char)*c) != 0;
-        digits |= isdigit((unsigned char)*c) != 0;
-    }
-    return strlen(password) >= 8 && letters && digits;
+    last_error = code;
+    return 0;
 }
 
 int SADP_ActivateDevice(const char *serial, const char *password)
 {
-    if (!started) {
-        last_error = 1;
-        return 0;
-    }
-    if (!serial || !*serial) {
-        last_error = 2;
-        return 0;
-    }
-    if (!password || !strong_enough(password)) {
-        last_error = 3;
-        return 0;
-    }
-    for (int i = 0; i < activated_count; i++) {
-        if (strcmp(activated[i], serial) == 0) {
-            last_error = 4;
-            return 0;
-        }
-    }
-    if (activated_count < MAX_ACTIVATED) {
-        strncpy(activated[activated_count], serial, sizeof activated[0] - 1);
-        activated_count++;
-    }
+    char current[MAX_LINE];
+    int index;
+
+    if (!started)
+        return fail(1);
+    if (!serial || !*serial || !password || !*password)
+        return fail(2);
+    load_devices();
+    index = find_device("sys_serialno", serial);
+    if (index < 0)
+        return fail(3);
+    get_value(index, "password", current, sizeof current);
+    if (current[0])
+        return fail(4);
+    set_value(index, "password", password);
+    if (!save_devices())
+        return fail(5);
     last_error = 0;
     return 1;
 }

@@ -11,6 +11,7 @@ namespace DecoderSetup.Tests.Core
         {
             var accesser = DecoderAccesser.GetInstance();
             var decoder = new DecoderProperty { DeviceType = "DS-6401HDI-T", IPv4 = "127.0.0.1" };
+            DeviceFile.Use(DeviceFile.SdkDecoder);
             SdkHelper.Instance.SdkRelease();
             Assert.True(SdkHelper.Instance.VerifyLoginInfo("127.0.0.1", 8000, "ADMIN", "1234"));
             Assert.True(accesser.LoadDecoderProfile(decoder));

@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using DecoderLib;
-using DeviceSimulator;
 using Melbeno.DecoderSetup.Core;
 using Xunit;
 
@@ -11,8 +9,7 @@ namespace DecoderSetup.Tests.Core
 {
     /// <summary>
     /// Finding decoders, cameras and recorder servers as the program joins it: the one
-    /// DeviceManager starts the finders, and the window message that reports an IPAdminTool device
-    /// is stood in for by a call of DevDetector.OnFoundUdpCamera().
+    /// DeviceManager starts the finders, whose searches the simulated devices answer.
     /// </summary>
     [Collection("Simulated devices")]
     public class DeviceManagerTests
@@ -45,33 +42,36 @@ namespace DecoderSetup.Tests.Core
             }
         }
 
+        /// <summary>
+        /// The finders' searches as the program starts them; the window message that reports each
+        /// IPAdminTool device is stood in for by OnFoundUdpCamera. What earlier searches posted
+        /// runs first, as the program's UI thread would have run it already.
+        /// </summary>
+        private static void Search(Action start)
+        {
+            UiThread.Pump();
+            start();
+            CameraCommon.DetectorTests.WaitUntilWorkerReady(Manager.DevDetector.GetUdpCamDetector());
+            for (int i = 0; i < 4; i++)
+            {
+                Manager.DevDetector.OnFoundUdpCamera();
+                Thread.Sleep(100);
+            }
+        }
+
         [Fact]
         public void RestartCameraDetection_ListsDecodersAndFilteredCameras()
         {
-            string deviceFile = Path.GetTempFileName();
-            File.WriteAllLines(deviceFile, new[]
-            {
+            DeviceFile.Use(
                 "prod_sname=DS-6401HDI-T;eth_ip=127.0.0.71;eth_mac=00:11:22:33:44:71;eth_subnet=255.0.0.0;sys_serialno=DS-6401HDI-T0120200101CCRRD12345678WCVU;web_port=8000;firmware=V4",
                 "prod_sname=VX-2A-B-IWD;eth_ip=127.0.0.72;eth_mac=00:11:22:33:44:72;sys_serialno=VX2ABIWD0120200101AAAA123456789;web_port=80;firmware=V1",
-                "prod_sname=DS-2CD2042;eth_ip=127.0.0.73;eth_mac=00:11:22:33:44:73;sys_serialno=DS2CD0120200101AAAA123456789;web_port=80;firmware=V1",
-            });
-            Environment.SetEnvironmentVariable("IPADMINTOOL_DEVICES", deviceFile);
+                "prod_sname=DS-2CD2042;eth_ip=127.0.0.73;eth_mac=00:11:22:33:44:73;sys_serialno=DS2CD0120200101AAAA123456789;web_port=80;firmware=V1");
             int decodersAdded = 0;
             EventHandler<DeviceProfileEventArgs> onDecoder = (s, e) => Interlocked.Increment(ref decodersAdded);
             Manager.AddDecoder += onDecoder;
-            var announcer = new DecoderAnnouncer(new DecoderSettings { Mac = "00:1A:2B:3C:4D:80" });
             try
             {
-                Manager.RestartCameraDetection(IntPtr.Zero, false);
-                var udpDetector = Manager.DevDetector.GetUdpCamDetector();
-                CameraCommon.DetectorTests.WaitUntilWorkerReady(udpDetector);
-                for (int i = 0; i < 4; i++)
-                {
-                    Manager.DevDetector.OnFoundUdpCamera();
-                    Thread.Sleep(100);
-                }
-                announcer.Announce();
-                announcer.Announce();
+                Search(() => Manager.RestartCameraDetection(IntPtr.Zero, false));
 
                 Assert.True(WaitUntil(() => Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.71") != null));
                 Assert.True(WaitUntil(() => Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.1") != null));
@@ -96,8 +96,40 @@ namespace DecoderSetup.Tests.Core
             finally
             {
                 Manager.AddDecoder -= onDecoder;
-                announcer.Dispose();
-                File.Delete(deviceFile);
+            }
+        }
+
+        /// <summary>
+        /// IP Setup goes through DecoderAccesser, whose wait cursor needs WPF: its calls of
+        /// SdkHelper and DorlezoHelper are made here as it makes them.
+        /// </summary>
+        [Fact]
+        public void IpSetup_RefreshListsBothKindsOfDecoderAtTheNewAddress()
+        {
+            DeviceFile.Use("prod_sname=DS-6401HDI-T;eth_ip=127.0.0.81;eth_mac=00:11:22:33:44:81;eth_subnet=255.0.0.0;sys_serialno=DS-6401HDI-T0120200101CCRRD00000081WCVU;web_port=8000;user=ADMIN;password=1234");
+            SdkHelper.Instance.SdkRelease();
+            Assert.True(SdkHelper.Instance.VerifyLoginInfo("127.0.0.81", 8000, "ADMIN", "1234"));
+            try
+            {
+                Assert.True(SdkHelper.Instance.SetDecoderNetworkSetting(new DecoderNetworkConfig { IpV4 = "127.0.0.82", SubnetIp = "255.255.0.0", Gateway = "127.0.0.1", Dns = "" }));
+                DorlezoHelper.Instance.Init("127.0.0.1", "ADMIN", "1234", "VH-DECODER-4K");
+                Assert.True(DorlezoHelper.Instance.SetDecoderNetworkSetting(new DecoderNetworkConfig { IpV4 = "127.0.0.2", SubnetIp = "255.255.0.0", Gateway = "127.0.0.250" }));
+                Assert.True(DorlezoHelper.Instance.VerifyLoginInfo("127.0.0.2", 80, "ADMIN", "1234"));
+
+                Search(() => Manager.RestartDecoderDetection(IntPtr.Zero, true));
+
+                Assert.True(WaitUntil(() => Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.82") != null));
+                Assert.True(WaitUntil(() => Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.2") != null));
+                Assert.Equal("255.255.0.0", Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.82").IPv4SubnetMask);
+                Assert.Equal("127.0.0.250", Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.2").IPv4Gateway);
+                Assert.Null(Manager.DecoderList.GetDeviceProfileExByIP("127.0.0.81"));
+            }
+            finally
+            {
+                // The other tests find the 4K decoder at 127.0.0.1.
+                DorlezoHelper.Instance.Init("127.0.0.2", "ADMIN", "1234", "VH-DECODER-4K");
+                DorlezoHelper.Instance.SetDecoderNetworkSetting(new DecoderNetworkConfig { IpV4 = "127.0.0.1", SubnetIp = "255.0.0.0", Gateway = "127.0.0.254" });
+                SdkHelper.Instance.SdkRelease();
             }
         }
 
@@ -105,7 +137,6 @@ namespace DecoderSetup.Tests.Core
         public void RecorderServer_IsListedAndItsCamerasRead()
         {
             Manager.RestartCameraDetection(IntPtr.Zero, false);
-            _devices.Recorder.Announce();
 
             Assert.True(WaitUntil(() => Manager.HasDvrInList()));
             var recorder = Manager.DvrList.GetDeviceProfileExByIP("127.0.0.1");

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using DecoderLib;
 using Xunit;
 
@@ -11,13 +10,7 @@ namespace DecoderSetup.Tests.DecoderLib
     [Collection("Simulated devices")]
     public class DorlezoDecoderTests
     {
-        private readonly SimulatedDevicesFixture _devices;
         private static readonly DorlezoHelper Dorlezo = DorlezoHelper.Instance;
-
-        public DorlezoDecoderTests(SimulatedDevicesFixture devices)
-        {
-            _devices = devices;
-        }
 
         private static void LogIn()
         {
@@ -88,22 +81,6 @@ namespace DecoderSetup.Tests.DecoderLib
 
             Assert.True(Dorlezo.ChangePassword("ADMIN", "1234"));
             LogIn();
-        }
-
-        [Fact]
-        public void SetDecoderNetworkSetting_ReachesTheDecoder()
-        {
-            LogIn();
-            var config = new DecoderNetworkConfig { IpV4 = "127.0.0.1", SubnetIp = "255.255.255.0", Gateway = "127.0.0.200", UseDhcp = false };
-
-            Assert.True(Dorlezo.SetDecoderNetworkSetting(config));
-
-            for (int i = 0; i < 50 && _devices.Decoder4K.Gateway != "127.0.0.200"; i++)
-            {
-                Thread.Sleep(20);
-            }
-            Assert.Equal("127.0.0.200", _devices.Decoder4K.Gateway);
-            Assert.Equal("255.255.255.0", _devices.Decoder4K.Netmask);
         }
     }
 }

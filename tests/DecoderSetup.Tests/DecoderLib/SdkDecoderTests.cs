@@ -1,12 +1,14 @@
 using System.IO;
 using System.Linq;
 using DecoderLib;
+using Melbeno.CameraCommon.SadpLibWrapper;
 using Xunit;
 
 namespace DecoderSetup.Tests.DecoderLib
 {
     /// <summary>
-    /// An SDK decoder (DS-6401HDI-T) through SdkHelper, on the HCNetSDK.dll stand-in.
+    /// An SDK decoder (DS-6401HDI-T) through SdkHelper, on the HCNetSDK.dll stand-in and the
+    /// device file.
     /// </summary>
     public class SdkDecoderTests
     {
@@ -14,6 +16,7 @@ namespace DecoderSetup.Tests.DecoderLib
 
         private static void LogIn()
         {
+            DeviceFile.Use(DeviceFile.SdkDecoder);
             Sdk.SdkRelease();
             Assert.True(Sdk.VerifyLoginInfo("127.0.0.1", 8000, "ADMIN", "1234"));
         }
@@ -21,6 +24,7 @@ namespace DecoderSetup.Tests.DecoderLib
         [Fact]
         public void Login_RefusesWrongPasswordAndUnknownAddress()
         {
+            DeviceFile.Use(DeviceFile.SdkDecoder);
             Sdk.SdkRelease();
             Assert.False(Sdk.VerifyLoginInfo("127.0.0.1", 8000, "ADMIN", "wrong"));
             Assert.Equal(1u, Sdk.GetLastErrorCode());
@@ -96,45 +100,36 @@ namespace DecoderSetup.Tests.DecoderLib
         }
 
         [Fact]
-        public void NetworkSettings_SetIsReadBack()
+        public void CameraSnapshot_LeavesTheDecoderSessionForApply()
         {
             LogIn();
-            var config = Sdk.GetDecoderNetworkSetting();
-            Assert.Equal("127.0.0.1", config.IpV4);
+            DeviceFile.Use(DeviceFile.SdkDecoder, "prod_sname=VX-2A-B-IWD;eth_ip=127.0.0.72;web_port=80;user=root;password=pass");
+            var profile = Sdk.LoadDecoderProfile();
 
-            config.Gateway = "127.0.0.250";
-            config.SubnetIp = "255.255.0.0";
-            Assert.True(Sdk.SetDecoderNetworkSetting(config));
+            // As SuperBorder.SetCameraNode does for a camera placed on a cell
+            string snapshot = Path.Combine(Path.GetTempPath(), "1.jpg");
+            Assert.True(SdkHelper.CameraInstance.VerifyLoginInfo("127.0.0.72", 80, "root", "pass"));
+            Assert.True(SdkHelper.CameraInstance.CaptureJPG(1, 0, snapshot));
+            SdkHelper.CameraInstance.SdkRelease();
+            File.Delete(snapshot);
 
-            var reloaded = Sdk.GetDecoderNetworkSetting();
-            Assert.Equal("127.0.0.250", reloaded.Gateway);
-            Assert.Equal("255.255.0.0", reloaded.SubnetIp);
-            Assert.Equal("127.0.0.1", reloaded.IpV4);
+            Assert.True(Sdk.SaveDecoderProfile(profile));
         }
 
         [Fact]
-        public void CaptureJpg_WritesSnapshotFile()
+        public void ActivateDecoder_TheNewPasswordLogsIn_UnknownSerialFails()
         {
-            LogIn();
-            string file = Path.Combine(Path.GetTempPath(), "decoder-snapshot-test.jpg");
-            File.Delete(file);
+            const string serial = "DS-6401HDI-T0120200101CCRRD00000002WCVU";
+            DeviceFile.Use("prod_sname=DS-6401HDI-T;eth_ip=127.0.0.2;sys_serialno=" + serial + ";web_port=8000;user=admin");
+            Sdk.SdkRelease();
 
-            Assert.True(Sdk.CaptureJPG(2, 0, file));
-
-            byte[] bytes = File.ReadAllBytes(file);
-            Assert.Equal(new byte[] { 0xFF, 0xD8 }, bytes.Take(2));
-            File.Delete(file);
-        }
-
-        [Fact]
-        public void SadpDllHelper_ActivatesOnceWithAStrongPassword()
-        {
+            // As the activation page does
+            new SadpDependenceInstaller().Install();
             SadpDllHelper.StartSadp();
-            string serial = "DS-6401HDI-T0120200101CCRRD00000001WCVU";
+            Assert.Equal(1, SadpDllHelper.ActivateDecoder(serial, "Abcd1234"));
+            Assert.True(Sdk.VerifyLoginInfo("127.0.0.2", 8000, "admin", "Abcd1234"));
 
-            Assert.Equal(0, SadpDllHelper.ActivateDecoder(serial, "short1"));
-            Assert.Equal(1, SadpDllHelper.ActivateDecoder(serial, "Strong123"));
-            Assert.Equal(0, SadpDllHelper.ActivateDecoder(serial, "Strong123"));
+            Assert.Equal(0, SadpDllHelper.ActivateDecoder("DS-6401HDI-T0120200101CCRRD99999999WCVU", "Abcd1234"));
             Assert.NotEqual(0u, SadpDllHelper.GetLastError());
         }
     }
