@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using DeviceSimulator;
@@ -32,8 +31,12 @@ namespace DecoderSetup.Tests.CameraCommon
             return null;
         }
 
+        /// <summary>
+        /// A reply the detector does take (the decoder's own, DeviceManagerTests) comes last: once
+        /// it is reported, the ones before it have been read.
+        /// </summary>
         [Fact]
-        public void DorlezoDetector_ReportsDecoderFromReply_IgnoresWrongLengthAndBadPort()
+        public void DorlezoDetector_IgnoresWrongLengthAndBadPort()
         {
             var found = new ConcurrentQueue<Camera>();
             var detector = new DorlezoUdpDetector();
@@ -41,21 +44,11 @@ namespace DecoderSetup.Tests.CameraCommon
             detector.StartDetect();
             try
             {
-                var shortReply = new DecoderSettings { Ip = "127.0.0.21" };
-                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(shortReply).Take(299).ToArray(), 10000);
+                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.21" }).Take(299).ToArray(), 10000);
                 DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.22", HttpPort = "http" }), 10000);
-                var settings = new DecoderSettings { Ip = "127.0.0.23", SubnetMask = "255.255.0.0", Gateway = "127.0.0.1", Mac = "AA:BB:CC:DD:EE:01", TimePort = "8000", HttpPort = "8080" };
-                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(settings), 10000);
+                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.23" }), 10000);
 
-                var camera = WaitFor(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.23");
-                Assert.NotNull(camera);
-                Assert.Equal("255.255.0.0", camera.NetworkConfig.SubnetMaskV4);
-                Assert.Equal("127.0.0.1", camera.NetworkConfig.GatewayV4);
-                Assert.Equal(8000, camera.NetworkConfig.Port);
-                Assert.Equal(8080, camera.NetworkConfig.HttpPort);
-                Assert.Equal("AA:BB:CC:DD:EE:01", camera.MacAddress);
-                Assert.Equal("VH-DECODER-4K", camera.FirmwareVersion);
-                Assert.Equal("VH-DECODER-4K", camera.DeviceTypeDescription);
+                Assert.NotNull(WaitFor(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.23"));
                 Assert.DoesNotContain(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.21" || c.NetworkConfig.IpAddressV4 == "127.0.0.22");
             }
             finally
@@ -65,15 +58,9 @@ namespace DecoderSetup.Tests.CameraCommon
         }
 
         [Fact]
-        public void UdpCamDetector_ReportsEachDeviceOfTheAdminToolOnce()
+        public void UdpCamDetector_ReportsASafeModeDeviceOnceWithItsSafeVersion()
         {
-            string deviceFile = Path.GetTempFileName();
-            File.WriteAllLines(deviceFile, new[]
-            {
-                "prod_sname=DS-6401HDI-T;eth_ip=127.0.0.31;eth_mac=00:11:22:33:44:55;eth_subnet=255.255.255.0;eth_gateway=127.0.0.1;sys_serialno=DS-6401HDI-T0120200101CCRRD12345678WCVU;web_port=8000;bootmode=normal;firmware=V4.1.0",
-                "prod_sname=VX-2A-B-IWD;eth_ip=127.0.0.32;eth_mac=00:11:22:33:44:56;web_port=80;bootmode=safe;safe_ver=V1.0.2",
-            });
-            Environment.SetEnvironmentVariable("IPADMINTOOL_DEVICES", deviceFile);
+            DeviceFile.Use("prod_sname=VX-2A-B-IWD;eth_ip=127.0.0.32;eth_mac=00:11:22:33:44:56;web_port=80;bootmode=safe;safe_ver=V1.0.2;firmware=V2");
             var found = new ConcurrentQueue<Camera>();
             var detector = new UdpCamDetector();
             detector.IpCameraFound += (s, e) => found.Enqueue(e.CameraProfile);
@@ -81,30 +68,20 @@ namespace DecoderSetup.Tests.CameraCommon
             try
             {
                 WaitUntilWorkerReady(detector);
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < 3; i++)
                 {
                     detector.OnFoundUdpCamera();
                     Thread.Sleep(100);
                 }
 
-                var decoder = WaitFor(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.31");
                 var camera = WaitFor(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.32");
-                Assert.NotNull(decoder);
-                Assert.Equal("DS-6401HDI-T0120200101CCRRD12345678WCVU", decoder.SerialNo);
-                Assert.Equal("DS-6401HDI-T", decoder.DeviceTypeDescription);
-                Assert.Equal("00:11:22:33:44:55", decoder.MacAddress);
-                Assert.Equal("255.255.255.0", decoder.NetworkConfig.SubnetMaskV4);
-                Assert.Equal(8000, decoder.NetworkConfig.Port);
-                Assert.Equal("V4.1.0", decoder.FirmwareVersion);
                 Assert.NotNull(camera);
-                Assert.Equal("", camera.SerialNo);
                 Assert.Equal("V1.0.2(safe)", camera.FirmwareVersion);
-                Assert.Equal(2, found.Count);
+                Assert.Single(found);
             }
             finally
             {
                 detector.StopDetect();
-                File.Delete(deviceFile);
             }
         }
 

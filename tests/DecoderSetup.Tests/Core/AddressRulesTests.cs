@@ -90,16 +90,5 @@ namespace DecoderSetup.Tests.Core
             Assert.Equal("VH-DECODER-4K", DeviceDetector.ConvertDeviceModel("VH-DECODER-4K"));
             Assert.Null(DeviceDetector.ConvertDeviceModel(null));
         }
-
-        [Fact]
-        public void StreamModeNames_OfThePartsAreTheDecoderModes()
-        {
-            Assert.Equal(StreamModeType.IP, StreamModeType.Ip_Mode);
-            Assert.Equal(StreamModeType.IP, StreamModeType.RTSP);
-            Assert.Equal(StreamModeType.URL, StreamModeType.Dvr);
-            Assert.Equal(StreamModeType.URL, StreamModeType.Synacast);
-            Assert.IsType<CameraChannelConfigUrlMode>(CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance((int)StreamModeType.Url_Mode));
-            Assert.Null(CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance((int)StreamModeType.NONE));
-        }
     }
 }

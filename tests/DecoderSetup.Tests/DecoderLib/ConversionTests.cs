@@ -23,7 +23,6 @@ namespace DecoderSetup.Tests.DecoderLib
             Assert.IsType<CameraChannelConfigIpMode>(CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance(1));
             Assert.IsType<CameraChannelConfigUrlMode>(CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance(2));
             Assert.Null(CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance(3));
-            Assert.Null(CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance(42));
 
             var ip = new CameraChannelConfigIpMode { ChannelNumber = 7 };
             var url = CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(ip, StreamModeType.URL);

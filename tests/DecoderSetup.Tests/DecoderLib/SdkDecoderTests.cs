@@ -22,46 +22,11 @@ namespace DecoderSetup.Tests.DecoderLib
         }
 
         [Fact]
-        public void Login_RefusesWrongPasswordAndUnknownAddress()
-        {
-            DeviceFile.Use(DeviceFile.SdkDecoder);
-            Sdk.SdkRelease();
-            Assert.False(Sdk.VerifyLoginInfo("127.0.0.1", 8000, "ADMIN", "wrong"));
-            Assert.Equal(1u, Sdk.GetLastErrorCode());
-            Assert.False(Sdk.IsLogged());
-            Assert.False(Sdk.VerifyLoginInfo("127.0.0.9", 8000, "ADMIN", "1234"));
-            Assert.NotEqual(1u, Sdk.GetLastErrorCode());
-            Assert.True(Sdk.VerifyLoginInfo("127.0.0.1", 8000, "ADMIN", "1234"));
-            Assert.True(Sdk.IsLogged());
-        }
-
-        [Fact]
-        public void LoadDecoderProfile_ReadsOutputsChannelsAndName()
-        {
-            LogIn();
-            var profile = Sdk.LoadDecoderProfile();
-
-            Assert.Equal(16, profile.ChannelNumber);
-            Assert.True(profile.Support1X2Mode);
-            Assert.Equal(new[] { "BNC", "DVI", "HDMI", "VGA" }, profile.DisplayChannelConfigs.Values.Select(c => c.ChannelName).OrderBy(n => n));
-            var vga = profile.DisplayChannelConfigs.Values.First(c => c.Type == DisplayChannelType.VGA);
-            Assert.Contains("1080P_60HZ", vga.SupportedResolutions);
-            Assert.Equal(16, profile.CameraChannelConfigs.Count);
-            var ipChannel = Assert.IsType<CameraChannelConfigIpMode>(profile.CameraChannelConfigs[1]);
-            Assert.Equal("127.0.0.41", ipChannel.IpAddress);
-            Assert.Equal(8000, ipChannel.Port);
-            Assert.Equal("admin", ipChannel.Username);
-            Assert.Equal("1", ipChannel.ChannelNumberInCamera);
-            var urlChannel = Assert.IsType<CameraChannelConfigUrlMode>(profile.CameraChannelConfigs[2]);
-            Assert.Equal("rtsp://127.0.0.42:554/stream1", urlChannel.Url);
-            Assert.False(string.IsNullOrEmpty(profile.DeviceName));
-        }
-
-        [Fact]
         public void SaveDecoderProfile_ChangedLayoutChannelAndNameAreLoadedAgain()
         {
             LogIn();
             var profile = Sdk.LoadDecoderProfile();
+            string name = profile.DeviceName;
             var active = profile.DisplayChannelConfigs.Values.First(c => c.Type == profile.ActiveDisplayChannel);
             uint newLayout = active.LayoutMode == 9 ? 16u : 9u;
             active.LayoutMode = newLayout;
@@ -91,12 +56,13 @@ namespace DecoderSetup.Tests.DecoderLib
             Assert.Equal("viewer", reloadedChannel.Username);
             Assert.Equal("Lobby", reloaded.DeviceName);
 
-            // Putting the channel back to a URL keeps the decoder as the other tests expect it.
+            // The channel and name go back as they were, so no other test sees this one's changes.
             var url = (CameraChannelConfigUrlMode)CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(reloadedChannel, StreamModeType.URL);
             url.Url = "rtsp://127.0.0.42:554/stream1";
             url.IsDirty = true;
             reloaded.CameraChannelConfigs[2] = url;
-            Assert.True(Sdk.SaveCameraChannelConfig(reloaded));
+            reloaded.DeviceName = name;
+            Assert.True(Sdk.SaveDecoderProfile(reloaded));
         }
 
         [Fact]

@@ -19,7 +19,9 @@ namespace DecoderSetup.Tests.Melbeno
 
             Assert.NotEqual(IntPtr.Zero, pump.ReceiverHandle);
             Assert.True(pump.ReceiverControl.InvokeRequired);
-            int pumpThread = (int)pump.ReceiverControl.Invoke(new Func<int>(() => Thread.CurrentThread.ManagedThreadId));
+            var call = pump.ReceiverControl.BeginInvoke(new Func<int>(() => Thread.CurrentThread.ManagedThreadId));
+            Assert.True(call.AsyncWaitHandle.WaitOne(5000));
+            int pumpThread = (int)pump.ReceiverControl.EndInvoke(call);
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, pumpThread);
 
             pump.StopMessagePump();

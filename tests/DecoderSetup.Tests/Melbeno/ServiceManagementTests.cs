@@ -8,7 +8,7 @@ namespace DecoderSetup.Tests.Melbeno
 {
     /// <summary>
     /// Service management without a real service manager: parsing what systemctl prints, the
-    /// answers of "systemctl is-active" (through a sudo on PATH that prints a given answer), process
+    /// answers of "systemctl is-active" (through a sudo on PATH that answers only that command), process
     /// lookup, and the Windows path when there is no Windows service manager.
     /// </summary>
     public class ServiceManagementTests
@@ -45,8 +45,9 @@ namespace DecoderSetup.Tests.Melbeno
             string bin = Path.Combine(Path.GetTempPath(), "fake-sudo-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(bin);
             string sudo = Path.Combine(bin, "sudo");
-            File.WriteAllText(sudo, "#!/bin/sh\necho \"$SYSTEMCTL_ANSWER\"\n");
-            Process.Start("chmod", "+x " + sudo).WaitForExit();
+            // Answers only the one command that the code must run
+            File.WriteAllText(sudo, "#!/bin/sh\n[ \"$#|$1|$2|$3\" = \"3|/usr/bin/systemctl|is-active|decoder\" ] || exit 1\necho \"$SYSTEMCTL_ANSWER\"\n");
+            Assert.True(Process.Start("chmod", "+x " + sudo).WaitForExit(10000));
             string savedPath = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + ":" + savedPath);
             try
@@ -88,7 +89,6 @@ namespace DecoderSetup.Tests.Melbeno
         {
             Assert.False(ServiceManager.ServiceExists(ServiceManager.SERVICE_NAME_SERVER));
             Assert.False(ServiceManager.IsServiceRunning(ServiceManager.SERVICE_NAME_SERVER));
-            ServiceManager.StartAllMelbenoServices();
         }
     }
 }

@@ -18,6 +18,7 @@ namespace DecoderSetup.Tests.Melbeno
         public void TaskHelper_RunsOnAnStaThread_AndHandsBackItsException()
         {
             var apartment = TaskHelper.StartStaTask(() => Thread.CurrentThread.GetApartmentState());
+            Assert.True(apartment.Wait(5000));
             Assert.Equal(ApartmentState.STA, apartment.Result);
 
             var failing = TaskHelper.StartStaTask<int>(() => throw new InvalidOperationException("decoder"));
@@ -25,7 +26,7 @@ namespace DecoderSetup.Tests.Melbeno
             Assert.IsType<InvalidOperationException>(error.InnerException);
 
             bool ran = false;
-            TaskHelper.StartStaTask(() => ran = true).Wait(5000);
+            Assert.True(TaskHelper.StartStaTask(() => ran = true).Wait(5000));
             Assert.True(ran);
         }
 
@@ -92,7 +93,7 @@ namespace DecoderSetup.Tests.Melbeno
                     Thread.Sleep(10);
                 }
             });
-            pump.Wait();
+            Assert.True(pump.Wait(10000));
             Assert.Equal(1, runs);
             Assert.True(DateTime.UtcNow - started >= TimeSpan.FromMilliseconds(140));
             Thread.Sleep(300);

@@ -122,6 +122,10 @@ namespace DecoderSetup.Tests.Melbeno
             Assert.True(NoneExceptionConvert.ToBooleanVerboseWithDefault("maybe", true));
             Assert.Equal(Guid.Empty, NoneExceptionConvert.ToGuid("not a guid"));
             Assert.Equal(3m, NoneExceptionConvert.ToDecimalWithDefault<double>(double.NaN, 3m));
+            Assert.Equal(4111, NoneExceptionConvert.ToInt32WithDefault("4111"));
+            Assert.Equal(12, NoneExceptionConvert.ToInt32WithDefault("12.9"));
+            Assert.Equal(7, NoneExceptionConvert.ToInt32WithDefault("port", 7));
+            Assert.Equal(7, NoneExceptionConvert.ToInt32WithDefault(null, 7));
         }
 
         private class Row
