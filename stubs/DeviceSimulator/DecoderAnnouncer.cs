@@ -3,15 +3,12 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 
 namespace DeviceSimulator
 {
     /// <summary>
-    /// Listens on the search port (UDP 10000) and answers each search message with the decoder's
-    /// 300-byte reply, built from its settings at that moment. The reply is a broadcast from the
-    /// decoder's address: the finder's own listener shares port 10000 with this one, and a unicast
-    /// datagram would reach only one of them.
+    /// Answers each search message on the search port (UDP 10000) with the decoder's 300-byte
+    /// reply, built from its settings at that moment, as a broadcast from the decoder's address.
     /// </summary>
     public class DecoderAnnouncer : IDisposable
     {
@@ -19,7 +16,7 @@ namespace DeviceSimulator
         public const string SearchMessage = "DVR search message from CMS     ";
 
         private readonly DecoderSettings _settings;
-        private UdpClient _listener;
+        private UdpSearchAnswer _searchAnswer;
 
         public DecoderAnnouncer(DecoderSettings settings)
         {
@@ -28,36 +25,8 @@ namespace DeviceSimulator
 
         public void Start()
         {
-            _listener = new UdpClient();
-            _listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            _listener.Client.Bind(new IPEndPoint(IPAddress.Any, _settings.AnnouncePort));
-            new Thread(Answer) { IsBackground = true, Name = "DecoderAnnouncer" }.Start();
-        }
-
-        private void Answer()
-        {
-            var requester = new IPEndPoint(IPAddress.Any, 0);
-            while (true)
-            {
-                byte[] request;
-                try
-                {
-                    request = _listener.Receive(ref requester);
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                if (Encoding.ASCII.GetString(request) != SearchMessage)
-                {
-                    continue;
-                }
-                byte[] reply = BuildReply(_settings);
-                using (var client = new UdpClient(new IPEndPoint(IPAddress.Parse(_settings.Ip), 0)) { EnableBroadcast = true })
-                {
-                    client.Send(reply, reply.Length, new IPEndPoint(IPAddress.Broadcast, _settings.AnnouncePort));
-                }
-            }
+            _searchAnswer = new UdpSearchAnswer(_settings.AnnouncePort, SearchMessage, () => IPAddress.Parse(_settings.Ip),
+                _settings.AnnouncePort, () => BuildReply(_settings));
         }
 
         public static void Send(byte[] reply, int port)
@@ -95,8 +64,8 @@ namespace DeviceSimulator
 
         public void Dispose()
         {
-            _listener?.Close();
-            _listener = null;
+            _searchAnswer?.Dispose();
+            _searchAnswer = null;
         }
     }
 }

@@ -13,9 +13,10 @@ namespace DeviceSimulator
 {
     /// <summary>
     /// A recorder server: answers the finder's "VGLAD_C|IP_Request" on UDP 4111 with
-    /// "VGLAD_S|name|port" to port 4112, and answers the TCP requests of the recorder client library ("[[length]]" and the
-    /// request's "key=value" lines; the reply is "key=value" lines, then the server closes) from
-    /// its own camera list and user.
+    /// "VGLAD_S|name|port" to port 4112, a broadcast from the server's own address, which the
+    /// finder takes as the recorder's address. It answers the TCP requests of the recorder client
+    /// library ("[[length]]" and the request's "key=value" lines; the reply is "key=value" lines,
+    /// then the server closes) from its own camera list and user.
     /// </summary>
     public class RecorderServer : IDisposable
     {
@@ -37,7 +38,7 @@ namespace DeviceSimulator
         public const int AnnouncePort = 4112;
 
         private readonly TcpListener _listener;
-        private UdpClient _requests;
+        private UdpSearchAnswer _searchAnswer;
 
         public string Name { get; set; } = "Recorder";
         public string User { get; set; } = "admin";
@@ -60,42 +61,8 @@ namespace DeviceSimulator
         {
             _listener.Start();
             new Thread(Serve) { IsBackground = true, Name = "RecorderServer" }.Start();
-            _requests = new UdpClient();
-            _requests.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            _requests.Client.Bind(new IPEndPoint(IPAddress.Any, RequestPort));
-            new Thread(AnswerRequests) { IsBackground = true, Name = "RecorderServer requests" }.Start();
-        }
-
-        /// <summary>
-        /// The answer goes out from the server's own address, which the finder takes as the
-        /// recorder's address. It is a broadcast: the finder sends its request from a socket bound
-        /// to port 4112 beside its listener there, and a unicast answer that comes back before
-        /// that socket is closed reaches it instead of the listener.
-        /// </summary>
-        private void AnswerRequests()
-        {
-            var requester = new IPEndPoint(IPAddress.Any, 0);
-            while (true)
-            {
-                byte[] request;
-                try
-                {
-                    request = _requests.Receive(ref requester);
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                if (Encoding.ASCII.GetString(request) != "VGLAD_C|IP_Request")
-                {
-                    continue;
-                }
-                byte[] message = Encoding.ASCII.GetBytes($"VGLAD_S|{Name}|{Port}");
-                using (var client = new UdpClient(new IPEndPoint(((IPEndPoint)_listener.LocalEndpoint).Address, 0)) { EnableBroadcast = true })
-                {
-                    client.Send(message, message.Length, new IPEndPoint(IPAddress.Broadcast, AnnouncePort));
-                }
-            }
+            _searchAnswer = new UdpSearchAnswer(RequestPort, "VGLAD_C|IP_Request", () => ((IPEndPoint)_listener.LocalEndpoint).Address,
+                AnnouncePort, () => Encoding.ASCII.GetBytes($"VGLAD_S|{Name}|{Port}"));
         }
 
         private void Serve()
@@ -179,7 +146,7 @@ namespace DeviceSimulator
 
         public void Dispose()
         {
-            _requests?.Close();
+            _searchAnswer?.Dispose();
             _listener.Stop();
         }
     }

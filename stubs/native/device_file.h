@@ -67,18 +67,23 @@ static int find_value(const char *info, const char *name, const char **value)
     return -1;
 }
 
+static void copy_out(char *dest, const char *src, size_t len, int max)
+{
+    if (max <= 0)
+        return;
+    if (len > (size_t)(max - 1))
+        len = (size_t)(max - 1);
+    memcpy(dest, src, len);
+    dest[len] = '\0';
+}
+
 /* Copies a device's value into out (empty when the key is missing). */
-static void get_value(int index, const char *name, char *out, size_t out_max)
+static void get_value(int index, const char *name, char *out, int out_max)
 {
     const char *value;
     int len = find_value(devices[index], name, &value);
 
-    if (len < 0)
-        len = 0;
-    if ((size_t)len > out_max - 1)
-        len = (int)(out_max - 1);
-    memcpy(out, len ? value : "", (size_t)len);
-    out[len] = '\0';
+    copy_out(out, len < 0 ? "" : value, len < 0 ? 0 : (size_t)len, out_max);
 }
 
 /* Replaces a device's value, or adds the key at the end of its line. */

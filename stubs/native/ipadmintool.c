@@ -15,16 +15,6 @@ static void load_search(void)
     memset(handed_out, 0, sizeof handed_out);
 }
 
-static void copy_out(char *dest, const char *src, size_t len, int max)
-{
-    if (max <= 0)
-        return;
-    if (len > (size_t)(max - 1))
-        len = (size_t)(max - 1);
-    memcpy(dest, src, len);
-    dest[len] = '\0';
-}
-
 int IPC2_SetApiMode(int api_mode) { (void)api_mode; return 1; }
 
 int IPC2_InitAdminTool(int mdns_port) { (void)mdns_port; load_search(); return 1; }
