@@ -58,6 +58,20 @@ namespace DecoderSetup.Tests.CameraCommon
         }
 
         [Fact]
+        public void DorlezoDetector_DestroyEndsTheListener()
+        {
+            var found = new ConcurrentQueue<Camera>();
+            var detector = new DorlezoUdpDetector();
+            detector.IpCameraFound += (s, e) => found.Enqueue(e.CameraProfile);
+            detector.StartDetect();
+            detector.Destroy();
+
+            DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.24" }), 10000);
+            Thread.Sleep(500);
+            Assert.DoesNotContain(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.24");
+        }
+
+        [Fact]
         public void UdpCamDetector_ReportsASafeModeDeviceOnceWithItsSafeVersion()
         {
             DeviceFile.Use("prod_sname=VX-2A-B-IWD;eth_ip=127.0.0.32;eth_mac=00:11:22:33:44:56;web_port=80;bootmode=safe;safe_ver=V1.0.2;firmware=V2");

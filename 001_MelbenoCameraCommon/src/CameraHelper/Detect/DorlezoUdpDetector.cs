@@ -62,10 +62,12 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                 var s = host.Where(a => a.AddressFamily == AddressFamily.InterNetwork);
                 foreach (IPAddress ipaddr in s)
                 {
-                    // Binding each sender to port 10000 can fail while the listener holds that
-                    // port; any exception ends the whole loop and is only logged as a warning.
-                    using (UdpClient c = new UdpClient(new IPEndPoint(ipaddr, (int)10000)))
+                    // Each sender shares port 10000 with the listener; any exception ends the
+                    // whole loop and is only logged as a warning.
+                    using (UdpClient c = new UdpClient())
                     {
+                        c.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                        c.Client.Bind(new IPEndPoint(ipaddr, (int)10000));
                         c.EnableBroadcast = true;
                         byte[] sendbytes = Encoding.ASCII.GetBytes("DVR search message from CMS     ");
                         // The message is sent twice, which gives one extra chance if a datagram is
@@ -163,9 +165,11 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
             try
             {
                 Logger.Info("Start AutoFindUdpPort");
-                // Listens on port 10000 on all interfaces; if the port is already taken the method
-                // logs a warning and returns false.
-                udpListener = new UdpClient(10000);
+                // Listens on port 10000 on all interfaces, shared with the senders; if the bind
+                // fails the method logs a warning and returns false.
+                udpListener = new UdpClient();
+                udpListener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                udpListener.Client.Bind(new IPEndPoint(IPAddress.Any, 10000));
                 remoteIpEndPoint = new IPEndPoint(IPAddress.Any, 0);
                 Task.Factory.StartNew(receiveServerInfo, TaskCreationOptions.LongRunning);
                 result = true;
@@ -186,7 +190,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
 
         public void Destroy()
         { 
-            
+            StopDetect();
         }
     }
 }

@@ -126,10 +126,16 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
         {
             EventHandler<CameraEventArgs>? raiseIpCameraDetectedEvent;
             StringBuilder deviceid = new StringBuilder(1024);
+            // Read once: StopDetect lets the worker thread clear the field while this runs.
+            AdminDllWrapper? adminDllWrapper = _adminDllWrapper;
+            if (adminDllWrapper == null)
+            {
+                return;
+            }
 
             // A zero or negative result, including -1 when the export is missing, means there is
             // no device to read.
-            if (_adminDllWrapper.GetChangedDevice(deviceid) <= 0)
+            if (adminDllWrapper.GetChangedDevice(deviceid) <= 0)
             {
                 Logger.Error("IPC2_GetChangedDevice fail");
                 return;
@@ -141,47 +147,47 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
             string deviceIndex = deviceid.ToString();
 
             deviceInfo.info_str = new StringBuilder(2048);
-            _adminDllWrapper.GetInformation(deviceIndex, deviceInfo.info_str, 2048);
+            adminDllWrapper.GetInformation(deviceIndex, deviceInfo.info_str, 2048);
 
             deviceInfo.device_type = new StringBuilder(100);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "devicetype", deviceInfo.device_type, 100);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "devicetype", deviceInfo.device_type, 100);
 
             deviceInfo.device_name = new StringBuilder(64);
 
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "prod_sname", deviceInfo.device_name, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "prod_sname", deviceInfo.device_name, 64);
 
             deviceInfo.description = new StringBuilder(1024);
-            _adminDllWrapper.Get_info_str_enc(deviceInfo.info_str.ToString(), "description", deviceInfo.description, 1024);
+            adminDllWrapper.Get_info_str_enc(deviceInfo.info_str.ToString(), "description", deviceInfo.description, 1024);
 
             // When eth_count cannot be read it defaults to 1; only networks[0] is filled either
             // way.
-            if (_adminDllWrapper.Get_info_int(deviceInfo.info_str.ToString(), "eth_count", ref deviceInfo.eth_count) <= 0)
+            if (adminDllWrapper.Get_info_int(deviceInfo.info_str.ToString(), "eth_count", ref deviceInfo.eth_count) <= 0)
                 deviceInfo.eth_count = 1;
             deviceInfo.networks = new NetworkInfo[20];
 
             deviceInfo.networks[0].eth_ip = new StringBuilder(64);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_ip", deviceInfo.networks[0].eth_ip, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_ip", deviceInfo.networks[0].eth_ip, 64);
 
             deviceInfo.networks[0].eth_mac = new StringBuilder(64);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_mac", deviceInfo.networks[0].eth_mac, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_mac", deviceInfo.networks[0].eth_mac, 64);
 
             deviceInfo.networks[0].eth_subnet = new StringBuilder(64);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_subnet", deviceInfo.networks[0].eth_subnet, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_subnet", deviceInfo.networks[0].eth_subnet, 64);
 
             deviceInfo.networks[0].eth_gateway = new StringBuilder(64);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_gateway", deviceInfo.networks[0].eth_gateway, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_gateway", deviceInfo.networks[0].eth_gateway, 64);
 
             deviceInfo.sys_serialno = new StringBuilder(64);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "sys_serialno", deviceInfo.sys_serialno, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "sys_serialno", deviceInfo.sys_serialno, 64);
 
-            _adminDllWrapper.Get_info_int(deviceInfo.info_str.ToString(), "web_port", ref deviceInfo.web_port);
+            adminDllWrapper.Get_info_int(deviceInfo.info_str.ToString(), "web_port", ref deviceInfo.web_port);
 
             deviceInfo.boot_mode = new StringBuilder(100);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "bootmode", deviceInfo.boot_mode, 100);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "bootmode", deviceInfo.boot_mode, 100);
             if (deviceInfo.boot_mode.ToString() == "safe")
             {
                 deviceInfo.firmware_version = new StringBuilder(64);
-                _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "safe_ver", deviceInfo.firmware_version, 64);
+                adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "safe_ver", deviceInfo.firmware_version, 64);
 
                 // In safe boot mode the version comes from safe_ver and is marked "(safe)", for
                 // example "1.2.3(safe)".
@@ -190,15 +196,15 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
             else
             {
                 deviceInfo.firmware_version = new StringBuilder(64);
-                _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "firmware", deviceInfo.firmware_version, 64);
+                adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "firmware", deviceInfo.firmware_version, 64);
 
                 cam.FirmwareVersion = deviceInfo.firmware_version.ToString();
             }
 
             deviceInfo.bootloader_version = new StringBuilder(64);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "bootloader", deviceInfo.bootloader_version, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "bootloader", deviceInfo.bootloader_version, 64);
             deviceInfo.networks[0].eth_dns = new StringBuilder(64);
-            _adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_dns", deviceInfo.networks[0].eth_dns, 64);
+            adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_dns", deviceInfo.networks[0].eth_dns, 64);
 
 
             cam.NetworkConfig.IpAddressV4 = deviceInfo.networks[0].eth_ip.ToString();
