@@ -40,6 +40,8 @@ namespace DecoderSetup.Tests.Core
             };
 
             Assert.Equal(node.SubStreamUrl, ((CameraNode)node.Clone()).SubStreamUrl);
+            // A leaf camera node has no children collection.
+            Assert.Empty(((CameraNode)new CameraNode { UrlOrIp = "127.0.0.5" }.Clone()).Children);
         }
 
         [Fact]
@@ -80,6 +82,25 @@ namespace DecoderSetup.Tests.Core
             var noMac = new DeviceProfileCollection();
             noMac.Add("b", new DeviceProfile { Guid = "b", MacAddress = "" });
             Assert.False(noMac.HasSameCamera(new DeviceProfile { MacAddress = "" }));
+
+            // The finders add from their threads while the lists are searched.
+            var shared = new DeviceProfileCollection();
+            var finder = System.Threading.Tasks.Task.Run(() =>
+            {
+                for (int i = 0; i < 20000; i++)
+                {
+                    shared.Add(i.ToString(), new DeviceProfile { MacAddress = i.ToString() });
+                    if (i % 100 == 0)
+                    {
+                        shared.Clear();
+                    }
+                }
+            });
+            while (!finder.IsCompleted)
+            {
+                shared.HasSameCamera(new DeviceProfile { MacAddress = "none" });
+            }
+            finder.Wait();
         }
 
         [Fact]

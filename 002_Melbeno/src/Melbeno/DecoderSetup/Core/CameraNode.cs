@@ -59,9 +59,12 @@ namespace Melbeno.DecoderSetup.Core
                 DeviceModel = this.DeviceModel,
                 Children = new ObservableCollection<CameraNode>()
             };
-            foreach (var child in this.Children)
+            if (this.Children != null)
             {
-                newNode.Children.Add(child);
+                foreach (var child in this.Children)
+                {
+                    newNode.Children.Add(child);
+                }
             }
             return newNode;
         }

@@ -181,7 +181,7 @@ namespace Melbeno.DecoderSetup.Core
                             // object, after the lock has been released.
                             _uiSyncContext.Post(_ =>
                             {
-                                DecoderFound(this, new DeviceProfileEventArgs(deviceProfile));
+                                DecoderFound?.Invoke(this, new DeviceProfileEventArgs(deviceProfile));
 
                             }, null); // 发布事件到主线程
                         }
@@ -249,7 +249,7 @@ namespace Melbeno.DecoderSetup.Core
                         {
                             _uiSyncContext.Post(_ =>
                             {
-                                DecoderFound(this, new DeviceProfileEventArgs(deviceProfile));
+                                DecoderFound?.Invoke(this, new DeviceProfileEventArgs(deviceProfile));
 
                             }, null); // 发布事件到主线程
                         }
@@ -285,7 +285,7 @@ namespace Melbeno.DecoderSetup.Core
                         {
                             _uiSyncContext.Post(_ =>
                             {
-                                CameraFound(this, new DeviceProfileEventArgs(deviceProfile));
+                                CameraFound?.Invoke(this, new DeviceProfileEventArgs(deviceProfile));
 
                             }, null); // 发布事件到主线程
                         }

@@ -42,7 +42,7 @@ namespace Melbeno.DecoderSetup.Core
         {
             get;
             private set;
-        }
+        } = new DeviceProfileCollection();
 
         /// <summary>
         /// 录像机列表
@@ -151,8 +151,8 @@ namespace Melbeno.DecoderSetup.Core
         public void RestartCameraDetection(IntPtr mainWindowHandle, bool forcePause)
         {
             Logger.Info("start");
-            // CameraList and DvrList are created lazily here, so CameraFound, DvrFound and the
-            // lookups below depend on this having run once.
+            // DvrList is created lazily here, so DvrFound and the lookups below depend on this
+            // having run once.
             if (CameraList != null)
             {
                 CameraList.Clear();

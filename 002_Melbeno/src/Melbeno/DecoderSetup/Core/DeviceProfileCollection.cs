@@ -94,9 +94,10 @@ namespace Melbeno.DecoderSetup.Core
         /// <returns></returns>
         public bool HasSameCamera(DeviceProfile profile)
         {
-            // This and the lookups below read the dictionary without taking the lock, so they can
-            // race with Add or Clear on another thread.
-            return _deviceProfileMapping.Values.Any(device => device.MacAddress == profile.MacAddress && !string.IsNullOrEmpty(device.MacAddress));
+            lock (Locker)
+            {
+                return _deviceProfileMapping.Values.Any(device => device.MacAddress == profile.MacAddress && !string.IsNullOrEmpty(device.MacAddress));
+            }
         }
 
         /// <summary>
@@ -106,7 +107,10 @@ namespace Melbeno.DecoderSetup.Core
         /// <returns></returns>
         public DeviceProfile GetDeviceProfileExByIP(string ip)
         {
-            return _deviceProfileMapping.Values.FirstOrDefault(deviceProfile => deviceProfile.IPv4Address == ip);
+            lock (Locker)
+            {
+                return _deviceProfileMapping.Values.FirstOrDefault(deviceProfile => deviceProfile.IPv4Address == ip);
+            }
         }
 
         /// <summary>
@@ -115,7 +119,10 @@ namespace Melbeno.DecoderSetup.Core
         /// <returns></returns>
         public int GetCount()
         {
-            return _deviceProfileMapping.Count;
+            lock (Locker)
+            {
+                return _deviceProfileMapping.Count;
+            }
         }
 
         /// <summary>
@@ -126,7 +133,10 @@ namespace Melbeno.DecoderSetup.Core
         public bool HasSameDvr(string profilePv4Address)
         {
             // An empty address never matches, so recorders without an address are all kept.
-            return _deviceProfileMapping.Values.Any(device => device.IPv4Address == profilePv4Address && !string.IsNullOrEmpty(profilePv4Address));
+            lock (Locker)
+            {
+                return _deviceProfileMapping.Values.Any(device => device.IPv4Address == profilePv4Address && !string.IsNullOrEmpty(profilePv4Address));
+            }
         }
     }
 }

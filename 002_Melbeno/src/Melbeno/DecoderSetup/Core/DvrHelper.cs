@@ -132,9 +132,9 @@ namespace Melbeno.DecoderSetup.Core
             if(!string.IsNullOrEmpty(serverVersion))
             {
                 // Only the part before the first dot is compared, so "9.2" and "10.0" both count;
-                // a version with no dot makes IndexOf return -1 and Substring throw.
+                // a version with no dot is compared whole.
                 int dotIndex = serverVersion.IndexOf(".");
-                string preVersion = serverVersion.Substring(0, dotIndex);
+                string preVersion = dotIndex < 0 ? serverVersion : serverVersion.Substring(0, dotIndex);
                 int ver = 0;
                 if (int.TryParse(preVersion, out ver) && ver >= 9)
                 {

@@ -526,9 +526,8 @@ namespace Melbeno.DecoderSetup.Core.Imported
         }
 
         /// <summary>
-        /// EnableDHCP is invoked before the DNS list is written, whatever enabledDynamicDNS is, so
-        /// the address also switches to DHCP. A null list is sent for dynamic DNS, otherwise DNS1
-        /// then DNS2.
+        /// For dynamic DNS the adapter switches to DHCP and a null list is sent; otherwise DNS1
+        /// then DNS2 are written and the address configuration stays as it is.
         /// </summary>
         public static void setDNS(string macAddress, string DNS1, string DNS2, bool enabledDynamicDNS)
         {
@@ -548,13 +547,13 @@ namespace Melbeno.DecoderSetup.Core.Imported
                             if (enabledDynamicDNS)
                             {
                                 setDNS["DNSServerSearchOrder"] = null;
+                                item.InvokeMethod("EnableDHCP", null, null);
                             }
                             else
                             {
                                 setDNS["DNSServerSearchOrder"] = new string[] { DNS1, DNS2 };
                             }
 
-                            item.InvokeMethod("EnableDHCP", null, null);
                             item.InvokeMethod("SetDNSServerSearchOrder", setDNS, null);
                         }
                         catch (Exception)
@@ -612,9 +611,7 @@ namespace Melbeno.DecoderSetup.Core.Imported
             RegistryKey myKey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\Tcpip\\Parameters");
             if (myKey == null) return;
 
-            // Opened with write access, which needs rights to that key. A failure throws to the
-            // caller, and GetLocalIPs then drops the adapter.
-            RegistryKey Adapters = myKey.OpenSubKey("Adapters", true);
+            RegistryKey Adapters = myKey.OpenSubKey("Adapters");
             RegistryKey Interfaces = myKey.OpenSubKey("Interfaces");
 
             if (Adapters == null) return;
@@ -627,7 +624,7 @@ namespace Melbeno.DecoderSetup.Core.Imported
                     && subKeyName.CompareTo(id) == 0
                     && Interfaces != null)
                 {
-                    RegistryKey subKeyItem = Interfaces.OpenSubKey(subKeyName, true);
+                    RegistryKey subKeyItem = Interfaces.OpenSubKey(subKeyName);
                     if (subKeyItem != null)
                     {
                         string keyItemValue = subKeyItem.GetValue("NameServer")?.ToString();
