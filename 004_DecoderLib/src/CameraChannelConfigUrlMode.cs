@@ -52,11 +52,11 @@ namespace DecoderLib
         }
 
         /// <summary>
-        /// A null Url throws here, even though Equals tolerates null Url.
+        /// A null Url hashes as 0, as Equals tolerates null Url.
         /// </summary>
         public override int GetHashCode()
         {
-            return Url.GetHashCode();
+            return Url?.GetHashCode() ?? 0;
         }
     }
 }

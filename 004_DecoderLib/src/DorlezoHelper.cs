@@ -186,7 +186,7 @@ namespace DecoderLib
                     Console.WriteLine($"Request failed with status code: {response.StatusCode}");
                 }
             }
-            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
+            catch (AggregateException ex)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }
@@ -239,7 +239,7 @@ namespace DecoderLib
                     Console.WriteLine($"Request failed with status code: {response.StatusCode}");
                 }
             }
-            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
+            catch (AggregateException ex)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }
@@ -249,21 +249,28 @@ namespace DecoderLib
         private uint GetChannelLayout()
         {
             uint layout = 0;
-            HttpClient client = new HttpClient();
-            string authHeader = Convert.ToBase64String(Encoding.ASCII.GetBytes($"{Username}:{Password}"));
-            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", authHeader);
-
-            // GET 요청 URL
-            string apiUrl = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}get_split.cgi";
-            HttpResponseMessage response = client.GetAsync(apiUrl).Result;
-            // 응답 확인
-            if (response.IsSuccessStatusCode)
+            try
             {
-                string content = response.Content.ReadAsStringAsync().Result;
-                if (!string.IsNullOrEmpty(content))
+                HttpClient client = new HttpClient();
+                string authHeader = Convert.ToBase64String(Encoding.ASCII.GetBytes($"{Username}:{Password}"));
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", authHeader);
+
+                // GET 요청 URL
+                string apiUrl = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}get_split.cgi";
+                HttpResponseMessage response = client.GetAsync(apiUrl).Result;
+                // 응답 확인
+                if (response.IsSuccessStatusCode)
                 {
-                    layout = uint.Parse(content.Split('\n').ToList().Where(l => l.ToLower().Contains("split=")).ToList().FirstOrDefault().Split('=')[1]);
+                    string content = response.Content.ReadAsStringAsync().Result;
+                    if (!string.IsNullOrEmpty(content))
+                    {
+                        layout = uint.Parse(content.Split('\n').ToList().Where(l => l.ToLower().Contains("split=")).ToList().FirstOrDefault().Split('=')[1]);
+                    }
                 }
+            }
+            catch (AggregateException ex)
+            {
+                Console.WriteLine("Request error: " + ex.Message);
             }
 
             return layout;
@@ -353,7 +360,7 @@ namespace DecoderLib
                     Console.WriteLine($"Request failed with status code: {response.StatusCode}");
                 }
             }
-            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
+            catch (AggregateException ex)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }
@@ -449,7 +456,7 @@ namespace DecoderLib
 
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { result = false; }
             return result;
         }
 
@@ -594,7 +601,7 @@ namespace DecoderLib
                 HttpResponseMessage layoutRes = client.GetAsync(layoutUrl).Result;
                 success &= layoutRes.IsSuccessStatusCode;
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { success = false; }
             
             return success;
         }
@@ -646,7 +653,7 @@ namespace DecoderLib
                 HttpClient client = new HttpClient();
                 string authHeader = Convert.ToBase64String(Encoding.ASCII.GetBytes($"{Username}:{Password}"));
                 client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", authHeader);
-                client.Timeout = new TimeSpan(200000);
+                client.Timeout = TimeSpan.FromSeconds(20);
                 // GET 요청 URL
                 string apiUrl = $"{HTTPPREFIX}{DecoderIP}/cgi-bin/api/set_network.cgi?dhcp={config.UseDhcp}&ip={config.IpV4}&netmask={config.SubnetIp}&gateway={config.Gateway}";
                 res = client.GetAsync(apiUrl).Result.IsSuccessStatusCode;
@@ -669,7 +676,7 @@ namespace DecoderLib
                 string apiUrl = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}set_osd.cgi?toolbar_timeout=1&livetime_disp=0&title_disp=1&border_disp=1&border_color=0&caminfo_disp=0&language=0";
                 res = client.GetAsync(apiUrl).Result.IsSuccessStatusCode;
             }
-            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
+            catch (AggregateException ex)
             {
                 Console.WriteLine("Request error: " + ex.Message);
             }

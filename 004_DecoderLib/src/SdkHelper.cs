@@ -62,13 +62,15 @@ namespace DecoderLib
         }
 
         /// <summary>
-        /// Resets the handle to -1 so IsLogged reports false. It also clears _bInited, so the next
-        /// login initialises the SDK again.
+        /// Resets the handle to -1 so IsLogged reports false. The SDK is cleaned up only when this
+        /// instance initialised it, so the other instance's session stays; _bInited is cleared,
+        /// so the next login initialises the SDK again.
         /// </summary>
         public void SdkRelease()
         {
             CHCNetSDK.NET_DVR_Logout(_lUserID);
-            CHCNetSDK.NET_DVR_Cleanup();
+            if (_bInited)
+                CHCNetSDK.NET_DVR_Cleanup();
 
             _lUserID = -1;
             _bInited = false;
@@ -316,12 +318,14 @@ namespace DecoderLib
                 _iLastErr = DllHelper.GetLastError();
                 _sLastErrMessage = "Get MATRIXDECODER_ABILITY_V41 failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
+                Marshal.FreeHGlobal(buffer);
                 return null;
             }
 
             struDecAbility =
                 (CHCNetSDK.NET_DVR_MATRIX_ABILITY_V41)Marshal.PtrToStructure(buffer,
                     typeof(CHCNetSDK.NET_DVR_MATRIX_ABILITY_V41));
+            Marshal.FreeHGlobal(buffer);
 
             decoder.ChannelNumber = struDecAbility.byDecChanNums;
 
@@ -372,6 +376,7 @@ namespace DecoderLib
                 _iLastErr = DllHelper.GetLastError();
                 _sLastErrMessage = "LoadDecoderName failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
+                Marshal.FreeHGlobal(pBuffer);
                 return string.Empty;
             }
 
@@ -398,16 +403,18 @@ namespace DecoderLib
                 _iLastErr = DllHelper.GetLastError();
                 _sLastErrMessage = "GeDecoderConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
+                Marshal.FreeHGlobal(pBuffer);
                 return false;
             }
 
             devicecfg =
                 (CHCNetSDK.NET_DVR_DEVICECFG_V40)Marshal.PtrToStructure(pBuffer,
                     typeof(CHCNetSDK.NET_DVR_DEVICECFG_V40));
+            Marshal.FreeHGlobal(pBuffer);
 
             // The name is cut to the 32-byte field. A 40-byte name keeps its first 32 bytes, which
             // can split a multi-byte character. A shorter name is padded with zeros.
-            byte[] bytes = Encoding.Default.GetBytes(profile.DeviceName);
+            byte[] bytes = Encoding.GetEncoding("utf-8").GetBytes(profile.DeviceName);
             devicecfg.sDVRName = new byte[32];
             Array.Copy(bytes, devicecfg.sDVRName, Math.Min(bytes.Length, devicecfg.sDVRName.Length));
             iSize = Marshal.SizeOf(devicecfg);
@@ -418,6 +425,7 @@ namespace DecoderLib
                 _iLastErr = DllHelper.GetLastError();
                 _sLastErrMessage = "SetDecoderConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
+                Marshal.FreeHGlobal(pBuffer);
                 return false;
             }
 
@@ -740,6 +748,7 @@ namespace DecoderLib
                 _iLastErr = DllHelper.GetLastError();
                 _sLastErrMessage = "GeDecoderNetworkConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
+                Marshal.FreeHGlobal(pBuffer);
                 return null;
             }
 
@@ -774,12 +783,14 @@ namespace DecoderLib
                 _iLastErr = DllHelper.GetLastError();
                 _sLastErrMessage = "GeDecoderNetworkConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
+                Marshal.FreeHGlobal(pBuffer);
                 return false;
             }
 
             netCfg =
                 (CHCNetSDK.NET_DVR_NETCFG_V30)Marshal.PtrToStructure(pBuffer,
                     typeof(CHCNetSDK.NET_DVR_NETCFG_V30));
+            Marshal.FreeHGlobal(pBuffer);
 
             netCfg.struEtherNet[0].struDVRIP.sIpV4 = config.IpV4;
             netCfg.struGatewayIpAddr.sIpV4 = config.Gateway;
@@ -794,6 +805,7 @@ namespace DecoderLib
                 _iLastErr = DllHelper.GetLastError();
                 _sLastErrMessage = "GeDecoderNetworkConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
+                Marshal.FreeHGlobal(pBuffer);
                 return false;
             }
             Marshal.FreeHGlobal(pBuffer);

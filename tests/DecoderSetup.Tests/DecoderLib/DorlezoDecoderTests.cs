@@ -21,9 +21,19 @@ namespace DecoderSetup.Tests.DecoderLib
         [Fact]
         public void Login_RightPasswordOnly_NoServerIsFalse()
         {
+            LogIn();
+            var profile = Dorlezo.LoadDecoderProfile();
             Assert.False(Dorlezo.VerifyLoginInfo("127.0.0.1", 80, "ADMIN", "wrong"));
             Dorlezo.Init("127.0.0.2", "ADMIN", "1234", "VH-DECODER-4K");
             Assert.False(Dorlezo.VerifyLoginInfo("127.0.0.2", 80, "ADMIN", "1234"));
+
+            // With no decoder at the address, a load is empty and a save fails.
+            Assert.Empty(Dorlezo.LoadDecoderProfile().CameraChannelConfigs);
+            profile.DisplayChannelConfigs[0].IsDirty = true;
+            Assert.False(Dorlezo.SaveDecoderProfile(profile));
+            profile.DisplayChannelConfigs[0].IsDirty = false;
+            profile.CameraChannelConfigs[5].IsDirty = true;
+            Assert.False(Dorlezo.SaveDecoderProfile(profile));
             LogIn();
         }
 

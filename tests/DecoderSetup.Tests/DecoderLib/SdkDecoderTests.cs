@@ -71,6 +71,8 @@ namespace DecoderSetup.Tests.DecoderLib
             LogIn();
             DeviceFile.Use(DeviceFile.SdkDecoder, "prod_sname=VX-2A-B-IWD;eth_ip=127.0.0.72;web_port=80;user=root;password=pass");
             var profile = Sdk.LoadDecoderProfile();
+            // A release of the camera session when there is none
+            SdkHelper.CameraInstance.SdkRelease();
 
             // As SuperBorder.SetCameraNode does for a camera placed on a cell
             string snapshot = Path.Combine(Path.GetTempPath(), "1.jpg");
