@@ -323,6 +323,7 @@ namespace DecoderSetup.UI
                     {
                         if (DecoderSetupContext.Decoder.VerifyLoginInfo(dec.IPv4, dec.Port, loginWindow.LoginName, loginWindow.LoginPsd, dec))
                         {
+                            UpdateDecoderCreds(dec.IPv4, loginWindow.LoginName, loginWindow.LoginPsd);
                             if (DecoderSetupContext.Decoder.LoadDecoderProfile(dec))
                             {
                                 DecoderSetupContext.MainWin.GetCamerasSettingsPage().HandleLocalDvrCase();
@@ -341,6 +342,7 @@ namespace DecoderSetup.UI
                         {
                             if (DecoderSetupContext.Decoder.VerifyLoginInfo(dec.IPv4, dec.Port, loginWindow.LoginName, loginWindow.LoginPsd, dec))
                             {
+                                UpdateDecoderCreds(dec.IPv4, loginWindow.LoginName, loginWindow.LoginPsd);
                                 if (DecoderSetupContext.Decoder.LoadDecoderProfile(dec))
                                 {
                                     DecoderSetupContext.MainWin.GetCamerasSettingsPage().HandleLocalDvrCase();

@@ -39,7 +39,7 @@ namespace DecoderSetup.UI
                 if (!string.IsNullOrEmpty(outputType))
                     _values.OutputTypes.Add(outputType);
 
-                if ((!string.IsNullOrEmpty(strOutputType)) && outputType.Contains(strOutputType))
+                if ((!string.IsNullOrEmpty(strOutputType)) && outputType != null && outputType.Contains(strOutputType))
                     OutputTypesBox.SelectedIndex = _values.OutputTypes.Count - 1;
             }
 

@@ -34,11 +34,13 @@ namespace DecoderSetup.UI
 
         static object ReadValue(RegistryHive hive, string key, string valueName, RegistryView view = RegistryView.Default)
         {
-            var reg = RegistryKey.OpenBaseKey(hive, view);
-            var regKey = reg.OpenSubKey(key);
-            // A missing subkey makes regKey null, so this throws; callers catch it and fall back
-            // to their default.
-            return regKey.GetValue(valueName);
+            using (var reg = RegistryKey.OpenBaseKey(hive, view))
+            using (var regKey = reg.OpenSubKey(key))
+            {
+                // A missing subkey makes regKey null, so this throws; callers catch it and fall
+                // back to their default.
+                return regKey.GetValue(valueName);
+            }
         }
     }
 }

@@ -141,10 +141,13 @@ namespace DecoderSetup.UI.Model
                                     var second =
                                         _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as
                                             CameraChannelConfigIpMode;
-                                    // Dirtiness here comes only from the address comparison; port,
-                                    // credentials, channel and name are copied whether or not they
-                                    // changed.
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = second.IpAddress != superBorderValue.IpOrUrl;
+                                    // A change of address, port, credentials or channel marks the
+                                    // channel dirty; a dirty mark from the conversion above stays.
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty |= second.IpAddress != superBorderValue.IpOrUrl ||
+                                        second.Port != superBorderValue.Port ||
+                                        second.Username != superBorderValue.Username ||
+                                        second.Password != superBorderValue.Password ||
+                                        second.ChannelNumberInCamera != superBorderValue.ChannelNumberInCamera.ToString();
                                     second.IpAddress = superBorderValue.IpOrUrl;
                                     second.Port = superBorderValue.Port;
                                     second.Username = superBorderValue.Username;
@@ -164,7 +167,9 @@ namespace DecoderSetup.UI.Model
                                             CameraChannelConfigUrlMode;
                                     // IpOrUrl yields the sub-stream URL when the cell is not on
                                     // the main stream, so that value may be what is stored as Url.
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = second.Url != superBorderValue.IpOrUrl;
+                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty |= second.Url != superBorderValue.IpOrUrl ||
+                                        second.SubUrl != superBorderValue.SubStreamUrl ||
+                                        second.Cam != superBorderValue.CameraName.Replace("Camera Name: ", "");
                                     second.Url = superBorderValue.IpOrUrl;
                                     second.SubUrl = superBorderValue.SubStreamUrl;
                                     second.Cam = superBorderValue.CameraName.Replace("Camera Name: ","");

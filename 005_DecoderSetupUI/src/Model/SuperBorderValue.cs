@@ -23,6 +23,7 @@ namespace DecoderSetup.UI.Model
             set
             {
                 _subStreamUrl = value;
+                OnPropertyChanged("SubStreamUrl");
                 OnPropertyChanged("CanSwitchStream");
                 OnPropertyChanged("ShowPreview");
                 OnPropertyChanged("IpOrUrl");
