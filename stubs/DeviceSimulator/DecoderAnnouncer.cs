@@ -29,11 +29,15 @@ namespace DeviceSimulator
                 _settings.AnnouncePort, () => BuildReply(_settings));
         }
 
+        /// <summary>
+        /// Sends a reply as the decoder does, a broadcast, so that every listener on the port gets
+        /// it.
+        /// </summary>
         public static void Send(byte[] reply, int port)
         {
-            using (var client = new UdpClient())
+            using (var client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)) { EnableBroadcast = true })
             {
-                client.Send(reply, reply.Length, new IPEndPoint(IPAddress.Loopback, port));
+                client.Send(reply, reply.Length, new IPEndPoint(IPAddress.Broadcast, port));
             }
         }
 

@@ -44,12 +44,14 @@ namespace DecoderSetup.Tests.CameraCommon
             detector.StartDetect();
             try
             {
-                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.21" }).Take(299).ToArray(), 10000);
-                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.22", HttpPort = "http" }), 10000);
-                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.23" }), 10000);
+                // Replies go to every finder on the port; with no address, the program's own
+                // finder leaves them out. Each is told by its MAC.
+                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "", Mac = "00:00:00:00:00:21" }).Take(299).ToArray(), 10000);
+                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "", Mac = "00:00:00:00:00:22", HttpPort = "http" }), 10000);
+                DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "", Mac = "00:00:00:00:00:23" }), 10000);
 
-                Assert.NotNull(WaitFor(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.23"));
-                Assert.DoesNotContain(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.21" || c.NetworkConfig.IpAddressV4 == "127.0.0.22");
+                Assert.NotNull(WaitFor(found, c => c.MacAddress == "00:00:00:00:00:23"));
+                Assert.DoesNotContain(found, c => c.MacAddress == "00:00:00:00:00:21" || c.MacAddress == "00:00:00:00:00:22");
             }
             finally
             {
@@ -66,9 +68,9 @@ namespace DecoderSetup.Tests.CameraCommon
             detector.StartDetect();
             detector.Destroy();
 
-            DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "127.0.0.24" }), 10000);
+            DecoderAnnouncer.Send(DecoderAnnouncer.BuildReply(new DecoderSettings { Ip = "", Mac = "00:00:00:00:00:24" }), 10000);
             Thread.Sleep(500);
-            Assert.DoesNotContain(found, c => c.NetworkConfig.IpAddressV4 == "127.0.0.24");
+            Assert.DoesNotContain(found, c => c.MacAddress == "00:00:00:00:00:24");
         }
 
         [Fact]

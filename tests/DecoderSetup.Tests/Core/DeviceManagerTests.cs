@@ -21,7 +21,25 @@ namespace DecoderSetup.Tests.Core
         public DeviceManagerTests(SimulatedDevicesFixture devices)
         {
             _devices = devices;
+        }
+
+        /// <summary>
+        /// The finders capture the context they are started in. It is set for that call alone:
+        /// left on the test runner's thread, the runner's own continuations would be posted to
+        /// it, where nothing runs them.
+        /// </summary>
+        private static void OnUiThread(Action start)
+        {
+            var runnerContext = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(UiThread);
+            try
+            {
+                start();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(runnerContext);
+            }
         }
 
         private static bool WaitUntil(Func<bool> condition)
@@ -50,7 +68,7 @@ namespace DecoderSetup.Tests.Core
         private static void Search(Action start)
         {
             UiThread.Pump();
-            start();
+            OnUiThread(start);
             CameraCommon.DetectorTests.WaitUntilWorkerReady(Manager.DevDetector.GetUdpCamDetector());
             for (int i = 0; i < 4; i++)
             {
@@ -136,7 +154,7 @@ namespace DecoderSetup.Tests.Core
         [Fact]
         public void RecorderServer_IsListedAndItsCamerasRead()
         {
-            Manager.RestartCameraDetection(IntPtr.Zero, false);
+            OnUiThread(() => Manager.RestartCameraDetection(IntPtr.Zero, false));
 
             Assert.True(WaitUntil(() => Manager.HasDvrInList()));
             var recorder = Manager.DvrList.GetDeviceProfileExByIP("127.0.0.1");
