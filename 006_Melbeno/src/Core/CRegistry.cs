@@ -186,6 +186,11 @@ namespace Melbeno.Core
                                     int nNormolData = Int32.Parse(sDWordHex, System.Globalization.NumberStyles.HexNumber);
                                     lineOfRegKey = RegKeyValueToString(eSubKeyValueKind, regRootKey, sKeyPath, name, nNormolData.ToString());
                                     break;
+                                case RegistryValueKind.MultiString:
+                                    // One string a line; the escaping turns the newlines into
+                                    // "&crlf&".
+                                    lineOfRegKey = RegKeyValueToString(eSubKeyValueKind, regRootKey, sKeyPath, name, string.Join(Environment.NewLine, (string[])tvalue));
+                                    break;
                                 default:
                                     lineOfRegKey = RegKeyValueToString(eSubKeyValueKind, regRootKey, sKeyPath, name, tvalue.ToString());
                                     break;
@@ -224,7 +229,7 @@ namespace Melbeno.Core
                     foreach (string name in regKey.GetSubKeyNames())
                     {
                         string subKeyPath = sKeyPath + "\\" + name;
-                        ExportRegValuesToFileString(regRootKey, subKeyPath, sFileName);
+                        // The recursive call writes the subkey's own values.
                         ExportRegKeysToString(regRootKey, subKeyPath, sFileName);
                     }
                     bExportKey = true;
@@ -529,15 +534,19 @@ namespace Melbeno.Core
                             //通常用來存放用二進位的方式存放文字，
                             //其資料值最前面會有hex的值來表示他的類型及切換時所使用的編碼
                             case RegistryValueKind.Binary:
+                                {
+                                    // The export writes each byte as two hex digits.
+                                    byte[] _binaryData = new byte[sSubKeyValue.Length / 2];
+                                    for (int i = 0; i < _binaryData.Length; i++)
+                                    {
+                                        _binaryData[i] = Convert.ToByte(sSubKeyValue.Substring(i * 2, 2), 16);
+                                    }
+                                    key.SetValue(sSubKey, _binaryData, RegistryValueKind.Binary);
+                                }
+                                break;
                             case RegistryValueKind.MultiString:
                                 {
-                                    //這裡若希望是存放Unicode 那default可以改為ooman new UTF8Encoding();這樣的型態
-                                    byte[] _binaryStr = Encoding.Convert(Encoding.Unicode, Encoding.Default, Encoding.Unicode.GetBytes(sSubKeyValue));
-                                    //https://msdn.microsoft.com/en-us/library/microsoft.win32.registrykey.setvalue%28v=vs.110%29.aspx
-                                    //online solution
-
-                                    //this if for .NET import/export
-                                    key.SetValue(sSubKey, _binaryStr, RegistryValueKind.Binary);
+                                    key.SetValue(sSubKey, sSubKeyValue.Split(new[] { Environment.NewLine }, StringSplitOptions.None), RegistryValueKind.MultiString);
                                 }
                                 break;
                             //通常用來表示文字資料，或包括系統參數%SystemRoot%的可變動字串資料

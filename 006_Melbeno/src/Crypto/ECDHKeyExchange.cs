@@ -100,7 +100,7 @@ namespace Melbeno.Crypto
         public static string GenerateSharedKeyJson(string privateJson, string publicJson)
         {
             var sharedKey = GenerateSharedKey(privateJson, publicJson);
-            return Encoding.ASCII.GetString(sharedKey);
+            return Convert.ToBase64String(sharedKey);
         }
 
 

@@ -162,6 +162,8 @@ namespace Melbeno.Gui
 
         private void ListBox_Click(object sender, EventArgs e)
         {
+            // Hovering already selected the clicked item without copying it; the click copies it.
+            ListBox_SelectedIndexChanged(sender, e);
             HideAutoComplete();
             currentControl.Focus();
         }

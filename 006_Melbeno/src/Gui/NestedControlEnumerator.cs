@@ -116,7 +116,10 @@ namespace Melbeno.Gui
                     if ((controlEnumerator.Current is GroupBox) || (controlEnumerator.Current is Panel) || (controlEnumerator.Current is TabControl) || (controlEnumerator.Current is MenuStrip) || controlEnumerator.Current is PictureBox)
                     {
                         // The recursive call fetches the first child of the new child walk.
-                        currentNestedEnumerator = new NestedControlEnumerator((System.Windows.Forms.Control)controlEnumerator.Current);
+                        // A menu strip is walked through its items, which its Controls collection lacks.
+                        currentNestedEnumerator = controlEnumerator.Current is MenuStrip menuStrip
+                            ? new NestedControlEnumerator(menuStrip)
+                            : new NestedControlEnumerator((System.Windows.Forms.Control)controlEnumerator.Current);
                         result = MoveNext();
                     }
                     else if (currentIsValid && (controlEnumerator.Current is ContainerHelper.MenuItemControl) && ((ContainerHelper.MenuItemControl)controlEnumerator.Current).IsToolStripItem)
@@ -237,11 +240,12 @@ namespace Melbeno.Gui
         private IDictionary<string, System.Windows.Forms.Control> GetNestedControls()
         {
             IDictionary<string, System.Windows.Forms.Control> nestedControls = new SortedDictionary<string, System.Windows.Forms.Control>();
-            // Reset is needed because the foreach below reuses this same instance.
+            // Reset is needed because the loop below reuses this same instance.
             this.Reset();
 
-            foreach (System.Windows.Forms.Control ctrl in this)
-                nestedControls[ctrl.Name] = ctrl;
+            // MoveNext, not foreach: foreach would dispose this instance and the wrapper it owns.
+            while (this.MoveNext())
+                nestedControls[((System.Windows.Forms.Control)this.Current).Name] = (System.Windows.Forms.Control)this.Current;
             
 
             return nestedControls;
@@ -253,8 +257,8 @@ namespace Melbeno.Gui
             WeakReference gcCollectWeakReference = new WeakReference(nestedControls);
             this.Reset();
 
-            foreach (System.Windows.Forms.Control ctrl in this)
-                nestedControls.Add(ctrl);
+            while (this.MoveNext())
+                nestedControls.Add((System.Windows.Forms.Control)this.Current);
             
 
             return nestedControls;
@@ -266,8 +270,8 @@ namespace Melbeno.Gui
             WeakReference gcCollectWeakReference = new WeakReference(nestedControls);
             this.Reset();
 
-            foreach (System.Windows.Forms.Control ctrl in this)
-                nestedControls.Add(ctrl);
+            while (this.MoveNext())
+                nestedControls.Add((System.Windows.Forms.Control)this.Current);
             
 
             return nestedControls;

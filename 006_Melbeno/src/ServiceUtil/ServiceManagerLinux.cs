@@ -157,13 +157,12 @@ public class ServiceManagerLinux
             startInfo.UseShellExecute = false;
             startInfo.RedirectStandardOutput = true;
             startInfo.Arguments = $"/usr/bin/systemctl \"{action}\" \"{service_name}\"";
-            var process = Process.Start(startInfo);
-            // Waits for exit before reading stdout; output large enough to fill the pipe buffer
-            // could block the child.
-            process.WaitForExit();
-            if (process != null) {
-                var streamR = process.StandardOutput;
-                if (streamR != null) {
+            using (var process = Process.Start(startInfo)) {
+                if (process != null) {
+                    // The output is read whole before waiting for exit, so a child whose output
+                    // fills the pipe is not blocked; the process is released here.
+                    var streamR = new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(process.StandardOutput.ReadToEnd())));
+                    process.WaitForExit();
                     return streamR;
                 }
             }

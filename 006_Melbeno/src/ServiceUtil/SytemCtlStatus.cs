@@ -79,17 +79,16 @@ namespace ServiceUtil
                             case "Loaded":
                                 loaded = value;
                                 // A unit is treated as enabled unless the Loaded text mentions
-                                // "disabled", so states such as static or masked also count as
-                                // enabled.
-                                if (value.Contains("disabled")) { enabled = false; }
+                                // "disabled", "masked" or "static".
+                                if (value.Contains("disabled") || value.Contains("masked") || value.Contains("static")) { enabled = false; }
                                 else { enabled = true; }
                                 break;
 
                             case "Active":
-                                // Any Active text other than one containing "inactive" counts as
-                                // active, including "failed".
-                                if (value.Contains("inactive")) { actived = false; }
-                                else { actived = true; }
+                                // Only an Active text that starts with "active" counts as active;
+                                // "failed", "activating" and "inactive" do not.
+                                if (value.Trim().StartsWith("active")) { actived = true; }
+                                else { actived = false; }
                                 break;
 
                             case "Process":

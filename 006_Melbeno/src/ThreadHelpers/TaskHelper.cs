@@ -20,7 +20,7 @@ namespace Melbeno.ThreadHelpers
 			{
 				try
 				{
-					task.Start();
+					task.RunSynchronously();
 				}
 				catch (System.Exception)
 				{

@@ -8,6 +8,7 @@ using System.Timers;
 public class DelayRunner
 {
     private readonly System.Timers.Timer _timer = new System.Timers.Timer();
+    private ElapsedEventHandler _elapsed;
 
     /// <summary>
     /// run method in caller's context
@@ -28,7 +29,9 @@ public class DelayRunner
     public void DelayRun(int delayMillisenconds, Action actionToRun, SynchronizationContext runContext = null)
     {
         this._timer.Interval = delayMillisenconds;
-        this._timer.Elapsed += (s, e) =>
+        // Only the latest action stays on the timer.
+        this._timer.Elapsed -= _elapsed;
+        _elapsed = (s, e) =>
         {
             if (runContext != null)
             {
@@ -39,6 +42,7 @@ public class DelayRunner
                 actionToRun();
             }
         };
+        this._timer.Elapsed += _elapsed;
         // Fires once each time the timer is enabled.
         this._timer.AutoReset = false;
         this._timer.Enabled = true;

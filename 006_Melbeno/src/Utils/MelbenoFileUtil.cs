@@ -211,10 +211,9 @@ public static class MelbenoFileUtil
             var version = GetFileVersion(Path.Combine(path, GetMelbenoFileName(eFile)));
             if (version != null)
             {
-                // FileVersionInfo.FileVersion is a string. new Version throws if it is null or not
-                // a parseable dotted version, so a file without a usable version resource raises
-                // instead of returning null.
-                return new Version(version.FileVersion);
+                // The numeric parts of the version resource, which need no parsing of the
+                // FileVersion text.
+                return new Version(version.FileMajorPart, version.FileMinorPart, version.FileBuildPart, version.FilePrivatePart);
             }
         }
         return null;

@@ -130,10 +130,6 @@ public class RegistryHelper
 
     public static IntPtr GetRegistryHandle(RegistryKey registryKey)
     {
-        Type regKeyType = registryKey.GetType();
-        // Depends on the private field name "hkey". When that field is absent, fieldInfo is null
-        // and the next line throws.
-        FieldInfo fieldInfo = regKeyType.GetField("hkey", BindingFlags.NonPublic | BindingFlags.Instance);
-        return (IntPtr)fieldInfo.GetValue(registryKey);
+        return registryKey.Handle.DangerousGetHandle();
     }
 }

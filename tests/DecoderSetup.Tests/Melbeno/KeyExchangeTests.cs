@@ -20,6 +20,7 @@ namespace DecoderSetup.Tests.Melbeno
 
             Assert.Equal(32, aliceKey.Length);
             Assert.Equal(aliceKey, bobKey);
+            Assert.Equal(aliceKey, Convert.FromBase64String(ECDHKeyExchange.GenerateSharedKeyJson(alice, bob)));
             Assert.NotEqual(aliceKey, ECDHKeyExchange.GenerateSharedKey(alice, ECDHKeyExchange.GenerateKeyPairJson()));
         }
 

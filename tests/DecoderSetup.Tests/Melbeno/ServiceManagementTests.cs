@@ -37,6 +37,10 @@ namespace DecoderSetup.Tests.Melbeno
             stopped.Parse("x.service\n   Loaded: loaded (/x; enabled)\n   Active: inactive (dead)\n");
             Assert.True(stopped.Enabled);
             Assert.False(stopped.Actived);
+
+            var failed = new SytemCtlStatus();
+            failed.Parse("x.service\n   Loaded: loaded (/x; enabled)\n   Active: failed (Result: exit-code)\n");
+            Assert.False(failed.Actived);
         }
 
         [Fact]
@@ -46,7 +50,7 @@ namespace DecoderSetup.Tests.Melbeno
             Directory.CreateDirectory(bin);
             string sudo = Path.Combine(bin, "sudo");
             // Answers only the one command that the code must run
-            File.WriteAllText(sudo, "#!/bin/sh\n[ \"$#|$1|$2|$3\" = \"3|/usr/bin/systemctl|is-active|decoder\" ] || exit 1\necho \"$SYSTEMCTL_ANSWER\"\n");
+            File.WriteAllText(sudo, "#!/bin/sh\n[ \"$#|$1|$2|$3\" = \"3|/usr/bin/systemctl|is-active|decoder\" ] || exit 1\necho \"$SYSTEMCTL_ANSWER\"\n[ -z \"$SYSTEMCTL_PAD\" ] || head -c 100000 /dev/zero | tr '\\0' ' '\n");
             Assert.True(Process.Start("chmod", "+x " + sudo).WaitForExit(10000));
             string savedPath = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + ":" + savedPath);
@@ -58,10 +62,17 @@ namespace DecoderSetup.Tests.Melbeno
                 Assert.Equal(ServiceManagerLinux.ActiveStatus.inactive, ServiceManagerLinux.GetActiveStatus("decoder"));
                 Environment.SetEnvironmentVariable("SYSTEMCTL_ANSWER", "activating");
                 Assert.Equal(ServiceManagerLinux.ActiveStatus.failed, ServiceManagerLinux.GetActiveStatus("decoder"));
+                // An answer longer than the pipe holds
+                Environment.SetEnvironmentVariable("SYSTEMCTL_ANSWER", "active");
+                Environment.SetEnvironmentVariable("SYSTEMCTL_PAD", "1");
+                var padded = System.Threading.Tasks.Task.Run(() => ServiceManagerLinux.GetActiveStatus("decoder"));
+                Assert.True(padded.Wait(10000));
+                Assert.Equal(ServiceManagerLinux.ActiveStatus.active, padded.Result);
             }
             finally
             {
                 Environment.SetEnvironmentVariable("PATH", savedPath);
+                Environment.SetEnvironmentVariable("SYSTEMCTL_PAD", null);
                 Directory.Delete(bin, true);
             }
         }

@@ -25,9 +25,9 @@ namespace DecoderSetup.Tests.Melbeno
             var error = Assert.Throws<AggregateException>(() => failing.Wait(5000));
             Assert.IsType<InvalidOperationException>(error.InnerException);
 
-            bool ran = false;
-            Assert.True(TaskHelper.StartStaTask(() => ran = true).Wait(5000));
-            Assert.True(ran);
+            ApartmentState actionApartment = ApartmentState.Unknown;
+            Assert.True(TaskHelper.StartStaTask(() => { actionApartment = Thread.CurrentThread.GetApartmentState(); }).Wait(5000));
+            Assert.Equal(ApartmentState.STA, actionApartment);
         }
 
         [Fact]
@@ -82,7 +82,10 @@ namespace DecoderSetup.Tests.Melbeno
             var context = new UiThreadContext();
             int runs = 0;
             var started = DateTime.UtcNow;
-            new DelayRunner().DelayRun(150, () => runs++, context);
+            var runner = new DelayRunner();
+            // A second call replaces the first action.
+            runner.DelayRun(150, () => runs += 100, context);
+            runner.DelayRun(150, () => runs++, context);
 
             var pump = Task.Run(() =>
             {

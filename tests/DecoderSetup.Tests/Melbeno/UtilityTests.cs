@@ -37,6 +37,11 @@ namespace DecoderSetup.Tests.Melbeno
             Assert.Equal("=", tokenizer.NextToken());
             Assert.Equal("b", tokenizer.NextToken());
             Assert.Equal("", tokenizer.NextToken());
+
+            // No delimiters: the whole text is one token.
+            tokenizer.Init("abc", "");
+            Assert.Equal("abc", tokenizer.NextToken());
+            Assert.False(tokenizer.HasMoreTokens());
         }
 
         [Fact]

@@ -63,7 +63,7 @@ public class StringTokenizer
 	private int SkipDelimiters(int nPosition)
 	{
 		if (m_sDelims == "")
-			return 0;
+			return nPosition;
 
 		// When delimiters are returned, nothing is skipped. ScanToken then hands each delimiter
 		// back as a token.

@@ -199,12 +199,18 @@ public class MelbenoDateTimePicker : DateTimePicker
         }
         else
         {
+            // Subscribers hear of the change itself, not of the probe steps.
+            base.OnValueChanged(eventargs);
             // Any other change, such as typing or a click on the arrows, probes with Up/Down. Each
-            // probe re-enters this method with the flag set, and that call sets the part.
-            _checkSelectPart = true;
-            System.Windows.Forms.SendKeys.SendWait("{UP}");
-            System.Windows.Forms.SendKeys.SendWait("{DOWN}");
-            _checkSelectPart = false;
+            // probe re-enters this method with the flag set, and that call sets the part. The
+            // keys go to the focused control, so only a focused picker is probed.
+            if (Focused)
+            {
+                _checkSelectPart = true;
+                System.Windows.Forms.SendKeys.SendWait("{UP}");
+                System.Windows.Forms.SendKeys.SendWait("{DOWN}");
+                _checkSelectPart = false;
+            }
         }
         // Always updated, including inside a probe, so the next difference is measured from the
         // latest value only.

@@ -173,6 +173,7 @@ namespace Melbeno.Gui.Controls
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             if (e.Button != MouseButtons.Left)
                 return;
 

@@ -128,6 +128,7 @@ namespace Melbeno.Gui.Ctrl
         /// </summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            base.OnMouseMove(e);
             if (!Enabled)
                 _controlStatus = ControlStatus.Disable;
             else
@@ -139,17 +140,21 @@ namespace Melbeno.Gui.Ctrl
             {
                 _controlStatus = ControlStatus.Normal;
             }
+            Invalidate();
         }
 
         protected override void OnMouseLeave(EventArgs e)
         {
+            base.OnMouseLeave(e);
             // Leaving the control resets the state to Normal, or to Disable if the control is
             // disabled.
             _controlStatus = Enabled ? ControlStatus.Normal : ControlStatus.Disable;
+            Invalidate();
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             if (e.Button == MouseButtons.Left && e.X >= ClientRectangle.X && e.X <= ClientRectangle.X + ClientRectangle.Width && e.Y >= ClientRectangle.Y && e.Y <= ClientRectangle.Y + ClientRectangle.Height)
             {
                 _controlStatus = ControlStatus.Press;
@@ -158,10 +163,12 @@ namespace Melbeno.Gui.Ctrl
             {
                 _controlStatus = ControlStatus.Normal;
             }
+            Invalidate();
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
+            base.OnMouseUp(e);
             if (e.Button == MouseButtons.Left && e.X >= ClientRectangle.X && e.X <= ClientRectangle.X + ClientRectangle.Width && e.Y >= ClientRectangle.Y && e.Y <= ClientRectangle.Y + ClientRectangle.Height)
             {
                 _controlStatus = ControlStatus.Hover;
@@ -170,6 +177,7 @@ namespace Melbeno.Gui.Ctrl
             {
                 _controlStatus = ControlStatus.Normal;
             }
+            Invalidate();
         }
 
         protected override void OnDrawItem(DrawItemEventArgs e)

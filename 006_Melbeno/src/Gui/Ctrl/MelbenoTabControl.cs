@@ -140,6 +140,7 @@ namespace Melbeno.Gui.Ctrl
         /// </summary>
         public void SetTabPageEnabled(int index, bool enabled)
         {
+            Initialize();
             if (!dicKeyIndex.ContainsValue(index))
                 return;
 

@@ -43,7 +43,7 @@ namespace Melbeno.Patterns.Setting
       if (IsChangedWithoutSave)
       {
         saveSuccess = SaveImpl();
-        IsChangedWithoutSave = false;
+        IsChangedWithoutSave = !saveSuccess;
       }
       return saveSuccess;
     }
