@@ -70,9 +70,7 @@ public class ServiceHelper
         try
         {
             var IntPtr_serviiceControlManager = OpenSCManager(null, null, SC_MANAGER_CREATE_SERVICE);
-            // ToInt32 on a 64-bit handle can overflow and throw. The check relies on handle values
-            // fitting in 32 bits.
-            if (IntPtr_serviiceControlManager.ToInt32() != 0)
+            if (IntPtr_serviiceControlManager != IntPtr.Zero)
             {
                 if (CreateService(IntPtr_serviiceControlManager, svcName, svcDispName, dwDesiredAccess, SERVICE_KERNEL_DRIVER,
                         SERVICE_DEMAND_START, SERVICE_ERROR_NORMAL, svcPath, null, 0, null, null, null) ==
@@ -98,11 +96,11 @@ public class ServiceHelper
     public bool UnInstallService(string svcName)
     {
         var serviceControlManager = OpenSCManager(null,null, 0x40000000);
-        if (serviceControlManager.ToInt32() != 0)
+        if (serviceControlManager != IntPtr.Zero)
         {
             const int DELETE = 0x10000;
             var service = OpenService(serviceControlManager, svcName, DELETE);
-            if (service.ToInt32() != 0)
+            if (service != IntPtr.Zero)
             {
                 if (DeleteService(service) != 0)
                 {

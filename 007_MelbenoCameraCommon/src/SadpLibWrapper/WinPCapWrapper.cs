@@ -20,6 +20,7 @@ public class WinPCapWrapper
     [DllImport("kernel32.dll", SetLastError = true)]
     public static extern bool Wow64RevertWow64FsRedirection(IntPtr ptr);
     private bool NeedRemoveWinPCap { get; set; }
+    private readonly System.Collections.Generic.List<string> _releasedFiles = new System.Collections.Generic.List<string>();
 
     #region 公开属性及方法
 
@@ -60,30 +61,30 @@ public class WinPCapWrapper
                 if (Wow64DisableWow64FsRedirection(ref ptr))
                 {
                     var destPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
-                    DependenceInstaller.ReleaseDll(Resources.npf64, destPath + @"\drivers\npf.sys");
-                    DependenceInstaller.ReleaseDll(Resources.wpcap64, destPath + @"\wpcap.dll");
-                    DependenceInstaller.ReleaseDll(Resources.Packet64, destPath + @"\Packet.dll");
+                    ReleaseFile(Resources.npf64, destPath + @"\drivers\npf.sys");
+                    ReleaseFile(Resources.wpcap64, destPath + @"\wpcap.dll");
+                    ReleaseFile(Resources.Packet64, destPath + @"\Packet.dll");
                     Wow64RevertWow64FsRedirection(ptr);
                 }
 
                 // 32-bit copies go to SysWOW64 for 32-bit callers such as this process.
-                DependenceInstaller.ReleaseDll(Resources.wpcap, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wpcap.dll");
-                DependenceInstaller.ReleaseDll(Resources.Packet, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\Packet.dll");
+                ReleaseFile(Resources.wpcap, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wpcap.dll");
+                ReleaseFile(Resources.Packet, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\Packet.dll");
 
             }
             else
             {
-                DependenceInstaller.ReleaseDll(Resources.npf, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys");
-                DependenceInstaller.ReleaseDll(Resources.wpcap, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wpcap.dll");
-                DependenceInstaller.ReleaseDll(Resources.Packet, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\Packet.dll");
+                ReleaseFile(Resources.npf, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys");
+                ReleaseFile(Resources.wpcap, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wpcap.dll");
+                ReleaseFile(Resources.Packet, Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\Packet.dll");
             }
 
             // On a 32-bit OS, SystemX86 resolves to the same folder as System.
-            DependenceInstaller.ReleaseDll(Resources.pthreadVC, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\pthreadVC.dll");
-            DependenceInstaller.ReleaseDll(Resources.WanPacket, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wanpacket.dll");
+            ReleaseFile(Resources.pthreadVC, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\pthreadVC.dll");
+            ReleaseFile(Resources.WanPacket, Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wanpacket.dll");
 
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap");
-            DependenceInstaller.ReleaseDll(Resources.rpcapd, Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap\rpcapd.exe");
+            ReleaseFile(Resources.rpcapd, Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap\rpcapd.exe");
         }
         catch (Exception e)
         {
@@ -92,8 +93,9 @@ public class WinPCapWrapper
     }
 
     /// <summary>
-    /// Mirrors CopyFiles, but the 32-bit wpcap and Packet in SysWOW64 are not deleted. The first
-    /// failing delete aborts the rest. The driver file may still be in use by the running service.
+    /// Mirrors CopyFiles for the files it wrote, but the 32-bit wpcap and Packet in SysWOW64 are not
+    /// deleted. The first failing delete aborts the rest. The driver file may still be in use by the
+    /// running service.
     /// </summary>
     private void DeleteFiles()
     {
@@ -105,23 +107,29 @@ public class WinPCapWrapper
                 if (Wow64DisableWow64FsRedirection(ref ptr))
                 {
                     var destPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
-                    File.Delete(destPath + @"\drivers\npf.sys");
-                    File.Delete(destPath + @"\wpcap.dll");
-                    File.Delete(destPath + @"\Packet.dll");
-                    Wow64RevertWow64FsRedirection(ptr);
+                    try
+                    {
+                        DeleteReleasedFile(destPath + @"\drivers\npf.sys");
+                        DeleteReleasedFile(destPath + @"\wpcap.dll");
+                        DeleteReleasedFile(destPath + @"\Packet.dll");
+                    }
+                    finally
+                    {
+                        Wow64RevertWow64FsRedirection(ptr);
+                    }
                 }
             }
             else
             {
-                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys");
-                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wpcap.dll");
-                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\Packet.dll");
+                DeleteReleasedFile(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys");
+                DeleteReleasedFile(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wpcap.dll");
+                DeleteReleasedFile(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\Packet.dll");
             }
 
-            File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\pthreadVC.dll");
-            File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wanpacket.dll");
+            DeleteReleasedFile(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\pthreadVC.dll");
+            DeleteReleasedFile(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + @"\wanpacket.dll");
 
-            File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap\rpcapd.exe");
+            DeleteReleasedFile(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap\rpcapd.exe");
             Directory.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\WinPCap");
         }
         catch (Exception e)
@@ -130,6 +138,27 @@ public class WinPCapWrapper
         }
     }
 
+
+    /// <summary>
+    /// ReleaseDll leaves a file that is already there, so only a file that was missing is recorded
+    /// as written by this instance.
+    /// </summary>
+    private void ReleaseFile(byte[] data, string path)
+    {
+        if (!File.Exists(path))
+        {
+            _releasedFiles.Add(path);
+        }
+        DependenceInstaller.ReleaseDll(data, path);
+    }
+
+    private void DeleteReleasedFile(string path)
+    {
+        if (_releasedFiles.Remove(path))
+        {
+            File.Delete(path);
+        }
+    }
 
     /// <summary>
     /// Any failure to open the file, including a permission error, counts as not installed and is

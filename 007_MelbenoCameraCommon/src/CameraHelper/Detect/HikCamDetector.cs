@@ -136,7 +136,12 @@ public class HikCamDetector : ICameraDetector
     /// <returns></returns>
     public bool ActivateCam(String sn, String sPassword)
     {
-        if (_sadp != null && _sadp.ActivateDecoder(sn, sPassword) != 1)
+        if (_sadp == null)
+        {
+            Logger.Info(sn + @" Failed");
+            return false;
+        }
+        if (_sadp.ActivateDecoder(sn, sPassword) != 1)
         {
             var code = GetErrorCode();
             if (code == 0 || code == 2021)
