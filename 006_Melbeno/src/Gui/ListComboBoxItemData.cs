@@ -128,7 +128,7 @@ namespace Melbeno.Gui
             for (int index = 0; index < comboxCtrl.Items.Count; index++)
             {
                 ListComboBoxItemData<TObject, TAppendData>? ctrlData = comboxCtrl.Items[index] as ListComboBoxItemData<TObject, TAppendData>;
-                if (ctrlData != null && ctrlData.Data.Equals(appendData))
+                if (ctrlData != null && Equals(ctrlData.Data, appendData))
                 {
                     comboxCtrl.SelectedIndex = index;
                     iIndex = index;

@@ -9,7 +9,8 @@ namespace Melbeno.ThreadHelpers
 	/// </summary>
 	public sealed class StaBackgroundExecutiveThread
 	{
-		private static Lazy<StaBackgroundExecutiveThread> _singletonInstance;
+		// Created with the type, so two first readers share one Lazy and one instance.
+		private static Lazy<StaBackgroundExecutiveThread> _singletonInstance = new Lazy<StaBackgroundExecutiveThread>();
 		public static StaBackgroundExecutiveThread SingletonInstance
 		{
 			get

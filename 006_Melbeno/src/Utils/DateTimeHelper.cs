@@ -14,7 +14,7 @@ public static class DateTimeHelper
     public static string CurrencyToInt64String(decimal cy)
     {
         // Scales by 10,000 and drops the point: 1.5 becomes "1.5000", then "15000".
-        return cy.ToString("0.0000").Replace(".", "");
+        return cy.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture).Replace(".", "");
     }
 
     [Obsolete("depricated and only support for VB6 migration, and backwarks compatible")]

@@ -121,10 +121,10 @@ public static class NoneExceptionConvert
         return float.TryParse(origian, out result) ? result : failDefault;
     }
 
-    public static int HexToLongWithDefault(string origian, long failDefault)
+    public static long HexToLongWithDefault(string origian, long failDefault)
     {
-        var result = Int32.TryParse(origian, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var parsed)
-            ? parsed : (int)failDefault;
+        var result = Int64.TryParse(origian, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var parsed)
+            ? parsed : failDefault;
         return result;
     }
 

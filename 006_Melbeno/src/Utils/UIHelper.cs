@@ -82,7 +82,7 @@ namespace Melbeno.Utils
 
                 if (!nMin.Equals(0))
                 {
-                    if (double.Parse(txt.Text) < nMin)
+                    if (double.Parse(txt.Text, NumberStyles.Number, CultureInfo.CurrentCulture.NumberFormat) < nMin)
                     {
                         isNumeric = false;
                         outOfRangeDefaultRotation = nMin;
@@ -93,7 +93,7 @@ namespace Melbeno.Utils
                 // the maximum is the one kept.
                 if (!nMax.Equals(0))
                 {
-                    if (double.Parse(txt.Text) > nMax)
+                    if (double.Parse(txt.Text, NumberStyles.Number, CultureInfo.CurrentCulture.NumberFormat) > nMax)
                     {
                         isNumeric = false;
                         outOfRangeDefaultRotation = nMax;

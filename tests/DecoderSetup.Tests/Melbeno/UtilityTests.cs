@@ -89,6 +89,16 @@ namespace DecoderSetup.Tests.Melbeno
         public void DateTimeHelper_CurrencyTextScalesByTenThousand()
         {
             Assert.Equal("15000", DateTimeHelper.CurrencyToInt64String(1.5m));
+            var saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("15000", DateTimeHelper.CurrencyToInt64String(1.5m));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
 #pragma warning disable CS0618
             Assert.Equal(1.2345m, DateTimeHelper.Int64StringToCurrency("12345"));
             Assert.Equal(-0.0015m, DateTimeHelper.Int64StringToCurrency("-15"));
@@ -122,6 +132,7 @@ namespace DecoderSetup.Tests.Melbeno
             Assert.Equal(7m, NoneExceptionConvert.ToDecimalWithDefault("two", invariant, 7m));
             Assert.Equal(255, NoneExceptionConvert.HexToInt32WithDefault("FF"));
             Assert.Equal(-1, NoneExceptionConvert.HexToInt32WithDefault("0xFF", -1));
+            Assert.Equal(0x1FFFFFFFFL, NoneExceptionConvert.HexToLongWithDefault("1FFFFFFFF", -1));
             Assert.True(NoneExceptionConvert.ToBooleanVerboseWithDefault("2.5"));
             Assert.False(NoneExceptionConvert.ToBooleanVerboseWithDefault("0", true));
             Assert.True(NoneExceptionConvert.ToBooleanVerboseWithDefault("maybe", true));

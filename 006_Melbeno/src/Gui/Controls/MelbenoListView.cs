@@ -557,10 +557,10 @@ namespace Melbeno.Gui.Controls
                         {
                             try
                             {
-                                // With no ImageList this rectangle throws, and the catch leaves
-                                // the label undrawn.
+                                // With no ImageList the label is placed as for an image of height 0.
+                                int imageHeight = item.ImageList?.ImageSize.Height ?? 0;
                                 e.Graphics.DrawString(item.Text, Font, brushText,
-                                    new RectangleF(item.Bounds.X + 3, item.Bounds.Y + item.ImageList.ImageSize.Height - 5, item.Bounds.Width, 100 - item.ImageList.ImageSize.Height),
+                                    new RectangleF(item.Bounds.X + 3, item.Bounds.Y + imageHeight - 5, item.Bounds.Width, 100 - imageHeight),
                                     new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Near });
 
                                
@@ -591,11 +591,13 @@ namespace Melbeno.Gui.Controls
         {
             // OnPaint builds its column rectangles from the current widths.
             Invalidate();
+            base.OnColumnWidthChanged(e);
         }
 
         protected override void OnColumnWidthChanging(ColumnWidthChangingEventArgs e)
         {
             Invalidate();
+            base.OnColumnWidthChanging(e);
         }
 
         protected override void OnColumnClick(ColumnClickEventArgs e)
@@ -677,7 +679,7 @@ namespace Melbeno.Gui.Controls
                             }
                         }
 
-                        if (clickedColumnIndex == col.DisplayIndex)
+                        if (clickedColumnIndex == col.Index)
                         {
                             e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 

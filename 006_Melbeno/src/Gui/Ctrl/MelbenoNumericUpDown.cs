@@ -30,8 +30,8 @@ namespace Melbeno.Gui.Ctrl
         }
 
         /// <summary>
-        /// The length is taken from Value when this is called, not from the text when the delegate
-        /// runs. For example, Value 1234.5 selects 6 characters from the start.
+        /// The length is taken from the shown text when this is called, so decimal places and
+        /// thousands separators are selected too.
         /// </summary>
         public void SelectAll()
         {
@@ -40,7 +40,7 @@ namespace Melbeno.Gui.Ctrl
             BeginInvoke(new Action<int, int>((i, j) =>
             {
                 Select(i, j);
-            }), 0, Value.ToString().Length);
+            }), 0, Text.Length);
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace Melbeno.Gui.Ctrl
                 using Brush b = new SolidBrush(ThemePaint.ForeColor.Form.Normal());
 
                 var rectangle = new Rectangle(0, 0, e.Item.Width, e.Item.Height);
-                var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+                using var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
                 e.Graphics.DrawString("»", f, b, rectangle, format);
             }
 

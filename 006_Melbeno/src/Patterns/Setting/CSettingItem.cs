@@ -140,7 +140,7 @@ namespace Melbeno.Patterns.Setting
 
     public override string ToString()
     {
-      return _value.ToString();
+      return _value?.ToString() ?? string.Empty;
     }
   }
 }
