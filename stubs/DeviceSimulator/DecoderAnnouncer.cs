@@ -1,7 +1,6 @@
 // Stand-in for a VH-DECODER-4K's answer to the finder's search on the network, on this machine only.
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 
 namespace DeviceSimulator
@@ -29,16 +28,9 @@ namespace DeviceSimulator
                 _settings.AnnouncePort, () => BuildReply(_settings));
         }
 
-        /// <summary>
-        /// Sends a reply as the decoder does, a broadcast, so that every listener on the port gets
-        /// it.
-        /// </summary>
         public static void Send(byte[] reply, int port)
         {
-            using (var client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)) { EnableBroadcast = true })
-            {
-                client.Send(reply, reply.Length, new IPEndPoint(IPAddress.Broadcast, port));
-            }
+            UdpSearchAnswer.Broadcast(IPAddress.Loopback, reply, port);
         }
 
         /// <summary>

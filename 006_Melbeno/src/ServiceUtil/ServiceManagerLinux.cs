@@ -149,7 +149,7 @@ public class ServiceManagerLinux
         return answer;
     }
 
-    private static StreamReader ExecuteSystemctl(string action, string service_name) {
+    private static TextReader ExecuteSystemctl(string action, string service_name) {
         Log.Information($"ExecuteSystemctl('{action}', '{service_name}')");
         ProcessStartInfo startInfo = new ProcessStartInfo();
         if (startInfo != null) {
@@ -161,7 +161,7 @@ public class ServiceManagerLinux
                 if (process != null) {
                     // The output is read whole before waiting for exit, so a child whose output
                     // fills the pipe is not blocked; the process is released here.
-                    var streamR = new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(process.StandardOutput.ReadToEnd())));
+                    var streamR = new StringReader(process.StandardOutput.ReadToEnd());
                     process.WaitForExit();
                     return streamR;
                 }
