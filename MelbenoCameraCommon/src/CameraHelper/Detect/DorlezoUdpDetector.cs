@@ -57,17 +57,17 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
             {
                 // Sends from every local IPv4 address, loopback included, so the broadcast leaves
                 // through each interface.
-                List<IPAddress> host = new List<IPAddress>(Dns.GetHostAddresses(Dns.GetHostName()));
-                host.Add(IPAddress.Loopback);
-                var s = host.Where(a => a.AddressFamily == AddressFamily.InterNetwork);
-                foreach (IPAddress ipaddr in s)
+                List<IPAddress> hostAddresses = new List<IPAddress>(Dns.GetHostAddresses(Dns.GetHostName()));
+                hostAddresses.Add(IPAddress.Loopback);
+                var ipv4Addresses = hostAddresses.Where(a => a.AddressFamily == AddressFamily.InterNetwork);
+                foreach (IPAddress ipaddr in ipv4Addresses)
                 {
                     // Each sender shares port 10000 with the listener; any exception ends the
                     // whole loop and is only logged as a warning.
                     using (UdpClient c = new UdpClient())
                     {
                         c.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                        c.Client.Bind(new IPEndPoint(ipaddr, (int)10000));
+                        c.Client.Bind(new IPEndPoint(ipaddr, 10000));
                         c.EnableBroadcast = true;
                         byte[] sendbytes = Encoding.ASCII.GetBytes("DVR search message from CMS     ");
                         // The message is sent twice, which gives one extra chance if a datagram is
@@ -113,7 +113,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
 
                     // Fields are NUL-padded ASCII at fixed offsets, for example the IP at bytes
                     // 110 to 129 and the model at 230 to 249.
-                    if (Encoding.ASCII.GetString(bytes).Length == 300)
+                    if (bytes.Length == 300)
                     {
                         Encoding.ASCII.GetString(bytes, 0, 6).Trim('\0'); // string userid;
                         Encoding.ASCII.GetString(bytes, 100, 1).Trim('\0'); // string backup_dvr;
@@ -132,18 +132,17 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                             Logger.Warn("receiveServerInfo invalid port in reply from " + remoteIpEndPoint);
                             continue;
                         }
-                        EventHandler<CameraEventArgs>? raiseNvrInfoReadyEvent = IpCameraFound;
-                        if (raiseNvrInfoReadyEvent != null)
+                        EventHandler<CameraEventArgs>? raiseIpCameraFoundEvent = IpCameraFound;
+                        if (raiseIpCameraFoundEvent != null)
                         {
-                        // The model field is stored as the firmware version, and every reply gets
-                        // the same fixed device type.
-                        Camera cam;
-                            cam = new UdpCamera
+                            // The model field is stored as the firmware version, and every reply
+                            // gets the same fixed device type.
+                            Camera cam = new UdpCamera
                             {
-                            FirmwareVersion = model,
-                            UserName = "ADMIN",
-                            Password = "Melbeno123"
-                        };
+                                FirmwareVersion = model,
+                                UserName = "ADMIN",
+                                Password = "Melbeno123"
+                            };
                             cam.NetworkConfig.IpAddressV4 = ip;
                             cam.NetworkConfig.SubnetMaskV4 = subNet;
                             cam.NetworkConfig.Port = (ushort)timePort;
@@ -155,7 +154,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                             cam.DeviceTypeDescription = "VH-DECODER-4K";
                             cam.SerialNo = "";
                             cam.Activated = true;
-                            _uiSyncContext.Post(_ => raiseNvrInfoReadyEvent(this, new CameraEventArgs(cam, Guid.NewGuid().ToString())), null);
+                            _uiSyncContext.Post(_ => raiseIpCameraFoundEvent(this, new CameraEventArgs(cam, Guid.NewGuid().ToString())), null);
                         }
                     }
                 }

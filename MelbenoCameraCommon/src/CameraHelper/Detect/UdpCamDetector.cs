@@ -163,7 +163,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
             // way.
             if (adminDllWrapper.Get_info_int(deviceInfo.info_str.ToString(), "eth_count", ref deviceInfo.eth_count) <= 0)
                 deviceInfo.eth_count = 1;
-            deviceInfo.networks = new NetworkInfo[20];
+            deviceInfo.networks = new NetworkInfo[AdminToolHeader.MAX_NETWORK];
 
             deviceInfo.networks[0].eth_ip = new StringBuilder(64);
             adminDllWrapper.Get_info_str(deviceInfo.info_str.ToString(), "eth_ip", deviceInfo.networks[0].eth_ip, 64);
