@@ -54,7 +54,7 @@ namespace Melbeno.DecoderSetup.Core
 
         #endregion
 
-        #region Privile
+        #region Request
         /// <summary>
         /// Returns a string represenation of the specified eCmd
         /// </summary>        

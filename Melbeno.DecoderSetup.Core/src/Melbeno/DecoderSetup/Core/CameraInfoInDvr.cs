@@ -1,5 +1,3 @@
-using Melbeno.DecoderSetup.Core;
-
 namespace Melbeno.DecoderSetup.Core
 {
     /// <summary>

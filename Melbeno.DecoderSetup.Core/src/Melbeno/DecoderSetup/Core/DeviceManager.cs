@@ -56,7 +56,7 @@ namespace Melbeno.DecoderSetup.Core
         /// <summary>
         /// 解码器接入器
         /// </summary>
-        public DecoderAccesser DecoderHelpler
+        public DecoderAccesser DecoderHelper
         {
             get
             {
@@ -107,14 +107,6 @@ namespace Melbeno.DecoderSetup.Core
 
         private DeviceManager()
         {
-            // In a new instance DecoderList is always null, so only the fresh assignment below has
-            // any effect.
-            if (DecoderList != null)
-            {
-                DecoderList.Clear();
-            }
-
-            DecoderList = null;
             DecoderList = new DeviceProfileCollection();
             // NeedCheckDvrsIp reads this list, so a null return here would make that property
             // throw.
@@ -214,7 +206,6 @@ namespace Melbeno.DecoderSetup.Core
 
             // A new collection replaces the old one, so a holder of the old reference keeps seeing
             // the cleared list.
-            DecoderList = null;
             DecoderList = new DeviceProfileCollection();
 
             if (_deviceDetector == null)

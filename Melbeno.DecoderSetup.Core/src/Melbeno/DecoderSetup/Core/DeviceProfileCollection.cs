@@ -128,14 +128,14 @@ namespace Melbeno.DecoderSetup.Core
         /// <summary>
         /// 查找指定的摄像机
         /// </summary>
-        /// <param name="profilePv4Address"></param>
+        /// <param name="ipv4Address"></param>
         /// <returns></returns>
-        public bool HasSameDvr(string profilePv4Address)
+        public bool HasSameDvr(string ipv4Address)
         {
             // An empty address never matches, so recorders without an address are all kept.
             lock (Locker)
             {
-                return _deviceProfileMapping.Values.Any(device => device.IPv4Address == profilePv4Address && !string.IsNullOrEmpty(profilePv4Address));
+                return _deviceProfileMapping.Values.Any(device => device.IPv4Address == ipv4Address && !string.IsNullOrEmpty(ipv4Address));
             }
         }
     }

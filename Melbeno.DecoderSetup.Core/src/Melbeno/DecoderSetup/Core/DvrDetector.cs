@@ -101,17 +101,17 @@ namespace Melbeno.DecoderSetup.Core
                     // 2 the port, which must parse as an int or the reply is dropped.
                     if (Regex.IsMatch(content, "^VGLAD_S\\|.*\\|.*"))
                     {
-                        string server = content.Split(('|'))[1];
-                        string port = content.Split(('|'))[2];
-                        int temp = 0;
+                        string server = content.Split('|')[1];
+                        string port = content.Split('|')[2];
+                        int portNumber = 0;
                         if (DvrFound != null)
                         {
-                            if (int.TryParse(port, out temp))
+                            if (int.TryParse(port, out portNumber))
                             {
                                 var dvr = new DeviceProfile()
                                 {
                                     IPv4Address = remoteIpEndPoint.Address.ToString(),
-                                    Port = temp,
+                                    Port = portNumber,
                                     DeviceId = server,
                                     Guid = Guid.NewGuid().ToString(),
                                 };
@@ -125,7 +125,6 @@ namespace Melbeno.DecoderSetup.Core
                         }
                     }
                 }
-                return;
             };
 
             // 最后返回的结果

@@ -60,7 +60,7 @@ namespace Melbeno.DecoderSetup.Core
                     bool cameraActive = (parser.Field("Channel" + i + "Active") == "True");
                     // Only channels with a name and an Active flag of exactly "True" are listed;
                     // channels are zero-based on the wire but stored one-based.
-                    if (cameraName.Length > 0 & cameraActive == true)
+                    if (cameraName.Length > 0 && cameraActive)
                     {
                         arrayCameraNames.Add(new CameraInfoInDvr() { Channel = i + 1, CameraName = cameraName, Url = ip });
                     }
@@ -157,7 +157,7 @@ namespace Melbeno.DecoderSetup.Core
             ATLPARSERLib.Parser parser = new ATLPARSERLib.Parser();
 
             builder.ServerCommand = ATLREQUESTLib.eCommand.eGetIPCameraSettings;
-            builder.AddParam("Camera", (nCamera).ToString());
+            builder.AddParam("Camera", nCamera.ToString());
             socket.Timeout = 5;
             ChunkParsData(ref parser, socket.Connect(ip, port, builder.DataEx()));
             // Any failed query, unknown type or unreadable Enabled value yields Disable, leaving
@@ -317,8 +317,8 @@ namespace Melbeno.DecoderSetup.Core
                             case CameraConnection.ServerDecoder:
                                 // Server ports cycle through 554-561 by channel: channel 1 gives
                                 // 554, channel 8 gives 561, channel 9 wraps to 554.
-                                camInfo.SubStreamUrl = "rtsp://" + ip + ":" + (554 + (((camInfo.Channel) + 7) % 8)).ToString() + "/ch" + (camInfo.Channel).ToString() + "?stream=2";
-                                camInfo.Url = "rtsp://" + ip + ":" + (554 + (((camInfo.Channel) + 7) % 8)).ToString() + "/ch" + (camInfo.Channel).ToString();
+                                camInfo.SubStreamUrl = "rtsp://" + ip + ":" + (554 + (camInfo.Channel + 7) % 8) + "/ch" + camInfo.Channel + "?stream=2";
+                                camInfo.Url = "rtsp://" + ip + ":" + (554 + (camInfo.Channel + 7) % 8) + "/ch" + camInfo.Channel;
                                 break;
                             case CameraConnection.CameraDecoder:
                                 break;

@@ -82,9 +82,9 @@ namespace Melbeno.DecoderSetup.Core
             {
                 ip = url.Substring(sign, len);
             }
-            IPAddress ipaddrss = null;
+            IPAddress ipAddress = null;
             // Host names are rejected; only literal IP addresses are returned.
-            if (IPAddress.TryParse(ip, out ipaddrss))
+            if (IPAddress.TryParse(ip, out ipAddress))
             {
                 Logger.Info("FindIP ok" + ip);
                 return ip;

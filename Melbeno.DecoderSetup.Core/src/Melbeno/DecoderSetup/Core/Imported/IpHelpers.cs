@@ -44,7 +44,7 @@ namespace Melbeno.DecoderSetup.Core.Imported
 
         public static string ReturnSubnetmask(string ipaddress)
         {
-            uint firstOctet = ReturnFirtsOctet(ipaddress);
+            uint firstOctet = ReturnFirstOctet(ipaddress);
 
             if (firstOctet >= 0u && firstOctet <= 127u)
                 return @"255.0.0.0";
@@ -55,7 +55,7 @@ namespace Melbeno.DecoderSetup.Core.Imported
             else return @"0.0.0.0";
         }
 
-        public static uint ReturnFirtsOctet(string ipAddress)
+        public static uint ReturnFirstOctet(string ipAddress)
         {
             byte[] bytes = IPAddress.Parse(ipAddress).GetAddressBytes();
             return bytes[0];
