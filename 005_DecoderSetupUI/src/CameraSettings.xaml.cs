@@ -54,7 +54,7 @@ namespace DecoderSetup.UI
             {
                 Name = e.Profile.DeviceModel + " (" + e.Profile.IPv4Address + ")",
                 Type = NodeTypeConverter.ToType(e.Profile.DeviceTypeString),
-                IsIp = StreamModeType.RTSP,
+                IsIp = StreamModeType.IP,
                 UrlOrIp = e.Profile.IPv4Address,
                 Port = e.Profile.Port,
                 Username = e.Profile.DefaultUsername,
@@ -70,7 +70,7 @@ namespace DecoderSetup.UI
             {
                 Name = e.Profile.DeviceId + " (" + e.Profile.IPv4Address + ")",
                 Type = NodeType.Server,
-                IsIp = StreamModeType.Synacast,
+                IsIp = StreamModeType.URL,
                 UrlOrIp = e.Profile.IPv4Address,
                 Port = e.Profile.Port,
                 ServerInfo = e.Profile.DeviceId,
@@ -173,7 +173,7 @@ namespace DecoderSetup.UI
                 {
                     Name = camera.CameraName,
                     Type = camera.Type,
-                    IsIp = StreamModeType.Synacast,
+                    IsIp = StreamModeType.URL,
                     UrlOrIp = camera.Url,
                     SubStreamUrl = camera.SubStreamUrl,
                     Username = camera.Username,
@@ -198,7 +198,7 @@ namespace DecoderSetup.UI
             {
                 Name = value.CameraName,
                 Type = NodeType.Unknow,
-                IsIp = StreamModeType.Synacast,
+                IsIp = StreamModeType.URL,
                 UrlOrIp = value.MainUrl + credentials,
                 SubStreamUrl = string.IsNullOrEmpty(value.SubUrl) ? "" : value.SubUrl + credentials,
                 Port = int.TryParse(value.RTSPPort, out int port) ? port : 554,

@@ -275,7 +275,7 @@ namespace DecoderSetup.UI
             StreamModeType streamMode =
                 channelConfig != null
                     ? channelConfig.StreamMode()
-                    : StreamModeType.NONE;
+                    : StreamModeType.Invalid;
             switch (streamMode)
             {
                 case StreamModeType.IP:
@@ -289,7 +289,7 @@ namespace DecoderSetup.UI
                     ipAddress = urlConfig.Url;
                     subUrl = urlConfig.SubUrl;
                     break;
-                case StreamModeType.NONE:
+                case StreamModeType.Invalid:
                     Layout.Logger.ErrorFormat("GetCameraChannelConfig is error, _idCount is {0}()", _idCount);
                     break;
             }

@@ -42,7 +42,7 @@ namespace DecoderSetup.UI
                 
                 if (cameraNode != null)
                 {
-                    if (cameraNode.IsIp == DecoderLib.StreamModeType.RTSP)
+                    if (cameraNode.IsIp == DecoderLib.StreamModeType.IP)
                     {
                         //是IP输入，给予用户提示，输入登录验证
                         LoginWindow window = new LoginWindow
@@ -86,8 +86,8 @@ namespace DecoderSetup.UI
 
             App.Logger.Info(cameraNode.UrlOrIp);
 
-            // When no RTSP URL can be generated, the raw address stands in for it. Mode is RTSP
-            // only for an RTSP node with no generated URL; everything else is Synacast.
+            // When no RTSP URL can be generated, the raw address stands in for it. Mode is IP
+            // only for an IP node with no generated URL; everything else is URL.
             string url = UrlHelper.GeneratorRtspUrl(cameraNode);
             // A sub-stream URL stored on the node is used as-is. Otherwise one is derived from the
             // main URL.
@@ -98,9 +98,9 @@ namespace DecoderSetup.UI
             ((SuperBorderValue)BorderGrid.DataContext).IpOrUrl = string.IsNullOrEmpty(url) ? cameraNode.UrlOrIp : url;
             ((SuperBorderValue)BorderGrid.DataContext).ShowText = cameraNode.Name.Length > 0;
             ((SuperBorderValue)BorderGrid.DataContext).StreamMode =
-                string.IsNullOrEmpty(url) && cameraNode.IsIp == DecoderLib.StreamModeType.RTSP
-                    ? DecoderLib.StreamModeType.RTSP
-                    : DecoderLib.StreamModeType.Synacast;
+                string.IsNullOrEmpty(url) && cameraNode.IsIp == DecoderLib.StreamModeType.IP
+                    ? DecoderLib.StreamModeType.IP
+                    : DecoderLib.StreamModeType.URL;
             ((SuperBorderValue) BorderGrid.DataContext).Port = cameraNode.Port;
             ((SuperBorderValue) BorderGrid.DataContext).Username = cameraNode.Username;
             ((SuperBorderValue) BorderGrid.DataContext).Password = cameraNode.Password;

@@ -41,7 +41,7 @@ namespace DecoderSetup.UI.Model
         {
             try
             {
-                if (type != StreamModeType.Url || !UrlHelper.IsDvrCameraUrl(iporUrl))
+                if (type != StreamModeType.URL || !UrlHelper.IsDvrCameraUrl(iporUrl))
                 {
                     return string.Empty;
                 }

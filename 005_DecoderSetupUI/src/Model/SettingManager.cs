@@ -103,7 +103,7 @@ namespace DecoderSetup.UI.Model
                                 {
                                     _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] =
                                         CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(
-                                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]], StreamModeType.Url);
+                                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]], StreamModeType.URL);
                                     // The entry was replaced just above, so this reads the
                                     // converted instance rather than the old IP config.
                                     var second = _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as CameraChannelConfigUrlMode;
@@ -111,7 +111,7 @@ namespace DecoderSetup.UI.Model
                                     second.Url = "";
                                 }
                                     break;
-                                case StreamModeType.Url:
+                                case StreamModeType.URL:
                                 {
                                     var second = _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as CameraChannelConfigUrlMode;
                                     _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
@@ -159,7 +159,7 @@ namespace DecoderSetup.UI.Model
 
                                     break;
                                 }
-                            case StreamModeType.Url:
+                            case StreamModeType.URL:
                                 {
                                     //Url Mode has no cam and channel;  different Url may have same ip;
                                     var second =

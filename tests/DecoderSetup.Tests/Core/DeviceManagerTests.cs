@@ -109,7 +109,7 @@ namespace DecoderSetup.Tests.Core
 
                 Assert.Equal(1, Manager.CameraList.GetCount());
                 Assert.NotNull(Manager.CameraList.GetDeviceProfileExByIP("127.0.0.72"));
-                Assert.Equal("VX-2A-B-IWD", Manager.GetCameraType(StreamModeType.Ip, "127.0.0.72"));
+                Assert.Equal("VX-2A-B-IWD", Manager.GetCameraType(StreamModeType.IP, "127.0.0.72"));
             }
             finally
             {
@@ -160,7 +160,7 @@ namespace DecoderSetup.Tests.Core
             var recorder = Manager.DvrList.GetDeviceProfileExByIP("127.0.0.1");
             Assert.Equal(_devices.Recorder.Name, recorder.DeviceId);
             Assert.Equal(_devices.Recorder.Port, recorder.Port);
-            Assert.Equal("Recorder(127.0.0.1)", Manager.GetServerName(StreamModeType.Dvr, "rtsp://127.0.0.1:554/ch1?stream=1"));
+            Assert.Equal("Recorder(127.0.0.1)", Manager.GetServerName(StreamModeType.URL, "rtsp://127.0.0.1:554/ch1?stream=1"));
 
             var cameras = DvrHelper.GetCamerasInfoFromDvr("127.0.0.1", recorder.Port);
             Assert.Equal(new[] { "Entrance", "Parking" }, cameras.Select(c => c.CameraName));

@@ -184,7 +184,7 @@ namespace Melbeno.DecoderSetup.Core
                     StreamModeType mode = config.StreamMode();
                     switch (mode)
                     {
-                        case StreamModeType.Ip_Mode:
+                        case StreamModeType.IP:
                             {
                                 var ipModeConfig = (CameraChannelConfigIpMode)config;
                                 BackupProfile.CameraChannelConfigs[pair.Key] = new CameraChannelConfigIpMode()
@@ -201,7 +201,7 @@ namespace Melbeno.DecoderSetup.Core
                             }
                             break;
                         
-                        case StreamModeType.Url_Mode:
+                        case StreamModeType.URL:
                             {
                                 var urlModeConfig = (CameraChannelConfigUrlMode)config;
                                 BackupProfile.CameraChannelConfigs[pair.Key] = new CameraChannelConfigUrlMode()

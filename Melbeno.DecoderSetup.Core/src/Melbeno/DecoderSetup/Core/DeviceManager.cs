@@ -309,7 +309,7 @@ namespace Melbeno.DecoderSetup.Core
         /// </summary>
         public string GetCameraType(DecoderLib.StreamModeType type, string iporUrl)
         {
-            if (type == DecoderLib.StreamModeType.Ip)
+            if (type == DecoderLib.StreamModeType.IP)
             {
                 var deviceProfileEx = CameraList.GetDeviceProfileExByIP(iporUrl);
                 if (deviceProfileEx != null)
@@ -317,7 +317,7 @@ namespace Melbeno.DecoderSetup.Core
                     return deviceProfileEx.DeviceModel;
                 }
             }
-            else if (type == DecoderLib.StreamModeType.Dvr)
+            else if (type == DecoderLib.StreamModeType.URL)
             {
                 // For recorder streams the camera address is read from the URL first; no address
                 // gives an empty result.
@@ -344,7 +344,7 @@ namespace Melbeno.DecoderSetup.Core
             {
                 // Only recorder URLs without "@" are looked up, so URLs that carry credentials
                 // give an empty name.
-                if (type == DecoderLib.StreamModeType.Dvr && !iporUrl.Contains("@"))
+                if (type == DecoderLib.StreamModeType.URL && !iporUrl.Contains("@"))
                 {
                     if (!iporUrl.Contains("rtsp://"))
                     {

@@ -102,7 +102,7 @@ namespace Melbeno.DecoderSetup.Core
         {
             // Only live mode produces an address; any other mode or camera type gives an empty
             // string.
-            if (streamMode == DecoderLib.StreamModeType.LiveMode)
+            if (streamMode == DecoderLib.StreamModeType.IP)
             {
                 switch (camType)
                 {
