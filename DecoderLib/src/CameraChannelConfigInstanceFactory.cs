@@ -32,7 +32,7 @@ namespace DecoderLib
         /// Only ChannelNumber carries over; address, URL and credentials start empty in the new
         /// instance.
         /// </summary>
-        public static CameraChannelConfigBase ConverCameraChannelConfigInstance(CameraChannelConfigBase oldConfig, StreamModeType mode)
+        public static CameraChannelConfigBase ConvertCameraChannelConfigInstance(CameraChannelConfigBase oldConfig, StreamModeType mode)
         {
             // Converting to the same mode is treated as caller error, not a no-op.
             if (oldConfig.StreamMode() == mode)

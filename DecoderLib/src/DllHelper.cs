@@ -155,7 +155,7 @@ namespace DecoderLib
         /// <summary>
         /// Command 1000 with channel -1; dwReturn receives the bytes written into pBuf.
         /// </summary>
-        public static bool GeDecoderNetworkConfig(int lUserId, IntPtr pBuf, uint dwSize, ref uint dwReturn)
+        public static bool GetDecoderNetworkConfig(int lUserId, IntPtr pBuf, uint dwSize, ref uint dwReturn)
         {
             var obj = Invoker.Invoke("NET_DVR_GetDVRConfig", typeof(NET_DVR_GetDVRConfigApi));
             if (obj != null)

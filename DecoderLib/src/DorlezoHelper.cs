@@ -81,11 +81,11 @@ namespace DecoderLib
             profile.DisplayChannelConfigs.Add(displayConfig.ChannelKey, displayConfig);
             profile.CameraChannelConfigs = new Dictionary<uint, CameraChannelConfigBase>();
             Dictionary<uint, CamerInfo> infos = GetCamPorts();
-            Dictionary<uint,string> titiles = GetCamTitles();
+            Dictionary<uint,string> titles = GetCamTitles();
             
             foreach (uint ch in infos.Keys)
             {
-                LoadChannelDisplayInfo(ch, ref profile,infos, titiles);
+                LoadChannelDisplayInfo(ch, ref profile,infos, titles);
             }
             profile.DeviceName = "VH-DECODER-4K";
  
@@ -103,9 +103,9 @@ namespace DecoderLib
             SetOSD();
         }
 
-        private void LoadChannelDisplayInfo(uint channelNumber, ref DecoderProfile profile, Dictionary<uint, CamerInfo> AllCameraInfo, Dictionary<uint, string> titiles)
+        private void LoadChannelDisplayInfo(uint channelNumber, ref DecoderProfile profile, Dictionary<uint, CamerInfo> AllCameraInfo, Dictionary<uint, string> titles)
         {
-            var config = CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance(2);
+            var config = CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance((int)StreamModeType.URL);
             if (config == null)
             {
                 return;
@@ -114,7 +114,7 @@ namespace DecoderLib
             {
                 CameraChannelConfigIpMode ipConfig = (CameraChannelConfigIpMode)config;
                 ipConfig.ChannelNumberInCamera = channelNumber.ToString();
-                ipConfig.Cam = titiles.ContainsKey(channelNumber) ? titiles[channelNumber] : "cam" + channelNumber.ToString();
+                ipConfig.Cam = titles.ContainsKey(channelNumber) ? titles[channelNumber] : "cam" + channelNumber.ToString();
                 if (AllCameraInfo.ContainsKey(channelNumber))
                 {
                     CamerInfo thisChannel = AllCameraInfo[channelNumber];
@@ -128,7 +128,7 @@ namespace DecoderLib
             if(config.StreamMode() == StreamModeType.URL)
             {
                 CameraChannelConfigUrlMode urlConfig = (CameraChannelConfigUrlMode)config;
-                urlConfig.Cam = titiles.ContainsKey(channelNumber) ? titiles[channelNumber] : "cam" + channelNumber.ToString();
+                urlConfig.Cam = titles.ContainsKey(channelNumber) ? titles[channelNumber] : "cam" + channelNumber.ToString();
                 if (AllCameraInfo.ContainsKey(channelNumber))
                 {
                     CamerInfo thisChannel = AllCameraInfo[channelNumber];

@@ -401,7 +401,7 @@ namespace DecoderLib
             if (!DllHelper.GetDecoderConfig(_lUserID, pBuffer, (uint)iSize, ref dwReturned))
             {
                 _iLastErr = DllHelper.GetLastError();
-                _sLastErrMessage = "GeDecoderConfig failed, error code= " + _iLastErr;
+                _sLastErrMessage = "GetDecoderConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
                 Marshal.FreeHGlobal(pBuffer);
                 return false;
@@ -743,10 +743,10 @@ namespace DecoderLib
             var iSize = Marshal.SizeOf(netCfg);
             var pBuffer = Marshal.AllocHGlobal(iSize);
             Marshal.StructureToPtr(netCfg, pBuffer, false);
-            if (!DllHelper.GeDecoderNetworkConfig(_lUserID, pBuffer, (uint)iSize, ref dwReturned))
+            if (!DllHelper.GetDecoderNetworkConfig(_lUserID, pBuffer, (uint)iSize, ref dwReturned))
             {
                 _iLastErr = DllHelper.GetLastError();
-                _sLastErrMessage = "GeDecoderNetworkConfig failed, error code= " + _iLastErr;
+                _sLastErrMessage = "GetDecoderNetworkConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
                 Marshal.FreeHGlobal(pBuffer);
                 return null;
@@ -778,10 +778,10 @@ namespace DecoderLib
             var iSize = Marshal.SizeOf(netCfg);
             var pBuffer = Marshal.AllocHGlobal(iSize);
             Marshal.StructureToPtr(netCfg, pBuffer, false);
-            if (!DllHelper.GeDecoderNetworkConfig(_lUserID, pBuffer, (uint)iSize, ref dwReturned))
+            if (!DllHelper.GetDecoderNetworkConfig(_lUserID, pBuffer, (uint)iSize, ref dwReturned))
             {
                 _iLastErr = DllHelper.GetLastError();
-                _sLastErrMessage = "GeDecoderNetworkConfig failed, error code= " + _iLastErr;
+                _sLastErrMessage = "GetDecoderNetworkConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
                 Marshal.FreeHGlobal(pBuffer);
                 return false;
@@ -803,7 +803,7 @@ namespace DecoderLib
             if (!DllHelper.SetDecoderNetworkConfig(_lUserID, pBuffer, iSize))
             {
                 _iLastErr = DllHelper.GetLastError();
-                _sLastErrMessage = "GeDecoderNetworkConfig failed, error code= " + _iLastErr;
+                _sLastErrMessage = "GetDecoderNetworkConfig failed, error code= " + _iLastErr;
                 Logger.Info(_sLastErrMessage);
                 Marshal.FreeHGlobal(pBuffer);
                 return false;

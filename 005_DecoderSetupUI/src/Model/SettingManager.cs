@@ -102,7 +102,7 @@ namespace DecoderSetup.UI.Model
                                 case StreamModeType.IP:
                                 {
                                     _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] =
-                                        CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(
+                                        CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(
                                             _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]], StreamModeType.URL);
                                     // The entry was replaced just above, so this reads the
                                     // converted instance rather than the old IP config.
@@ -129,7 +129,7 @@ namespace DecoderSetup.UI.Model
                             // Converting replaces the dictionary entry with a new object, so the
                             // typed casts below operate on the new config.
                             _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] =
-                                CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(
+                                CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(
                                     _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]],superBorderValue.StreamMode);
                             _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
                         }

@@ -25,10 +25,10 @@ namespace DecoderSetup.Tests.DecoderLib
             Assert.Null(CameraChannelConfigInstanceFactory.GetCameraChannelConfigInstance(3));
 
             var ip = new CameraChannelConfigIpMode { ChannelNumber = 7 };
-            var url = CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(ip, StreamModeType.URL);
+            var url = CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(ip, StreamModeType.URL);
             Assert.Equal(7u, url.ChannelNumber);
-            Assert.Throws<ArgumentException>(() => CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(ip, StreamModeType.IP));
-            Assert.Throws<NotImplementedException>(() => CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(ip, StreamModeType.Ddns));
+            Assert.Throws<ArgumentException>(() => CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(ip, StreamModeType.IP));
+            Assert.Throws<NotImplementedException>(() => CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(ip, StreamModeType.Ddns));
         }
 
         private static DecoderProfile Profile(CameraChannelConfigBase channel)

@@ -31,7 +31,7 @@ namespace DecoderSetup.Tests.DecoderLib
             uint newLayout = active.LayoutMode == 9 ? 16u : 9u;
             active.LayoutMode = newLayout;
             active.Resolution = "720P_60HZ";
-            var channel = (CameraChannelConfigIpMode)CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(
+            var channel = (CameraChannelConfigIpMode)CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(
                 profile.CameraChannelConfigs[2], StreamModeType.IP);
             channel.IpAddress = "127.0.0.43";
             channel.Port = 8001;
@@ -57,7 +57,7 @@ namespace DecoderSetup.Tests.DecoderLib
             Assert.Equal("Lobby", reloaded.DeviceName);
 
             // The channel and name go back as they were, so no other test sees this one's changes.
-            var url = (CameraChannelConfigUrlMode)CameraChannelConfigInstanceFactory.ConverCameraChannelConfigInstance(reloadedChannel, StreamModeType.URL);
+            var url = (CameraChannelConfigUrlMode)CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(reloadedChannel, StreamModeType.URL);
             url.Url = "rtsp://127.0.0.42:554/stream1";
             url.IsDirty = true;
             reloaded.CameraChannelConfigs[2] = url;
