@@ -78,7 +78,7 @@ namespace DecoderSetup.UI
             return SelectedDecoder?.IsActivated == true;
         }
 
-        public string GetTitleLable()
+        public string GetTitleLabel()
         {
             return "Activate Decoder";
         }

@@ -15,13 +15,13 @@ namespace DecoderSetup.UI
         /// </summary>
         private const string dllName = "CproDLL.dll";
 
-        [DllImport("CproDLL.dll",CallingConvention = CallingConvention.Cdecl,CharSet = CharSet.Ansi)]
+        [DllImport(dllName,CallingConvention = CallingConvention.Cdecl,CharSet = CharSet.Ansi)]
         public static extern IntPtr DetectAllDevices();
 
-        [DllImport("CproDLL.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        [DllImport(dllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
         public static extern void StartDetection(int maxDevices);
 
-        [DllImport("CproDLL.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        [DllImport(dllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
         public static extern void StopDetection();
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace DecoderSetup.UI
         public static extern int UpdateConfiguration(string ip, int port, string user, string psw, string config);
 
 
-        [DllImport("CproDLL.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        [DllImport(dllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
         public static extern void TriggerProbe();
     }
 }

@@ -160,7 +160,7 @@ namespace DecoderSetup.UI
             }
             if (!DvrHelper.LoginDvr(loginWindow.LoginName, loginWindow.LoginPsd, node.UrlOrIp, node.Port))
             {
-                CustomMessageBox.Show(Class.ConstantStrings.LoginDvrFailedMessage, Class.ConstantStrings.LoginFailedTitile, MessageBoxButton.OK, MessageBoxImage.Warning);
+                CustomMessageBox.Show(Class.ConstantStrings.LoginDvrFailedMessage, Class.ConstantStrings.LoginFailedTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -258,7 +258,7 @@ namespace DecoderSetup.UI
             return true;
         }
 
-        public string GetTitleLable()
+        public string GetTitleLabel()
         {
             return "Camera Settings";
         }

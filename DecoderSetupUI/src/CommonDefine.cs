@@ -9,7 +9,7 @@ namespace DecoderSetup.UI
         /// Verify returns a pass or fail result for the page.
         /// </summary>
         bool Verify();
-        string GetTitleLable();
+        string GetTitleLabel();
         /// <summary>
         /// Restores the page to its initial state.
         /// </summary>

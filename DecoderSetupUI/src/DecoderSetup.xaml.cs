@@ -376,7 +376,7 @@ namespace DecoderSetup.UI
             return false;
         }
 
-        public string GetTitleLable()
+        public string GetTitleLabel()
         {
             return "Decoder Setup";
         }
@@ -416,7 +416,7 @@ namespace DecoderSetup.UI
             if (!pref.IsActivated)
             {
                 CustomMessageBox.Show("The decoder is not activated, please activate the decoder and try again.",
-                    GetTitleLable(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                    GetTitleLabel(), MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
             var nicSettingsWin = new NicSettings

@@ -26,7 +26,7 @@ namespace DecoderSetup.UI
         {
             try
             {
-                DevManager.DevDetector?.StopDectect();
+                DevManager.DevDetector?.StopDetect();
                 DevManager.MelbenoDvrDetector.Dispose();
             }
             catch (Exception ex)

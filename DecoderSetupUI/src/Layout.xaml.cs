@@ -261,7 +261,7 @@ namespace DecoderSetup.UI
                                 : new Thickness(BorderThicknessValue, BorderThicknessValue, 0, 0);
             // Without text the cell still consumes an id. It gets no channel lookup, no cache
             // entry and no SelectedCameras entry.
-            if (ShowText == false)
+            if (!ShowText)
             {
                 return new Border()
                 {

@@ -33,8 +33,8 @@ namespace DecoderSetup.UI
         {
             _values.OutputTypes.Clear();
             OutputTypesBox.ItemsSource = _values.OutputTypes;
-            string strOutputType = DecoderSetupContext.Decoder.GetActivedDiplayChannel();
-            foreach (string outputType in DecoderSetupContext.Decoder.GetAllDiplayChannel())
+            string strOutputType = DecoderSetupContext.Decoder.GetActiveDisplayChannel();
+            foreach (string outputType in DecoderSetupContext.Decoder.GetAllDisplayChannel())
             {
                 if (!string.IsNullOrEmpty(outputType))
                     _values.OutputTypes.Add(outputType);
@@ -96,7 +96,7 @@ namespace DecoderSetup.UI
             // The decoder's format number starts at 1, so 1 gives index 0 (NTSC) and 2 gives index
             // 1 (PAL). A value of 0 gives -1, which falls back to the first item. NTSC must stay
             // ahead of PAL to keep this mapping.
-            int selectedIndex = DecoderSetupContext.Decoder.GetVideoFormatByDisplayChanel(OutputTypesBox.SelectedValue.ToString()) -1;
+            int selectedIndex = DecoderSetupContext.Decoder.GetVideoFormatByDisplayChannel(OutputTypesBox.SelectedValue.ToString()) -1;
             _values.Resolutions.Add("NTSC");
             _values.Resolutions.Add("PAL");
 
@@ -110,7 +110,7 @@ namespace DecoderSetup.UI
 
             string selectedResolution;
             _values.Resolutions.Clear();
-            selectedResolution = DecoderSetupContext.Decoder.GetResolutionByDisplayChanel(OutputTypesBox.SelectedValue.ToString());
+            selectedResolution = DecoderSetupContext.Decoder.GetResolutionByDisplayChannel(OutputTypesBox.SelectedValue.ToString());
             int selectedIndex = -1;
 
             _values.Resolutions = new ObservableCollection<string>();
@@ -160,12 +160,12 @@ namespace DecoderSetup.UI
             {
                 // On this decoder type the layout is always read from channel "0", whatever output
                 // is selected. A number that is not a known mode falls back to Layout1.
-                LayoutMode temp = (LayoutMode)DecoderSetupContext.Decoder.GetLayoutModeByDisplayChanel("0");
+                LayoutMode temp = (LayoutMode)DecoderSetupContext.Decoder.GetLayoutModeByDisplayChannel("0");
                 layout = IsValidLayout(temp) ? temp : LayoutMode.Layout1;
             }
 
             _values.SelectedLayoutMode = DecoderSetupContext.Decoder.IsDorlezo ? layout :
-                (OutputTypesBox.SelectedIndex < 0) ? LayoutMode.Layout1 : (LayoutMode)DecoderSetupContext.Decoder.GetLayoutModeByDisplayChanel(OutputTypesBox.SelectedItem.ToString());
+                (OutputTypesBox.SelectedIndex < 0) ? LayoutMode.Layout1 : (LayoutMode)DecoderSetupContext.Decoder.GetLayoutModeByDisplayChannel(OutputTypesBox.SelectedItem.ToString());
 
             // Unselected from either branch is shown as Layout1.
             if (_values.SelectedLayoutMode == LayoutMode.Unselected)
@@ -234,7 +234,7 @@ namespace DecoderSetup.UI
                 // their video format (CopySettings stores this value plus one).
                 _values.SelectedVideoFormat = OutputTypesBox.SelectedValue?.ToString().ToUpper().Contains("BNC") == true
                     ? (byte)ResolutionsBox.SelectedIndex
-                    : (byte)(DecoderSetupContext.Decoder.GetVideoFormatByDisplayChanel(OutputTypesBox.SelectedValue?.ToString()) - 1);
+                    : (byte)(DecoderSetupContext.Decoder.GetVideoFormatByDisplayChannel(OutputTypesBox.SelectedValue?.ToString()) - 1);
             }
         }
 
@@ -245,7 +245,7 @@ namespace DecoderSetup.UI
             return true;
         }
 
-        public string GetTitleLable()
+        public string GetTitleLabel()
         {
             return "Layout Settings";
         }

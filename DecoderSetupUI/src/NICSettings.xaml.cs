@@ -227,7 +227,7 @@ namespace DecoderSetup.UI
                         loginRetryCount++;
                     } while (!bInNameWork && !bLoginOk && loginRetryCount < 3);
 
-                    if (bLoginOk == false)
+                    if (!bLoginOk)
                     {
                         uint errorCode = DecoderSetupContext.Decoder.GetLastErrorCode();
                         //还原IP 

@@ -15,7 +15,7 @@ namespace DecoderSetup.UI.Class
 
         public const string NetworkErrorFailedMessage = "Failed to connect to the device. The device is off-line, or connection timeout caused by network.";
 
-        public const string LoginFailedTitile = "Logon Failure";
+        public const string LoginFailedTitle = "Logon Failure";
 
         public const string InvalidIpAddressMessage = "Please input a valid IP Address and try again.";
 

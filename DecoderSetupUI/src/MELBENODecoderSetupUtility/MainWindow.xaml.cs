@@ -9,6 +9,7 @@ using DecoderSetup.UI;
 using DecoderSetup.UI.Model;
 using DecoderSetup.UI.Pages;
 using System.ComponentModel;
+using Melbeno.CameraCommon.CameraHelper.Detect;
 using Melbeno.DecoderSetup.Core;
 using Melbeno.DecoderSetup.Core.CustomMessageBox;
 using Melbeno.Log;
@@ -49,7 +50,7 @@ namespace MELBENODecoderSetupUtility
 
         private static void TitleLabelPropertyChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs arg)
         {
-            if (sender != null && sender is MainWindow) (sender as MainWindow).TitileLable.Content = arg.NewValue;
+            if (sender is MainWindow mainWindow) mainWindow.TitleLabel.Content = arg.NewValue;
         }
         private void InitializePages()
         {
@@ -250,7 +251,7 @@ namespace MELBENODecoderSetupUtility
             // moving the Frame journal away from _pageIndex.
             NavigationCommands.BrowseBack.InputGestures.Clear();
             NavigationCommands.BrowseForward.InputGestures.Clear();
-            TitileLable.Content = ((IPageFunction)_pages[_pageIndex]).GetTitleLable();
+            TitleLabel.Content = ((IPageFunction)_pages[_pageIndex]).GetTitleLabel();
             UpdateButtonText();
         }
 
@@ -290,7 +291,7 @@ namespace MELBENODecoderSetupUtility
             {
                 // Detection is started with this window's handle, and this hook handles the
                 // message it treats as a camera plug or unplug.
-                case 1357:
+                case UdpCamDetector.WmNotifyNewDevice:
                     //  unplug or plug
                     try
                     {
@@ -333,12 +334,12 @@ namespace MELBENODecoderSetupUtility
 
         public DecoderSettings GetDecoderSettingsPage()
         {
-            return (DecoderSettings)_pages[0];
+            return (DecoderSettings)_pages[(int)PageIndex.DecodePage];
         }
 
         public CameraSettings GetCamerasSettingsPage()
         {
-            return (CameraSettings)_pages[2];
+            return (CameraSettings)_pages[(int)PageIndex.CameraPage];
         }
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
@@ -352,7 +353,7 @@ namespace MELBENODecoderSetupUtility
             ClosePopUpMenuInCameraSetting();
             if (!((IPageFunction)_pages[_pageIndex]).Verify())
                 return;
-            if (SettingManager.GetInstance().SaveSettings() == true)
+            if (SettingManager.GetInstance().SaveSettings())
             {
                 DecoderSetupContext.Decoder.CloneProfile();
                 CustomMessageBox.Show(
@@ -378,9 +379,9 @@ namespace MELBENODecoderSetupUtility
             // goes on.
             try
             {
-                if (_pageIndex == 2)
+                if (_pageIndex == (int)PageIndex.CameraPage)
                 {
-                    var cameraSettingPage = _pages[2] as CameraSettings;
+                    var cameraSettingPage = _pages[(int)PageIndex.CameraPage] as CameraSettings;
                     if (cameraSettingPage != null)
                         cameraSettingPage.ClosePopUpMenu();
                 }

@@ -81,7 +81,7 @@ namespace DecoderSetup.UI.Model
             var isDorlezo = _globalRef.IsDorlezo;
 
             //copy profile.CameraChannelConfigs
-            var _copyCamerChannelList =new List<uint>(_globalRef.CameraChannelConfigs.Keys);
+            var _copyCameraChannelList =new List<uint>(_globalRef.CameraChannelConfigs.Keys);
             // The key snapshot lets the loop address channels by position while their values are
             // replaced with converted instances.
             for (int i = 0; i < _globalRef.CameraChannelConfigs.Count; i++)
@@ -90,31 +90,31 @@ namespace DecoderSetup.UI.Model
                 // break at the end of the match stops the search.
                 foreach (var superBorderValue in ThirdPageSettings.Layout.SelectedCameras)
                 {
-                    if (_copyCamerChannelList[i] == superBorderValue.Id)
+                    if (_copyCameraChannelList[i] == superBorderValue.Id)
                     {
                         //Find the Camera Channel setting pair in the profile;
                         //if superBorderValue shows no camera, we need to reset the camera manually to Url mode with empty Url.
                         if (!superBorderValue.ShowText)
                         {
                             // Modes other than IP and Url are left unchanged for a hidden cell.
-                            switch (_globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].StreamMode())
+                            switch (_globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].StreamMode())
                             {
                                 case StreamModeType.IP:
                                 {
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] =
+                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] =
                                         CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(
-                                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]], StreamModeType.URL);
+                                            _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]], StreamModeType.URL);
                                     // The entry was replaced just above, so this reads the
                                     // converted instance rather than the old IP config.
-                                    var second = _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as CameraChannelConfigUrlMode;
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
+                                    var second = _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as CameraChannelConfigUrlMode;
+                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
                                     second.Url = "";
                                 }
                                     break;
                                 case StreamModeType.URL:
                                 {
-                                    var second = _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as CameraChannelConfigUrlMode;
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
+                                    var second = _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as CameraChannelConfigUrlMode;
+                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
                                     second.Url = "";
                                 }
                                     break;
@@ -124,26 +124,26 @@ namespace DecoderSetup.UI.Model
 
                         //check whether select a different mode;
                         if (superBorderValue.StreamMode !=
-                         _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].StreamMode())
+                         _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].StreamMode())
                         {
                             // Converting replaces the dictionary entry with a new object, so the
                             // typed casts below operate on the new config.
-                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] =
+                            _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] =
                                 CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]],superBorderValue.StreamMode);
-                            _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
+                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]],superBorderValue.StreamMode);
+                            _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
                         }
 
-                        switch (_globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].StreamMode())
+                        switch (_globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].StreamMode())
                         {
                             case StreamModeType.IP:
                                 {
                                     var second =
-                                        _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as
+                                        _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as
                                             CameraChannelConfigIpMode;
                                     // A change of address, port, credentials or channel marks the
                                     // channel dirty; a dirty mark from the conversion above stays.
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty |= second.IpAddress != superBorderValue.IpOrUrl ||
+                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty |= second.IpAddress != superBorderValue.IpOrUrl ||
                                         second.Port != superBorderValue.Port ||
                                         second.Username != superBorderValue.Username ||
                                         second.Password != superBorderValue.Password ||
@@ -163,11 +163,11 @@ namespace DecoderSetup.UI.Model
                                 {
                                     //Url Mode has no cam and channel;  different Url may have same ip;
                                     var second =
-                                        _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]] as
+                                        _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as
                                             CameraChannelConfigUrlMode;
                                     // IpOrUrl yields the sub-stream URL when the cell is not on
                                     // the main stream, so that value may be what is stored as Url.
-                                    _globalRef.CameraChannelConfigs[_copyCamerChannelList[i]].IsDirty |= second.Url != superBorderValue.IpOrUrl ||
+                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty |= second.Url != superBorderValue.IpOrUrl ||
                                         second.SubUrl != superBorderValue.SubStreamUrl ||
                                         second.Cam != superBorderValue.CameraName.Replace("Camera Name: ", "");
                                     second.Url = superBorderValue.IpOrUrl;
@@ -182,39 +182,39 @@ namespace DecoderSetup.UI.Model
             }
 
             //copy profile.DisplayChannelConfigs
-            _copyCamerChannelList = new List<uint>(_globalRef.DisplayChannelConfigs.Keys);
+            _copyCameraChannelList = new List<uint>(_globalRef.DisplayChannelConfigs.Keys);
             for (int i = 0; i < _globalRef.DisplayChannelConfigs.Count; i++)
             {
                 // Only the first display channel whose ChannelName equals the selected output type
                 // is updated; both paths below break.
-                if (_globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].ChannelName == SecondPageSettings.SelectedOuputType)
+                if (_globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].ChannelName == SecondPageSettings.SelectedOuputType)
                 {
                     if (!isDorlezo)
                     {
                         // The page holds a zero-based index and the profile stores it plus one,
                         // e.g. index 2 is stored as 3. The video format is never written for
                         // Dorlezo.
-                        if (_globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].VideoFormat !=
+                        if (_globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].VideoFormat !=
                             (byte)(SecondPageSettings.SelectedVideoFormat + 1))
                         {
-                            _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].IsDirty=true;
-                            _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].VideoFormat =
+                            _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].IsDirty=true;
+                            _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].VideoFormat =
                                 (byte)(SecondPageSettings.SelectedVideoFormat + 1);
                         }
                     }
 
                     // When resolution and layout already match, the loop stops without touching
                     // them; any dirty flag set by the video format step is kept.
-                    if ((_globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].Resolution ==
-                         SecondPageSettings.SelectedResolution) && _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].LayoutMode==(uint)SecondPageSettings.SelectedLayoutMode)
+                    if ((_globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].Resolution ==
+                         SecondPageSettings.SelectedResolution) && _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].LayoutMode==(uint)SecondPageSettings.SelectedLayoutMode)
                     {
                         break;
                     }
-                    _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].IsDirty = true;
-                    _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].Resolution = SecondPageSettings.SelectedResolution;
+                    _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
+                    _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].Resolution = SecondPageSettings.SelectedResolution;
                     // The layout enum value is its cell count, e.g. Layout9WithPrimary is stored
                     // as 9.
-                    _globalRef.DisplayChannelConfigs[_copyCamerChannelList[i]].LayoutMode = (uint) SecondPageSettings.SelectedLayoutMode;
+                    _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].LayoutMode = (uint) SecondPageSettings.SelectedLayoutMode;
                     break;
                 }
             }

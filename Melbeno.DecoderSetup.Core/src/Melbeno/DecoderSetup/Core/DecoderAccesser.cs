@@ -219,7 +219,7 @@ namespace Melbeno.DecoderSetup.Core
             }
         }
 
-        public List<string> GetAllDiplayChannel()
+        public List<string> GetAllDisplayChannel()
         {
             List<string> list = new List<string>();
             if (DecoderProfile == null)
@@ -233,7 +233,7 @@ namespace Melbeno.DecoderSetup.Core
         /// <summary>
         /// Returns an empty string when no display channel matches the active type.
         /// </summary>
-        public string GetActivedDiplayChannel()
+        public string GetActiveDisplayChannel()
         {
             foreach (var pair in DecoderProfile.DisplayChannelConfigs)
             {
@@ -293,7 +293,7 @@ namespace Melbeno.DecoderSetup.Core
             return list;
         }
 
-        public string GetResolutionByDisplayChanel(string displayChannel)
+        public string GetResolutionByDisplayChannel(string displayChannel)
         {
             foreach (var pair in DecoderProfile.DisplayChannelConfigs.Values.Where(config =>
                          config.ChannelName == displayChannel))
@@ -320,7 +320,7 @@ namespace Melbeno.DecoderSetup.Core
         /// On a Dorlezo profile the channel name is ignored and key 0 is used; otherwise a name
         /// with no match gives 0.
         /// </summary>
-        public uint GetLayoutModeByDisplayChanel(string displayChannel)
+        public uint GetLayoutModeByDisplayChannel(string displayChannel)
         {
             if (DecoderProfile.IsDorlezo)
             {
@@ -357,7 +357,7 @@ namespace Melbeno.DecoderSetup.Core
         /// <summary>
         /// A name with no match gives 0.
         /// </summary>
-        public byte GetVideoFormatByDisplayChanel(string displayChannel)
+        public byte GetVideoFormatByDisplayChannel(string displayChannel)
         {
             return DecoderProfile.DisplayChannelConfigs.Values
                 .Where(config => config.ChannelName == displayChannel)

@@ -385,7 +385,7 @@ namespace Melbeno.DecoderSetup.Core
         /// Stops both detectors without destroying them, so StartDetect or Restart can still be
         /// used afterwards.
         /// </summary>
-        public void StopDectect()
+        public void StopDetect()
         {
             _udpCamDetector.StopDetect();
             _udpDorlezoCamDetector.StopDetect();
