@@ -59,7 +59,7 @@ namespace Melbeno.UACHelper
 			UDM_SETACCEL = WM_USER + 107,
 		}
 
-		private GlobalUIMessaglePrivilegeFilter _UACController = new GlobalUIMessaglePrivilegeFilter();
+		private GlobalUIMessagePrivilegeFilter _UACController = new GlobalUIMessagePrivilegeFilter();
 
 		public void Allow()
 		{

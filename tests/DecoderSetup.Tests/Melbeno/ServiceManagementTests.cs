@@ -16,7 +16,7 @@ namespace DecoderSetup.Tests.Melbeno
         [Fact]
         public void SystemCtlStatus_ReadsTheHeaderBlock()
         {
-            var status = new SytemCtlStatus();
+            var status = new SystemCtlStatus();
             status.Parse("● nginx.service - A high performance web server\n" +
                          "     Loaded: loaded (/lib/systemd/system/nginx.service; disabled; vendor preset: enabled)\n" +
                          "     Active: active (running) since Mon 2026-12-14 03:00:00 UTC; 1h ago\n" +
@@ -33,12 +33,12 @@ namespace DecoderSetup.Tests.Melbeno
             Assert.Equal(" 3 (limit", status.Tasks);
             Assert.Equal(" 5.1M", status.Memory);
 
-            var stopped = new SytemCtlStatus();
+            var stopped = new SystemCtlStatus();
             stopped.Parse("x.service\n   Loaded: loaded (/x; enabled)\n   Active: inactive (dead)\n");
             Assert.True(stopped.Enabled);
             Assert.False(stopped.Actived);
 
-            var failed = new SytemCtlStatus();
+            var failed = new SystemCtlStatus();
             failed.Parse("x.service\n   Loaded: loaded (/x; enabled)\n   Active: failed (Result: exit-code)\n");
             Assert.False(failed.Actived);
         }

@@ -8,7 +8,7 @@ namespace Melbeno.UACHelper
 	/// Records which messages this instance changed in the process-wide filter, so Reset can
 	/// reverse exactly those. A message id is in at most one of the two sets.
 	/// </summary>
-	public sealed class GlobalUIMessaglePrivilegeFilter
+	public sealed class GlobalUIMessagePrivilegeFilter
 	{
 		private HashSet<uint> _allowsList = new HashSet<uint>();
 		private HashSet<uint> _disAllowList = new HashSet<uint>();

@@ -8,7 +8,7 @@ namespace ServiceUtil
     /// Holds fields parsed from "systemctl status" text; every field keeps its default until Parse
     /// is called.
     /// </summary>
-    class SytemCtlStatus
+    class SystemCtlStatus
     {
         private bool actived = false;
         private bool enabled = false;
