@@ -36,10 +36,10 @@ namespace ServiceUtil
         public void Parse(string statusText)
         {
             // The split is on '\n' only, so with CRLF input each value keeps a trailing '\r'.
-            var arraLines = statusText.Split('\n');
+            var lines = statusText.Split('\n');
             int i = 0;
             
-            foreach(var line in arraLines)
+            foreach(var line in lines)
             {
                 // Stops at the first blank line, so log lines after the status header block are
                 // never parsed.
