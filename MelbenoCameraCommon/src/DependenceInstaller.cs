@@ -1,39 +1,40 @@
+using System;
+using System.IO;
 using Melbeno.Log;
 
-namespace Melbeno.CameraCommon
+namespace Melbeno.CameraCommon;
+
+public abstract class DependenceInstaller
 {
-    public abstract class DependenceInstaller
+    private static readonly ILogger Logger = LogService.GetLogger();
+
+    #region 公开属性及方法
+
+    /// <summary>
+    /// Writes an embedded binary to disk once. An existing file at the path is left untouched, so a
+    /// stale copy is never replaced. Any I/O failure is logged and swallowed, and the caller cannot
+    /// tell whether the write happened.
+    /// </summary>
+    public static void ReleaseDll(byte[] byDll, string strPath)
     {
-        private static readonly ILogger Logger = LogService.GetLogger();
-
-        /// <summary>
-        /// Writes the bundled library bytes to strPath only when no file exists there, so an
-        /// existing file is never overwritten, even if it differs from the bundled copy; any
-        /// failure is logged and swallowed.
-        /// </summary>
-        public static void ReleaseDll(byte[] byDll, string strPath)
+        try
         {
-            try
+            if (File.Exists(strPath))
+                return;
+            using (var fsw = new FileStream(strPath, FileMode.Create))
             {
-                if (File.Exists(strPath))
-                {
-                    return;
-                }
-
-                using (FileStream fs = new FileStream(strPath, FileMode.Create))
-                {
-                    fs.Write(byDll, 0, byDll.Length);
-                    Logger.Info(strPath + " OK");
-                }
-            }
-            catch (Exception e)
-            {
-                Logger.Error(e.Message);
+                fsw.Write(byDll, 0, byDll.Length);
+                Logger.Info(strPath + @" OK");
             }
         }
-
-        public abstract void Install();
-
-        public abstract void Uninstall();
+        catch (Exception e)
+        {
+            Logger.Error(e.Message);
+        }
     }
+
+    public abstract void Install();
+
+    public abstract void Uninstall();
+    #endregion
 }

@@ -1,91 +1,85 @@
+using System;
 using System.Runtime.InteropServices;
 using Melbeno.Log;
 
-namespace Melbeno.CameraCommon
+namespace Melbeno.CameraCommon;
+
+public class DllInvoker
 {
+    private static readonly ILogger Logger = LogService.GetLogger();
+
+    [DllImport("kernel32.dll")]
+    private static extern IntPtr LoadLibrary(string path);
+
+    [DllImport("kernel32.dll")]
+    private static extern IntPtr GetProcAddress(IntPtr lib, string funcName);
+
     /// <summary>
-    /// Loads a native library once per instance and hands out typed delegates for its exports; the
-    /// handle is released in the finalizer.
+    /// Loads a native library by path and hands out delegates for its exports. The handle is
+    /// released only by the finalizer, so the library stays mapped for as long as this object is
+    /// reachable.
     /// </summary>
-    public class DllInvoker
+    [DllImport("kernel32.dll")]
+    private static extern bool FreeLibrary(IntPtr lib);
+
+    [DllImport("kernel32.dll")]
+    private static extern bool UnmapViewOfFile(IntPtr lib);
+
+    private IntPtr _hLib; // Handle to the dll
+
+    /// <summary>
+    /// A failed load is only logged. The handle stays zero, and every later Invoke returns null
+    /// instead of throwing.
+    /// </summary>
+    public DllInvoker(string dllPath)
     {
-        private static readonly ILogger Logger = Melbeno.Log.LogService.GetLogger();
-        [DllImport("kernel32.dll")]
-        private static extern nint LoadLibrary(string path);
-        [DllImport("kernel32.dll")]
-        private static extern nint GetProcAddress(nint lib, string funcName);
-        [DllImport("kernel32.dll")]
-        private static extern bool FreeLibrary(nint lib);
-        [DllImport("kernel32.dll")]
-        private static extern bool UnmapViewOfFile(nint lib);
-        #region  public
-        public DllInvoker(string dllPath)
-        {
-            // A failed load leaves _hLib at zero, which Invoke treats as "no library" and answers
-            // with null.
-            _hLib = LoadLibrary(dllPath);
+        _hLib = LoadLibrary(dllPath);
+        if (_hLib == IntPtr.Zero)
+            Logger.Error(@"LoadLibrary failed, path is " + dllPath);
+    }
 
-            if (_hLib == 0)
+    /// <summary>
+    /// The finalizer runs on the finalizer thread at a time the GC chooses. Any delegate obtained
+    /// from Invoke must not be called after this object becomes unreachable.
+    /// </summary>
+    ~DllInvoker()
+    {
+        try
+        {
+            if (FreeLibrary(_hLib))
+                _hLib = IntPtr.Zero;
+            else
             {
-                Logger.Error("LoadLibrary failed, path is " + dllPath);
+                Logger.Error("FreeLibrary Failed.");
+                if (!UnmapViewOfFile(_hLib))
+                    Logger.Error("UnmapViewOfFile Failed.");
             }
         }
-        ~DllInvoker()
+        catch (Exception ex)
         {
-            try
-            {
-                // If FreeLibrary fails the handle is kept nonzero, so nothing after this point
-                // should assume it was released.
-                if (!FreeLibrary(_hLib))
-                {
-                    Logger.Error("FreeLibrary Failed.");
-                    if (!UnmapViewOfFile(_hLib))
-                    {
-                        Logger.Error("UnmapViewOfFile Failed.");
-                    }
-                }
-                else
-                {
-                    _hLib = 0;
-                }
-            }
-            catch (Exception e)
-            {
-                Logger.Error(e.Message);
-            }
+            Logger.Error(ex.Message);
         }
-        /// <summary>
-        /// Returns null when the library never loaded or the call throws; every wrapper method maps
-        /// that null to -1.
-        /// </summary>
-        public Delegate? Invoke(string apiName, Type t)
+    }
+
+    /// <summary>
+    /// Returns null when the library did not load. A missing export gives a zero pointer, and
+    /// GetDelegateForFunctionPointer then throws, which is logged and turned into null. Callers
+    /// must always check for null.
+    /// </summary>
+    public Delegate Invoke(string apiName, Type t)
+    {
+        try
         {
-            Delegate? d = null;
+            if (_hLib == IntPtr.Zero) return null;
 
-            try
-            {
-                nint api = 0;
-                if (_hLib == 0)
-                {
-                    return null;
-                }
+            var api = GetProcAddress(_hLib, apiName); // Get pointer to the api specified
 
-                // GetProcAddress returns zero for an unknown export name, and
-                // GetDelegateForFunctionPointer then throws, which the catch turns into a null
-                // result.
-                api = GetProcAddress(_hLib, apiName);
-                d = Marshal.GetDelegateForFunctionPointer(api, t);
-            }
-            catch (Exception e)
-            {
-                Logger.Error(e.Message);
-            }
-
-            return d;
+            return Marshal.GetDelegateForFunctionPointer(api, t);
         }
-        #endregion
-        #region  private
-        private nint _hLib;
-        #endregion
+        catch (Exception e)
+        {
+            Logger.Error(e.Message);
+            return null;
+        }
     }
 }
