@@ -69,10 +69,10 @@ public class ServiceHelper
 
         try
         {
-            var IntPtr_serviiceControlManager = OpenSCManager(null, null, SC_MANAGER_CREATE_SERVICE);
-            if (IntPtr_serviiceControlManager != IntPtr.Zero)
+            var serviceControlManager = OpenSCManager(null, null, SC_MANAGER_CREATE_SERVICE);
+            if (serviceControlManager != IntPtr.Zero)
             {
-                if (CreateService(IntPtr_serviiceControlManager, svcName, svcDispName, dwDesiredAccess, SERVICE_KERNEL_DRIVER,
+                if (CreateService(serviceControlManager, svcName, svcDispName, dwDesiredAccess, SERVICE_KERNEL_DRIVER,
                         SERVICE_DEMAND_START, SERVICE_ERROR_NORMAL, svcPath, null, 0, null, null, null) ==
                     IntPtr.Zero)
                     Logger.Error("CreateService failed.");

@@ -57,7 +57,7 @@ public class WinPCapWrapper
             // switched back. If disabling fails, the 64-bit files are silently skipped.
             if (Environment.Is64BitOperatingSystem)
             {
-                var ptr = (IntPtr)0;
+                var ptr = IntPtr.Zero;
                 if (Wow64DisableWow64FsRedirection(ref ptr))
                 {
                     var destPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
@@ -103,7 +103,7 @@ public class WinPCapWrapper
         {
             if (Environment.Is64BitOperatingSystem)
             {
-                var ptr = (IntPtr)0;
+                var ptr = IntPtr.Zero;
                 if (Wow64DisableWow64FsRedirection(ref ptr))
                 {
                     var destPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
@@ -183,14 +183,14 @@ public class WinPCapWrapper
 
     public bool StartNpfService()
     {
-        var sNpfInstallerModel = new ServiceHelper();
+        var serviceHelper = new ServiceHelper();
         // Under redirection this path refers to SysWOW64, but the service control manager resolves
         // it for the 64-bit system.
-        var directory = Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys";
-        Logger.Info(directory);
+        var driverPath = Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\drivers\npf.sys";
+        Logger.Info(driverPath);
         // The install result is ignored. The driver is started whether or not registration
         // succeeded, and a service that already exists is reused.
-        sNpfInstallerModel.InstallService(directory, @"NPF", "Netgroup Packet Filter");
+        serviceHelper.InstallService(driverPath, @"NPF", "Netgroup Packet Filter");
         return ServiceControl.StartService(@"npf");
     }
 
