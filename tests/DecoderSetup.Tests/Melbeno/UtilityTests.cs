@@ -15,7 +15,7 @@ using Xunit;
 namespace DecoderSetup.Tests.Melbeno
 {
     /// <summary>
-    /// 006's string, path, date and size utilities, converters and comparers.
+    /// Melbeno's string, path, date and size utilities, converters and comparers.
     /// </summary>
     public class UtilityTests
     {
