@@ -56,9 +56,9 @@ public class BackgroundMessagePump
     }
 }
 
-internal class MessageReciverWnd : Form
+internal class MessageReceiverWnd : Form
 {
-    internal MessageReciverWnd()
+    internal MessageReceiverWnd()
     {
         if (!IsHandleCreated)
         {
@@ -103,7 +103,7 @@ internal class MessageReciverWnd : Form
 
 internal class MessagePumpContext : ApplicationContext
 {
-    private MessageReciverWnd _msgReceiver;
+    private MessageReceiverWnd _msgReceiver;
 
     public IntPtr ReciverWndHandle
     {
@@ -119,7 +119,7 @@ internal class MessagePumpContext : ApplicationContext
     }
     public MessagePumpContext()
     {
-        _msgReceiver = new MessageReciverWnd();
+        _msgReceiver = new MessageReceiverWnd();
         _msgReceiver.Visible = false;
         _msgReceiver.Disposed += new EventHandler(MsgReceiver_OnDisposed);
     }
