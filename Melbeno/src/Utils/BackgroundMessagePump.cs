@@ -19,7 +19,7 @@ public class BackgroundMessagePump
     private MessagePumpContext _messagePumpContext;
     private EventWaitHandle _threadStartedEvent;
 
-    public IntPtr ReceiverHandle => _messagePumpContext.ReciverWndHandle;
+    public IntPtr ReceiverHandle => _messagePumpContext.ReceiverWndHandle;
     public Control ReceiverControl => _messagePumpContext.ReceiverForm;
 
     protected void StartMessagePump()
@@ -105,7 +105,7 @@ internal class MessagePumpContext : ApplicationContext
 {
     private MessageReceiverWnd _msgReceiver;
 
-    public IntPtr ReciverWndHandle
+    public IntPtr ReceiverWndHandle
     {
         get
         {
