@@ -154,11 +154,11 @@ namespace DecoderSetup.UI
             InitializeComponent();
             Decoders = new System.Collections.ObjectModel.ObservableCollection<DecoderProperty>();
             DecoderSetupContext.DevManager.AddDecoder += AddDecoder;
-            DecodersGrid.AutoGeneratingColumn += dgPrimaryGrid_AutoGeneratingColumn;
+            DecodersGrid.AutoGeneratingColumn += DecodersGrid_AutoGeneratingColumn;
             DecodersGrid.ItemsSource = Decoders;
         }
 
-        private void dgPrimaryGrid_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
+        private void DecodersGrid_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
         {
             System.ComponentModel.PropertyDescriptor propDesc = e.PropertyDescriptor as System.ComponentModel.PropertyDescriptor;
             if (propDesc.Name == "IsActivated")
@@ -185,7 +185,7 @@ namespace DecoderSetup.UI
 
         private void AddDecoder(object sender, DeviceProfileEventArgs e)
         {
-            if (DecoderSetupContext.MainWin.GetCurrentPageIndex() != 0)
+            if (DecoderSetupContext.MainWin.GetCurrentPageIndex() != (int)Pages.PageIndex.DecodePage)
                 return;
 
             DecoderProperty dec = new DecoderProperty()
@@ -244,7 +244,7 @@ namespace DecoderSetup.UI
             string password = DefaultPassword, username = DefaultUsername;
             LoadDecoderCredentials();
 
-            var dec = ((DecoderProperty)DecodersGrid.SelectedItems[0]);
+            var dec = (DecoderProperty)DecodersGrid.SelectedItems[0];
 
             if (dec.DeviceType.Equals("VH-DECODER-4K"))
             {
@@ -255,14 +255,14 @@ namespace DecoderSetup.UI
                         "Default Credentials",
                         MessageBoxButton.YesNo, MessageBoxImage.Warning))
                     {
-                        case (MessageBoxResult.Yes):
+                        case MessageBoxResult.Yes:
                             LoginWindow loginWindow = new LoginWindow()
                             {
                                 Owner = Application.Current.MainWindow,
                                 Title = "MELBENO Decoder Login"
                             };
 
-                            loginWindow.ChangeOkButtenCaption("Change");
+                            loginWindow.ChangeOkButtonCaption("Change");
                             loginWindow.SetPredefineData(DefaultUsername, "");
                             loginWindow.TxtboxUsername.IsEnabled = false;
                             loginWindow.TxtboxPassword.Focus();
@@ -360,9 +360,9 @@ namespace DecoderSetup.UI
                             else
                             {
                                 CustomMessageBox.Show((DecoderSetupContext.Decoder.GetLastErrorCode() == 1) ?
-                                    "Logon Failure. The user name or password is incorrect. Please check your login settings." :
-                                    "Failed to connect to the device. The device is off-line, or connection timeout caused by network.",
-                                    "Logon Failure",
+                                    Class.ConstantStrings.LoginDvrFailedMessage :
+                                    Class.ConstantStrings.NetworkErrorFailedMessage,
+                                    Class.ConstantStrings.LoginFailedTitle,
                                     MessageBoxButton.OK, MessageBoxImage.Warning);
                                 loginWindow.SetPredefineData(loginWindow.LoginName, loginWindow.LoginPsd);
                                 username = loginWindow.LoginName;
@@ -401,7 +401,7 @@ namespace DecoderSetup.UI
             if (bForceDelay)
                 Thread.Sleep(200);
             // To avoid showing old devices, we send to refresh device list in background process
-            DecoderSetupContext.DevManager.RestartDecoderDetection((new WindowInteropHelper(Application.Current.MainWindow)).Handle, true);
+            DecoderSetupContext.DevManager.RestartDecoderDetection(new WindowInteropHelper(Application.Current.MainWindow).Handle, true);
 
             UpdateDecoderList();
             RefreshBtn.IsEnabled = true;
@@ -412,7 +412,7 @@ namespace DecoderSetup.UI
             if (DecodersGrid.SelectedItems.Count > 1 || DecodersGrid.SelectedItems.Count == 0)
                 return;
 
-            DecoderProperty pref = ((DecoderProperty)DecodersGrid.SelectedItems[0]);
+            DecoderProperty pref = (DecoderProperty)DecodersGrid.SelectedItems[0];
             if (!pref.IsActivated)
             {
                 CustomMessageBox.Show("The decoder is not activated, please activate the decoder and try again.",
@@ -490,7 +490,7 @@ namespace DecoderSetup.UI
             }
 
             IpSetup.IsEnabled = true;
-            DecoderProperty pref = ((DecoderProperty)DecodersGrid.SelectedItems[0]);
+            DecoderProperty pref = (DecoderProperty)DecodersGrid.SelectedItems[0];
             ActivateButton.IsEnabled = !pref.IsActivated;
         }
     }

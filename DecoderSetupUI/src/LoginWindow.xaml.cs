@@ -31,7 +31,7 @@ namespace DecoderSetup.UI
             this.InitializeComponent();
         }
 
-        public void ChangeOkButtenCaption(string content)
+        public void ChangeOkButtonCaption(string content)
         {
             this.OkBtn.Content = content;
         }

@@ -82,7 +82,7 @@ namespace DecoderSetup.UI
                 txtIp.Text == "0.0.0.0")
             {
                 CustomMessageBox.Show(
-                    "Please input a valid IP Address and try again.",
+                    Class.ConstantStrings.InvalidIpAddressMessage,
                     "Invalid IP Address",
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
@@ -96,7 +96,7 @@ namespace DecoderSetup.UI
                 txtSubnet.Text == "0.0.0.0")
             {
                 CustomMessageBox.Show(
-                    "Please input a valid IP Address and try again.",
+                    Class.ConstantStrings.InvalidIpAddressMessage,
                     "Invalid IP Address",
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
@@ -124,7 +124,7 @@ namespace DecoderSetup.UI
                txtGateway.Text == "0.0.0.0")
             {
                 CustomMessageBox.Show(
-                    "Please input a valid IP Address and try again.",
+                    Class.ConstantStrings.InvalidIpAddressMessage,
                     "Invalid IP Address",
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
@@ -246,16 +246,16 @@ namespace DecoderSetup.UI
                         if (errorCode == 1)
                         {
                             CustomMessageBox.Show(
-                            "Logon Failure. The user name or password is incorrect. Please check your login settings.",
-                            "Logon Failure",
+                            Class.ConstantStrings.LoginDvrFailedMessage,
+                            Class.ConstantStrings.LoginFailedTitle,
                             MessageBoxButton.OK,
                             MessageBoxImage.Warning);
                         }
                         else
                         {
                             CustomMessageBox.Show(
-                            "Failed to connect to the device. The device is off-line, or connection timeout caused by network.",
-                            "Logon Failure",
+                            Class.ConstantStrings.NetworkErrorFailedMessage,
+                            Class.ConstantStrings.LoginFailedTitle,
                             MessageBoxButton.OK,
                             MessageBoxImage.Warning);
                         }
