@@ -564,9 +564,9 @@ namespace DecoderLib
         /// <summary>
         /// The last error code is stored even when the capture succeeds.
         /// </summary>
-        public bool CaptureJPG(ushort wQaulity, ushort wResolution, string sFileName)
+        public bool CaptureJPG(ushort wQuality, ushort wResolution, string sFileName)
         {
-            var res = DllHelper.CaptureJPGImage(_lUserID, wQaulity, wResolution, sFileName);
+            var res = DllHelper.CaptureJPGImage(_lUserID, wQuality, wResolution, sFileName);
             _iLastErr = DllHelper.GetLastError();
             return res;
         }
