@@ -183,8 +183,8 @@ namespace Melbeno.Core
                                         sDWordHex += b.ToString("X2");
                                     }
 
-                                    int nNormolData = Int32.Parse(sDWordHex, System.Globalization.NumberStyles.HexNumber);
-                                    lineOfRegKey = RegKeyValueToString(eSubKeyValueKind, regRootKey, sKeyPath, name, nNormolData.ToString());
+                                    int nNormalData = Int32.Parse(sDWordHex, System.Globalization.NumberStyles.HexNumber);
+                                    lineOfRegKey = RegKeyValueToString(eSubKeyValueKind, regRootKey, sKeyPath, name, nNormalData.ToString());
                                     break;
                                 case RegistryValueKind.MultiString:
                                     // One string a line; the escaping turns the newlines into

@@ -43,7 +43,7 @@ namespace Melbeno.ThreadHelpers
 		}
 
 		private readonly BlockingCollection<Action> _taskQueue = new BlockingCollection<Action>();
-		public void EnqueueAysncTask(Action action)
+		public void EnqueueAsyncTask(Action action)
 		{
 			_taskQueue.Add(action);
 		}

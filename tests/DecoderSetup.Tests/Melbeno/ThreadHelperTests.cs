@@ -67,10 +67,10 @@ namespace DecoderSetup.Tests.Melbeno
             var order = new ConcurrentQueue<int>();
             var done = new ManualResetEventSlim();
             var executive = new StaBackgroundExecutiveThread();
-            executive.EnqueueAysncTask(() => order.Enqueue(1));
-            executive.EnqueueAysncTask(() => throw new InvalidOperationException());
-            executive.EnqueueAysncTask(null);
-            executive.EnqueueAysncTask(() => { order.Enqueue(Thread.CurrentThread.GetApartmentState() == ApartmentState.STA ? 2 : -2); done.Set(); });
+            executive.EnqueueAsyncTask(() => order.Enqueue(1));
+            executive.EnqueueAsyncTask(() => throw new InvalidOperationException());
+            executive.EnqueueAsyncTask(null);
+            executive.EnqueueAsyncTask(() => { order.Enqueue(Thread.CurrentThread.GetApartmentState() == ApartmentState.STA ? 2 : -2); done.Set(); });
 
             Assert.True(done.Wait(5000));
             Assert.Equal(new[] { 1, 2 }, order.ToArray());
