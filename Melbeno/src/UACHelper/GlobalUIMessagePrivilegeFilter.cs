@@ -13,7 +13,7 @@ namespace Melbeno.UACHelper
 		private HashSet<uint> _allowsList = new HashSet<uint>();
 		private HashSet<uint> _disAllowList = new HashSet<uint>();
 
-		public void AllowMessgaes(uint[] allowMessageIDs)
+		public void AllowMessages(uint[] allowMessageIDs)
 		{
 			// Before Vista the filter does not exist, so nothing is changed or recorded.
 			if (WindowsVersion.IsWinVistaOrNewer)

@@ -64,7 +64,7 @@ namespace Melbeno.UACHelper
 		public void Allow()
 		{
 			uint[] allowMsgIDs = System.Enum.GetValues(typeof(ZENLELIXControlsXPUsedMsgID)).Cast<uint>().ToArray();
-			_UACController.AllowMessgaes(allowMsgIDs);
+			_UACController.AllowMessages(allowMsgIDs);
 		}
 
 		/// <summary>

@@ -109,21 +109,21 @@ public static class NoneExceptionConvert
         }
         return result;
     }
-    public static long ToLongWithDefault(string origian, long failDefault = 0L)
+    public static long ToLongWithDefault(string origin, long failDefault = 0L)
     {
         long result;
-        return long.TryParse(origian, out result) ? result : failDefault;
+        return long.TryParse(origin, out result) ? result : failDefault;
     }
 
-    public static float ToFloatWithDefault(string origian, float failDefault = 0.0f)
+    public static float ToFloatWithDefault(string origin, float failDefault = 0.0f)
     {
         float result;
-        return float.TryParse(origian, out result) ? result : failDefault;
+        return float.TryParse(origin, out result) ? result : failDefault;
     }
 
-    public static long HexToLongWithDefault(string origian, long failDefault)
+    public static long HexToLongWithDefault(string origin, long failDefault)
     {
-        var result = Int64.TryParse(origian, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var parsed)
+        var result = Int64.TryParse(origin, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var parsed)
             ? parsed : failDefault;
         return result;
     }
