@@ -23,9 +23,9 @@ public class HikCamDetector : ICameraDetector
     private SadpWrapper _sadp;
     public EventHandler<CameraEventArgs> IpCameraFound;
     private SynchronizationContext _uiSyncContext;
-    private readonly AutoResetEvent _ipCameraSettingsCoreThreadExitEvent = new AutoResetEvent(false);
+    private readonly AutoResetEvent _detectThreadExitEvent = new AutoResetEvent(false);
     private static readonly ILogger Logger = LogService.GetLogger();
-    private Thread _ipCameraSettingsCoreThread;
+    private Thread _detectThread;
     private object locker = new object();
 
     /// <summary>
@@ -86,7 +86,7 @@ public class HikCamDetector : ICameraDetector
     public void Destroy()
     {
         _dependenceInstaller.Uninstall();
-        _ipCameraSettingsCoreThreadExitEvent.Set();
+        _detectThreadExitEvent.Set();
     }
 
     /// <summary>
@@ -112,15 +112,15 @@ public class HikCamDetector : ICameraDetector
             {
                 _sadp = new SadpWrapper(); //线程里面创建
                 if (_sadp.Start(CallBackAction) != 1) GetErrorCode();
-                _ipCameraSettingsCoreThreadExitEvent.WaitOne();
+                _detectThreadExitEvent.WaitOne();
                 _sadp = null;
             });
-            _ipCameraSettingsCoreThread = new Thread(threadStart);
-            _ipCameraSettingsCoreThread.SetApartmentState(ApartmentState.STA);
-            _ipCameraSettingsCoreThread.IsBackground = true; //默认为False  前台  True 后台
-            _ipCameraSettingsCoreThread.Name = @"DetectHikCamera";
+            _detectThread = new Thread(threadStart);
+            _detectThread.SetApartmentState(ApartmentState.STA);
+            _detectThread.IsBackground = true; //默认为False  前台  True 后台
+            _detectThread.Name = @"DetectHikCamera";
 
-            _ipCameraSettingsCoreThread.Start();
+            _detectThread.Start();
         }
         catch (Exception ex)
         {

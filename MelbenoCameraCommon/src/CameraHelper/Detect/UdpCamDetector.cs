@@ -19,12 +19,12 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
         private static readonly ILogger Logger = LogService.GetLogger();
         public bool IsCameraDetectedEventTriggered { get; set; }
 
-        private readonly AutoResetEvent _ipCameraSettingsCoreThreadExitEvent = new AutoResetEvent(false);
+        private readonly AutoResetEvent _detectThreadExitEvent = new AutoResetEvent(false);
 
         private SynchronizationContext _uiSyncContext;
 
         private DetectionFilterHandler _filterHandler = new DetectionFilterHandler();
-        private Thread _ipCameraSettingsCoreThread;
+        private Thread _detectThread;
         private nint _windowHandle = IntPtr.Zero;
 
         public const int WmNotifyNewDevice = 1357;
@@ -63,7 +63,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                 // started from a thread without a context this is null and the Post in GetCam
                 // would throw.
                 _uiSyncContext = SynchronizationContext.Current;
-                _ipCameraSettingsCoreThread = new Thread(new ThreadStart(() =>
+                _detectThread = new Thread(new ThreadStart(() =>
                 {
                     // The wrapper lives only on this thread and stays alive until StopDetect sets
                     // the exit event, after which it is dropped.
@@ -79,14 +79,14 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                     _adminDllWrapper.SetRefreshInterval(3);
                     _adminDllWrapper.ResetRefreshRemainCount();
 
-                    _ipCameraSettingsCoreThreadExitEvent.WaitOne();
+                    _detectThreadExitEvent.WaitOne();
 
                     _adminDllWrapper = null;
                 }));
-                _ipCameraSettingsCoreThread.SetApartmentState(ApartmentState.STA);
-                _ipCameraSettingsCoreThread.IsBackground = true;
-                _ipCameraSettingsCoreThread.Name = "DetectUdpCamera";
-                _ipCameraSettingsCoreThread.Start();
+                _detectThread.SetApartmentState(ApartmentState.STA);
+                _detectThread.IsBackground = true;
+                _detectThread.Name = "DetectUdpCamera";
+                _detectThread.Start();
 
             }
             catch (Exception ex)
@@ -108,7 +108,7 @@ namespace Melbeno.CameraCommon.CameraHelper.Detect
                 _adminToolDependenceInstaller.Uninstall();
             }
             _adminToolDependenceInstaller = null;
-            _ipCameraSettingsCoreThreadExitEvent.Set();
+            _detectThreadExitEvent.Set();
         }
 
         public  void AddFilterItem(DetectionFilterItem item)
