@@ -52,8 +52,8 @@ namespace Melbeno.DecoderSetup.Core
 
             // The handlers are subscribed here and never removed, so the inner detectors keep this
             // instance reachable while they live.
-            GetUdpCamDetector().IpCameraFound += IpCameraSettingsCore_OnNewCameraFound;
-            GetDorlezoUdpDetector().IpCameraFound += IpCameraSettingsCore_OnNewCameraFoundOnDorlezo;
+            GetUdpCamDetector().IpCameraFound += UdpCamDetector_OnNewCameraFound;
+            GetDorlezoUdpDetector().IpCameraFound += DorlezoUdpDetector_OnNewCameraFound;
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace Melbeno.DecoderSetup.Core
             return deviceModel;
         }
         /* Dorlezo */
-        private void IpCameraSettingsCore_OnNewCameraFoundOnDorlezo(object sender, CameraEventArgs cameraEventArgs)
+        private void DorlezoUdpDetector_OnNewCameraFound(object sender, CameraEventArgs cameraEventArgs)
         {
             try
             {
@@ -190,14 +190,14 @@ namespace Melbeno.DecoderSetup.Core
             }
             catch (Exception exception)
             {
-                Logger.Warn("DeviceDetector IpCameraSettingsCore_OnNewCameraFound" + exception.Message);
+                Logger.Warn("DeviceDetector DorlezoUdpDetector_OnNewCameraFound" + exception.Message);
             }
         }
         /// <summary>
         /// Handles generic UDP results: decoder models go to DecoderFound, filtered cameras of the
         /// two VSX types go to CameraFound, everything else is dropped.
         /// </summary>
-        private void IpCameraSettingsCore_OnNewCameraFound(object sender, CameraEventArgs cameraEventArgs)
+        private void UdpCamDetector_OnNewCameraFound(object sender, CameraEventArgs cameraEventArgs)
         {
             try
             {
@@ -294,7 +294,7 @@ namespace Melbeno.DecoderSetup.Core
             }
             catch (Exception exception)
             {
-                Logger.Warn("DeviceDetector IpCameraSettingsCore_OnNewCameraFound" + exception.Message);
+                Logger.Warn("DeviceDetector UdpCamDetector_OnNewCameraFound" + exception.Message);
             }
         }
 
