@@ -436,8 +436,8 @@ namespace DecoderLib
                             var rtspConfig = (CameraChannelConfigUrlMode)profile.CameraChannelConfigs[ch];
                             if (rtspConfig.Url.Length == 0)
                             {
-                                var temp = ch.ToString().Length == 1 ? "0" + ch.ToString() : ch.ToString();
-                                var deleteUrl = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}set_camport.cgi?ch={ch.ToString()}&cam_type=3&model=0&user=&password=&ip_addr=192.168.172.1{temp}&rtsp_port=554&url_main=&url_sub=";
+                                var twoDigitChannel = ch.ToString().Length == 1 ? "0" + ch.ToString() : ch.ToString();
+                                var deleteUrl = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}set_camport.cgi?ch={ch.ToString()}&cam_type={(int)Dorlezo_Cam_Type.NOT_USED}&model=0&user=&password=&ip_addr=192.168.172.1{twoDigitChannel}&rtsp_port=554&url_main=&url_sub=";
                                 HttpResponseMessage deleteRes = client.GetAsync(deleteUrl).Result;
                                 result &= deleteRes.IsSuccessStatusCode;
                                 SaveCamTitle(ch.ToString(), "cam" + ch.ToString());
@@ -465,7 +465,7 @@ namespace DecoderLib
             string result = string.Empty;
             if (config != null)
             {
-                result = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}set_camport.cgi?ch={ch}&cam_type=1&model=0&user={Uri.EscapeDataString(config.Username ?? string.Empty)}&password={Uri.EscapeDataString(config.Password ?? string.Empty)}&ip_addr={config.IpAddress}&rtsp_port={config.Port.ToString()}";
+                result = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}set_camport.cgi?ch={ch}&cam_type={(int)Dorlezo_Cam_Type.MANUAL}&model=0&user={Uri.EscapeDataString(config.Username ?? string.Empty)}&password={Uri.EscapeDataString(config.Password ?? string.Empty)}&ip_addr={config.IpAddress}&rtsp_port={config.Port.ToString()}";
             }
             return result;
         }
@@ -655,7 +655,7 @@ namespace DecoderLib
                 client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", authHeader);
                 client.Timeout = TimeSpan.FromSeconds(20);
                 // GET 요청 URL
-                string apiUrl = $"{HTTPPREFIX}{DecoderIP}/cgi-bin/api/set_network.cgi?dhcp={config.UseDhcp}&ip={config.IpV4}&netmask={config.SubnetIp}&gateway={config.Gateway}";
+                string apiUrl = $"{HTTPPREFIX}{DecoderIP}{APICONSTANTCHARS}set_network.cgi?dhcp={config.UseDhcp}&ip={config.IpV4}&netmask={config.SubnetIp}&gateway={config.Gateway}";
                 res = client.GetAsync(apiUrl).Result.IsSuccessStatusCode;
             }
             catch (Exception ex) {
