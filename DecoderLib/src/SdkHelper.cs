@@ -11,7 +11,7 @@ namespace DecoderLib
     {
         #region 成员变量
 
-        private readonly HikNetDependenceInstaller _intInstaller;
+        private readonly HikNetDependenceInstaller _dependenceInstaller;
         private int _lUserID = -1;
         private bool _bInited;
         private uint _iLastErr;
@@ -34,8 +34,8 @@ namespace DecoderLib
         /// </summary>
         private SdkHelper()
         {
-            _intInstaller = new HikNetDependenceInstaller();
-            _intInstaller.Install();
+            _dependenceInstaller = new HikNetDependenceInstaller();
+            _dependenceInstaller.Install();
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace DecoderLib
         ~SdkHelper()
         {
             SdkRelease();
-            _intInstaller.Uninstall();
+            _dependenceInstaller.Uninstall();
 
         }
 
