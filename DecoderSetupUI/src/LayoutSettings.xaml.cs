@@ -43,7 +43,7 @@ namespace DecoderSetup.UI
                     OutputTypesBox.SelectedIndex = _values.OutputTypes.Count - 1;
             }
 
-            _values.SelectedOuputType = OutputTypesBox.SelectionBoxItem.ToString();
+            _values.SelectedOutputType = OutputTypesBox.SelectionBoxItem.ToString();
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace DecoderSetup.UI
             // AddedItems is empty when the selection is cleared, for example by the Clear in
             // InitializeOutputTypes. Resolutions and layouts are still reloaded.
             if (e.AddedItems.Count > 0)
-                _values.SelectedOuputType = e.AddedItems[0].ToString();
+                _values.SelectedOutputType = e.AddedItems[0].ToString();
 
             LoadResolutions();
             GenerateLayouts();

@@ -5,7 +5,7 @@ using DecoderSetup.UI.Class;
 namespace DecoderSetup.UI.Model
 {
     /// <summary>
-    /// Selections from the layout page. SelectedOuputType must equal a display channel's
+    /// Selections from the layout page. SelectedOutputType must equal a display channel's
     /// ChannelName to take effect, and SelectedVideoFormat is zero-based.
     /// </summary>
     public class LayoutSettingsValue
@@ -23,7 +23,7 @@ namespace DecoderSetup.UI.Model
 
         public string SelectedResolution { get; set; }
 
-        public string SelectedOuputType { get; set; }
+        public string SelectedOutputType { get; set; }
 
         public byte SelectedVideoFormat { get; set; }
 

@@ -76,45 +76,45 @@ namespace DecoderSetup.UI.Model
         /// </summary>
         public void CopySettings()
         {
-            var _globalRef = DecoderSetupContext.Decoder.DecoderProfile;
+            var profile = DecoderSetupContext.Decoder.DecoderProfile;
 
-            var isDorlezo = _globalRef.IsDorlezo;
+            var isDorlezo = profile.IsDorlezo;
 
             //copy profile.CameraChannelConfigs
-            var _copyCameraChannelList =new List<uint>(_globalRef.CameraChannelConfigs.Keys);
+            var channelKeys =new List<uint>(profile.CameraChannelConfigs.Keys);
             // The key snapshot lets the loop address channels by position while their values are
             // replaced with converted instances.
-            for (int i = 0; i < _globalRef.CameraChannelConfigs.Count; i++)
+            for (int i = 0; i < profile.CameraChannelConfigs.Count; i++)
             {
                 // Only the first selected camera whose Id equals the channel key is applied; the
                 // break at the end of the match stops the search.
                 foreach (var superBorderValue in ThirdPageSettings.Layout.SelectedCameras)
                 {
-                    if (_copyCameraChannelList[i] == superBorderValue.Id)
+                    if (channelKeys[i] == superBorderValue.Id)
                     {
                         //Find the Camera Channel setting pair in the profile;
                         //if superBorderValue shows no camera, we need to reset the camera manually to Url mode with empty Url.
                         if (!superBorderValue.ShowText)
                         {
                             // Modes other than IP and Url are left unchanged for a hidden cell.
-                            switch (_globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].StreamMode())
+                            switch (profile.CameraChannelConfigs[channelKeys[i]].StreamMode())
                             {
                                 case StreamModeType.IP:
                                 {
-                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] =
+                                    profile.CameraChannelConfigs[channelKeys[i]] =
                                         CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(
-                                            _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]], StreamModeType.URL);
+                                            profile.CameraChannelConfigs[channelKeys[i]], StreamModeType.URL);
                                     // The entry was replaced just above, so this reads the
                                     // converted instance rather than the old IP config.
-                                    var second = _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as CameraChannelConfigUrlMode;
-                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
+                                    var second = profile.CameraChannelConfigs[channelKeys[i]] as CameraChannelConfigUrlMode;
+                                    profile.CameraChannelConfigs[channelKeys[i]].IsDirty = true;
                                     second.Url = "";
                                 }
                                     break;
                                 case StreamModeType.URL:
                                 {
-                                    var second = _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as CameraChannelConfigUrlMode;
-                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
+                                    var second = profile.CameraChannelConfigs[channelKeys[i]] as CameraChannelConfigUrlMode;
+                                    profile.CameraChannelConfigs[channelKeys[i]].IsDirty = true;
                                     second.Url = "";
                                 }
                                     break;
@@ -124,26 +124,26 @@ namespace DecoderSetup.UI.Model
 
                         //check whether select a different mode;
                         if (superBorderValue.StreamMode !=
-                         _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].StreamMode())
+                         profile.CameraChannelConfigs[channelKeys[i]].StreamMode())
                         {
                             // Converting replaces the dictionary entry with a new object, so the
                             // typed casts below operate on the new config.
-                            _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] =
+                            profile.CameraChannelConfigs[channelKeys[i]] =
                                 CameraChannelConfigInstanceFactory.ConvertCameraChannelConfigInstance(
-                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]],superBorderValue.StreamMode);
-                            _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
+                                    profile.CameraChannelConfigs[channelKeys[i]],superBorderValue.StreamMode);
+                            profile.CameraChannelConfigs[channelKeys[i]].IsDirty = true;
                         }
 
-                        switch (_globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].StreamMode())
+                        switch (profile.CameraChannelConfigs[channelKeys[i]].StreamMode())
                         {
                             case StreamModeType.IP:
                                 {
                                     var second =
-                                        _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as
+                                        profile.CameraChannelConfigs[channelKeys[i]] as
                                             CameraChannelConfigIpMode;
                                     // A change of address, port, credentials or channel marks the
                                     // channel dirty; a dirty mark from the conversion above stays.
-                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty |= second.IpAddress != superBorderValue.IpOrUrl ||
+                                    profile.CameraChannelConfigs[channelKeys[i]].IsDirty |= second.IpAddress != superBorderValue.IpOrUrl ||
                                         second.Port != superBorderValue.Port ||
                                         second.Username != superBorderValue.Username ||
                                         second.Password != superBorderValue.Password ||
@@ -163,11 +163,11 @@ namespace DecoderSetup.UI.Model
                                 {
                                     //Url Mode has no cam and channel;  different Url may have same ip;
                                     var second =
-                                        _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]] as
+                                        profile.CameraChannelConfigs[channelKeys[i]] as
                                             CameraChannelConfigUrlMode;
                                     // IpOrUrl yields the sub-stream URL when the cell is not on
                                     // the main stream, so that value may be what is stored as Url.
-                                    _globalRef.CameraChannelConfigs[_copyCameraChannelList[i]].IsDirty |= second.Url != superBorderValue.IpOrUrl ||
+                                    profile.CameraChannelConfigs[channelKeys[i]].IsDirty |= second.Url != superBorderValue.IpOrUrl ||
                                         second.SubUrl != superBorderValue.SubStreamUrl ||
                                         second.Cam != superBorderValue.CameraName.Replace("Camera Name: ", "");
                                     second.Url = superBorderValue.IpOrUrl;
@@ -182,39 +182,39 @@ namespace DecoderSetup.UI.Model
             }
 
             //copy profile.DisplayChannelConfigs
-            _copyCameraChannelList = new List<uint>(_globalRef.DisplayChannelConfigs.Keys);
-            for (int i = 0; i < _globalRef.DisplayChannelConfigs.Count; i++)
+            channelKeys = new List<uint>(profile.DisplayChannelConfigs.Keys);
+            for (int i = 0; i < profile.DisplayChannelConfigs.Count; i++)
             {
                 // Only the first display channel whose ChannelName equals the selected output type
                 // is updated; both paths below break.
-                if (_globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].ChannelName == SecondPageSettings.SelectedOuputType)
+                if (profile.DisplayChannelConfigs[channelKeys[i]].ChannelName == SecondPageSettings.SelectedOutputType)
                 {
                     if (!isDorlezo)
                     {
                         // The page holds a zero-based index and the profile stores it plus one,
                         // e.g. index 2 is stored as 3. The video format is never written for
                         // Dorlezo.
-                        if (_globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].VideoFormat !=
+                        if (profile.DisplayChannelConfigs[channelKeys[i]].VideoFormat !=
                             (byte)(SecondPageSettings.SelectedVideoFormat + 1))
                         {
-                            _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].IsDirty=true;
-                            _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].VideoFormat =
+                            profile.DisplayChannelConfigs[channelKeys[i]].IsDirty=true;
+                            profile.DisplayChannelConfigs[channelKeys[i]].VideoFormat =
                                 (byte)(SecondPageSettings.SelectedVideoFormat + 1);
                         }
                     }
 
                     // When resolution and layout already match, the loop stops without touching
                     // them; any dirty flag set by the video format step is kept.
-                    if ((_globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].Resolution ==
-                         SecondPageSettings.SelectedResolution) && _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].LayoutMode==(uint)SecondPageSettings.SelectedLayoutMode)
+                    if ((profile.DisplayChannelConfigs[channelKeys[i]].Resolution ==
+                         SecondPageSettings.SelectedResolution) && profile.DisplayChannelConfigs[channelKeys[i]].LayoutMode==(uint)SecondPageSettings.SelectedLayoutMode)
                     {
                         break;
                     }
-                    _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].IsDirty = true;
-                    _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].Resolution = SecondPageSettings.SelectedResolution;
+                    profile.DisplayChannelConfigs[channelKeys[i]].IsDirty = true;
+                    profile.DisplayChannelConfigs[channelKeys[i]].Resolution = SecondPageSettings.SelectedResolution;
                     // The layout enum value is its cell count, e.g. Layout9WithPrimary is stored
                     // as 9.
-                    _globalRef.DisplayChannelConfigs[_copyCameraChannelList[i]].LayoutMode = (uint) SecondPageSettings.SelectedLayoutMode;
+                    profile.DisplayChannelConfigs[channelKeys[i]].LayoutMode = (uint) SecondPageSettings.SelectedLayoutMode;
                     break;
                 }
             }
@@ -222,7 +222,7 @@ namespace DecoderSetup.UI.Model
             // from the output type name.
             if (!isDorlezo)
             {
-                _globalRef.ActiveDisplayChannel = DisplayChannelConvert.FindType(SecondPageSettings.SelectedOuputType);
+                profile.ActiveDisplayChannel = DisplayChannelConvert.FindType(SecondPageSettings.SelectedOutputType);
             }
         }
 
