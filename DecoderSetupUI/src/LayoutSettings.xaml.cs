@@ -119,7 +119,7 @@ namespace DecoderSetup.UI
             {
                 // Entries marked "NOT_AVAILABLE" are dropped, so selectedIndex counts only the
                 // entries that are kept.
-                if (resolution != "NOT_AVAILABLE")
+                if (resolution != DecoderLib.General.NOT_AVAILABLE)
                 {
                     _values.Resolutions.Add(resolution);
                     if (resolution == selectedResolution)
@@ -160,8 +160,8 @@ namespace DecoderSetup.UI
             {
                 // On this decoder type the layout is always read from channel "0", whatever output
                 // is selected. A number that is not a known mode falls back to Layout1.
-                LayoutMode temp = (LayoutMode)DecoderSetupContext.Decoder.GetLayoutModeByDisplayChannel("0");
-                layout = IsValidLayout(temp) ? temp : LayoutMode.Layout1;
+                LayoutMode dorlezoLayout = (LayoutMode)DecoderSetupContext.Decoder.GetLayoutModeByDisplayChannel("0");
+                layout = IsValidLayout(dorlezoLayout) ? dorlezoLayout : LayoutMode.Layout1;
             }
 
             _values.SelectedLayoutMode = DecoderSetupContext.Decoder.IsDorlezo ? layout :
