@@ -54,9 +54,9 @@ namespace MELBENODecoderSetupUtility
         }
         private void InitializePages()
         {
-            // Code elsewhere uses fixed indexes: 0 for DecoderSettings and 2 for CameraSettings.
-            // Reordering this list breaks GetDecoderSettingsPage, GetCamerasSettingsPage and
-            // ClosePopUpMenuInCameraSetting.
+            // The order is PageIndex's: GetDecoderSettingsPage, GetCamerasSettingsPage and
+            // ClosePopUpMenuInCameraSetting index this list by PageIndex, so reordering it means
+            // reordering PageIndex too.
             _pages = new List<Page>
             {
                 new DecoderSettings(), new ActivateDecoder(), new  CameraSettings(SettingManager.GetInstance().SecondPageSettings, SettingManager.GetInstance().ThirdPageSettings)
